@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace POS.View.Pages.StatisticsSubPage
+{
+    /// <summary>
+    /// StatisticsSubPage.xaml 的交互逻辑
+    /// </summary>
+    public partial class StatisticsSubPage : Page
+    {
+        /// <summary>
+        /// StartTime and EndTime are created here; both start with no selected date.
+        /// </summary>
+        public StatisticsSubPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace POS.View.Pages.StatisticsSubPage
+{
+    /// <summary>
+    /// Survey.xaml 的交互逻辑
+    /// </summary>
+    public partial class Survey : Page
+    {
+        /// <summary>
+        /// StartTime and EndTime are created here; both start with no selected date.
+        /// </summary>
+        public Survey()
+        {
+            InitializeComponent();
+        }
+    }
+}

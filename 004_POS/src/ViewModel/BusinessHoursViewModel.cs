@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalaSoft.MvvmLight;
+using POS.ViewModel.Mapping;
+using POS.ViewModel.Common;
+using POS.ViewModel.DAL;
+using POS.Model.Request;
+using POS.Model.Response;
+using POS.Model.Temporary;
+using POS.Model.MySQL;
+using GalaSoft.MvvmLight.Command;
+using POS.ViewModel.Hardware;
+using MaterialDesignXamlToolkit.SideDialog;
+using MaterialDesignThemes.Wpf;
+using POS.View.Dialog;
+using System.Windows.Controls;
+using POS.ViewModel.DataFormat;
+using POS.Model.Statistics;
+using System.Windows;
+using System.Data.SqlClient;
+using System.Transactions;
+using POS.ViewModel.Print;
+using MySqlX.XDevAPI.Relational;
+
+namespace POS.ViewModel
+{
+    /// <summary>
+    /// Holds all meal periods from tf_mealtimes for binding.
+    /// </summary>
+    public class BusinessHoursViewModel : ViewModelBase
+    {
+        private List<tf_mealtimes> _list;
+        public BusinessHoursViewModel()
+        {
+            // Ordering by MT_ID keeps the periods in a fixed order across loads.
+            string sql = "select * from tf_mealtimes order by MT_ID asc;";
+            // The query runs synchronously in the constructor, so creating this view model waits
+            // on the database.
+            list = SqlDbHelper.GetList<tf_mealtimes>(sql);
+        }
+        #region 属性
+        public List<tf_mealtimes> list
+        {
+            get { return _list; }
+            // The lambda form ties the notification to the property name at compile time, so a
+            // rename stays in step.
+            set { _list = value; RaisePropertyChanged(() => list); }
+        }
+        #endregion
+    }
+}

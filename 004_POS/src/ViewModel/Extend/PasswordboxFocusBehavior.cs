@@ -1,0 +1,10 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace POS.ViewModel.Extend
+{
+    public class PasswordboxFocusBehavior : ControlFocusBehaviorBase<PasswordBox>
+    {
+
+    }
+}

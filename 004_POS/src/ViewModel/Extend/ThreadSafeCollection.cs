@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows.Data;
+
+namespace POS.ViewModel.Extend
+{
+    public class ThreadSafeCollection<T> : ObservableCollection<T>
+    {
+        private static object __threadsafelock = new object();
+
+        public ThreadSafeCollection() : base()
+        {
+            BindingOperations.EnableCollectionSynchronization(this, __threadsafelock);
+        }
+
+        public ThreadSafeCollection(IEnumerable<T> list) : base(list)
+        {
+            BindingOperations.EnableCollectionSynchronization(this, __threadsafelock);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace POS.ViewModel.Mapping
+{
+    public class MyRandom
+    {
+        public string GetID()
+        {
+            TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 8, 0, 0, 0);
+            Random ran = new Random(Guid.NewGuid().GetHashCode());
+
+            return Convert.ToInt64(ts.TotalMilliseconds).ToString() + ran.Next(100, 999).ToString() + ran.Next(1000, 9999).ToString();
+        }
+    }
+}

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
+using GalaSoft.MvvmLight.Messaging;
+using POS.Model.Models;
+using POS.ViewModel.DLL;
+using POS.ViewModel.BLL;
+
+namespace POS.ViewModel
+{
+    /// <summary>
+    /// Builds the card-writing screen: one tab per meal-line type that has matching meter records,
+    /// and one button per meter on that tab.
+    /// </summary>
+    public class ProductionCardViewModel : ViewModelBase
+    {
+        #region 属性
+
+        private ProductionCardModel _productionCard;
+        private RelayCommand<ProductionCardData> makingCardCmd;
+
+        #endregion
+
+        public ProductionCardViewModel()
+        {
+            _productionCard = new ProductionCardModel();
+            // Both tables are loaded whole and joined in memory by MK_TYPE_ID, so a meal line with
+            // no meters produces no tab.
+            var meal= DAL.SqlDbHelper.GetList<Model.MySQL.tf_meal_line_record>("select * from tf_meal_line_record");
+            var card = DAL.SqlDbHelper.GetList<Model.MySQL.tf_mk_meter_record>("select * from tf_mk_meter_record");
+            foreach (var item in meal)
+            {
+                List<Model.MySQL.tf_mk_meter_record> li = card.Where(x => x.MK_TYPE_ID == item.MK_TYPE_ID).ToList();
+                if(li.Count>0)
+                {
+                    ProductionCardTab tab = new ProductionCardTab();
+                    tab.header = item.MK_TYPE_NAME;
+                    foreach (var temp in li)
+                    {
+                        ProductionCardData tempDa = new ProductionCardData();
+                        // Names longer than 5 characters are split into 5-character lines so they
+                        // fit on a button, e.g. a 12-character name becomes 5 + "\r\n" + 5 +
+                        // "\r\n" + 2.
+                        if(temp.MK_NAME.Length>5)
+                        {
+                            string tempStr = temp.MK_NAME;
+                            string st = "";
+                            while (tempStr.Length>5)
+                            {
+                                st += tempStr.Substring(0, 5) + "\r\n";
+                                tempStr = tempStr.Substring(5);
+                            }
+                            st += tempStr;
+                            tempDa.MK_NAME = st;
+                        }
+                        else { tempDa.MK_NAME = temp.MK_NAME; }
+                        
+                        tempDa.MK_ID = temp.MK_ID.ToString();
+                        tab.list.Add(tempDa);
+                    }
+                    productionCard.list.Add(tab);
+                }
+            }
+
+            // Only sets a prompt when no tag is present; construction still succeeds and the card
+            // can be placed later.
+            var tikeNum = RFID.ReadRFID().Count;
+            if (tikeNum==0)
+            {
+                productionCard.msg = "请放入RFID标签";
+            }
+        }
+
+        #region
+        public ProductionCardModel productionCard
+        {
+            get
+            {
+                return _productionCard;
+            }
+            set
+            {
+                _productionCard = value;
+                RaisePropertyChanged(() => productionCard);
+            }
+        }
+
+        /// <summary>
+        /// 保存按钮命令
+        /// </summary>
+        public RelayCommand<ProductionCardData> MakingCardCmd
+        {
+            get
+            {
+                if (makingCardCmd == null)
+                {
+                    // The command is never stored in the field, so each read of the getter returns
+                    // a new instance.
+                    return new RelayCommand<ProductionCardData>((p) =>
+                    {
+                        ExcuteMakingCard(p);
+                    });
+                }
+                return makingCardCmd;
+            }
+            set
+            {
+                makingCardCmd = value;
+            }
+        }
+
+        
+        #endregion
+
+        #region 方法
+        
+        /// <summary>
+        /// 写卡
+        /// </summary>
+        public   void ExcuteMakingCard(ProductionCardData data)       
+        {
+            // Writes the chosen meter's ID into block 9 of the first ISO 15693 tag found by
+            // inventory.
+            byte[] piconedata = new byte[64];// Variable that receive the data of return message
+
+            byte SecNum = 0x00;
+            UIntPtr hTagReport = System.UIntPtr.Zero;
+            UIntPtr hAIRequest = System.UIntPtr.Zero;
+            int fret;
+            fret = rfidlib_reader.RDR_TagInventory(RFID.hreader, RFID.AIType, SecNum, piconedata, hTagReport);
+            if (fret == 0)
+            {
+                UIntPtr hTagReportc = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, 1);
+                byte[] ant = new byte[64];
+                byte[] tagUID = new byte[40];
+                uint len = 8;
+                uint dsfidLen = (uint)tagUID.Length;
+                // The UID lands in the buffer passed second; its first 8 bytes are used as the tag
+                // address below.
+                fret = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(hTagReportc, ant, ref len, tagUID, ref dsfidLen);
+                if (fret == 0)
+                {
+                    string st = BitConverter.ToString(ant, 0, 8).Replace("-", string.Empty);
+                    WriteCard wc = new WriteCard();                       
+                    byte[] uidBt = wc.StringToByteArrayFastest(st);
+                    uint target_mode = 1;
+                    byte Addressed = 1;           
+                    fret = rfidlib_aip_iso15693.ISO15693_Connect(RFID.hreader, target_mode, Addressed, uidBt, ref hAIRequest);
+                    if (fret == 0)
+                    {
+                        uint blkAddr = 9;     // Address of the block to write
+                        uint blkTotal = 1;
+                        // The block holds the meter ID as 6 hex digits, zero-padded, followed by
+                        // "64" (100 in hex), e.g. ID 26 gives "00001a64", which is 4 bytes.
+                        string blkDataSt = Convert.ToString(Convert.ToInt32(data.MK_ID), 16);
+                        while (blkDataSt.Length < 6)
+                        {
+                            blkDataSt = "0" + blkDataSt;
+                        }
+                        blkDataSt += Convert.ToString(100, 16);
+                        byte[] blkData = wc.StringToByteArrayFastest(blkDataSt);
+                        // A failed connect skips the write silently and leaves msg unchanged.
+                        fret = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(RFID.hreader, hAIRequest, blkAddr, blkTotal, blkData, (uint)blkData.Length);
+                        if (fret == 0)
+                        {
+                            // The "\r\n" breaks added for button layout are stripped before
+                            // showing the name in the message.
+                            productionCard.msg = data.MK_NAME.Replace("\r\n", "") + ">>>>写卡成功";
+                        }
+                        else
+                        {
+                            productionCard.msg = data.MK_NAME.Replace("\r\n", "") + ">>>>写卡失败";
+                        }
+                    }
+                }
+                else
+                {
+                    productionCard.msg = "未读取到卡片";
+                }
+
+                // Called with 2 after the report has been read; its result is not used.
+                hTagReportc = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, 2);
+            }
+        #endregion
+        }
+    }
+}
