@@ -164,7 +164,7 @@ namespace CSVnn {
 				{
 					// Each row holds cx, cy, w and h normalised to 0..1, column 4, and then one
 					// score per class from column 5.
-					OpenCvSharp.Mat out_i = new OpenCvSharp.Mat(outs[i].Size(0), outs[i].Size(1), OpenCvSharp.MatType.CV_32F, outs[i].Ptr(0));
+					OpenCvSharp.Mat out_i = OpenCvSharp.Mat.FromPixelData(outs[i].Size(0), outs[i].Size(1), OpenCvSharp.MatType.CV_32F, outs[i].Ptr(0));
 					for (int j = 0; j < out_i.Rows; j++)
 					{
 						OpenCvSharp.Mat scores = outs[i].RowRange(j, j + 1).ColRange(5, outs[i].Cols);
@@ -205,7 +205,7 @@ namespace CSVnn {
 
 				// The detection_out blob is 1x1xNx7, viewed here as N rows of 7 floats. Column 1
 				// is the class, column 2 the score, and columns 3 to 6 are normalised corners.
-				OpenCvSharp.Mat detps = new OpenCvSharp.Mat(detp.Size(2), detp.Size(3), OpenCvSharp.MatType.CV_32F, detp.Ptr(0));
+				OpenCvSharp.Mat detps = OpenCvSharp.Mat.FromPixelData(detp.Size(2), detp.Size(3), OpenCvSharp.MatType.CV_32F, detp.Ptr(0));
 
 				for (int i = 0; i < detps.Rows; i++)
 				{
