@@ -2,24 +2,15 @@ using System.Collections.Generic;
 using System.Linq;
 using GalaSoft.MvvmLight;
 using POS.ViewModel.Mapping;
-using POS.ViewModel.Common;
 using POS.ViewModel.DAL;
 using POS.Model.Request;
 using POS.Model.Response;
-using POS.Model.Temporary;
 using POS.Model.MySQL;
 using GalaSoft.MvvmLight.Command;
-using POS.ViewModel.Hardware;
-using MaterialDesignXamlToolkit.SideDialog;
-using MaterialDesignThemes.Wpf;
-using POS.View.Dialog;
 using System.Windows.Controls;
-using POS.ViewModel.DataFormat;
-using POS.Model.Statistics;
 using System.Windows;
 using System.Data.SqlClient;
 using System.Transactions;
-using POS.ViewModel.Print;
 using MySqlX.XDevAPI.Relational;
 
 namespace POS.ViewModel

@@ -24,7 +24,6 @@ using CommonServiceLocator;
 using System.Windows.Threading;
 using System.Net.NetworkInformation;
 using System.Net.Http;
-using POS.Model.Order;
 
 namespace POS.ViewModel
 {

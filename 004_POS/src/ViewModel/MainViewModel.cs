@@ -1,3 +1,4 @@
+using AutoUpdate;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using POS.Model.MySQL;
 using POS.Model.Response;
-using POS.Util.Extend;
 using POS.ViewModel.Extend;
 using System;
 

@@ -5,12 +5,9 @@ using Newtonsoft.Json;
 using POS.Model.Response;
 using POS.Model.MySQL;
 using POS.ViewModel;
-using POS.Model.Temporary;
 using POS.ViewModel.Mapping;
-using POS.ViewModel.Hardware;
 using POS.ViewModel.DAL;
 using System.Windows.Threading;
-using POS.Model.Statistics;
 using System.Windows.Automation.Peers;
 using Newtonsoft.Json.Linq;
 

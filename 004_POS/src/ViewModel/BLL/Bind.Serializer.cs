@@ -1,9 +1,9 @@
+using AutoUpdate;
 using CommonServiceLocator;
 using Newtonsoft.Json;
 using POS.Model.Models;
 using POS.Model.MySQL;
 using POS.Model.Response;
-using POS.Model.Vo;
 using POS.ViewModel.DAL;
 using POS.ViewModel.InterfaceRequest;
 using POS.ViewModel.Mapping;

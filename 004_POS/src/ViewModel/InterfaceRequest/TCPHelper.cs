@@ -210,7 +210,7 @@ namespace POS.ViewModel.InterfaceRequest
                 mobileFacePayResultReq.method = "pay/result";
                 MobileFacePayResultData mobileFacePayResultData = new MobileFacePayResultData();
                 mobileFacePayResultData.type = "1";
-                mobileFacePayResultData.amount = 0.00M;
+                mobileFacePayResultData.amount = Convert.ToInt32(0.00M);
                 mobileFacePayResultReq.data = mobileFacePayResultData;
                 var ip = INI.Read("FaceIP");
                 var port = Convert.ToInt32(INI.Read("FaceDataPort"));
