@@ -54,7 +54,7 @@ namespace SynchroData
     {
         public static void quartzStart()
         {
-            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler();
+            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler().Result;
             IJobDetail jobDetail = JobBuilder.Create<tableTask>().WithIdentity("tableTask定时作业", "tableTask作业").Build();
             ITrigger trigger = TriggerBuilder.Create().WithIdentity("tableTask定时触发器", "tableTask触发器")
             .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds((30)).RepeatForever()).Build();
@@ -84,7 +84,7 @@ namespace SynchroData
 
 
             //启动
-            scheduler.Start();
+            scheduler.Start().Wait();
         }
     }
 

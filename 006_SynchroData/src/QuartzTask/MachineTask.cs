@@ -1,5 +1,6 @@
 using Quartz;
 using System;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Data;
 using SynchroData.InterfaceRequest;
@@ -15,7 +16,7 @@ namespace SynchroData.QuartzTask
     [DisallowConcurrentExecution]
     class MachineTask : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             HttpHelper http = new HttpHelper();
             string sql = "select MACHINE_NO from tf_meter_record";

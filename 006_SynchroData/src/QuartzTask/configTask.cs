@@ -1,5 +1,6 @@
 using Quartz;
 using System;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Data;
 using SynchroData.InterfaceRequest;
@@ -23,7 +24,7 @@ namespace SynchroData.QuartzTask
         [DisallowConcurrentExecution]
         class configTask : IJob
         {
-            public void Execute(IJobExecutionContext context)
+            public async Task Execute(IJobExecutionContext context)
             {
                 try
                 {

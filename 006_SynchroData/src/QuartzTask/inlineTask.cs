@@ -7,6 +7,7 @@ using SynchroData.Model.MySQL;
 using SynchroData.Model.Request;
 using SynchroData.Model.Response;
 using System;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,7 +23,7 @@ namespace SynchroData.QuartzTask
     [DisallowConcurrentExecution]
     class inlineTask : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
 
             try

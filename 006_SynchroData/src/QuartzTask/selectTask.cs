@@ -7,6 +7,7 @@ using SynchroData.Model.MySQL;
 using SynchroData.Model.Request;
 using SynchroData.Model.Response;
 using System;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -24,7 +25,7 @@ namespace SynchroData.QuartzTask
 [DisallowConcurrentExecution]
     class selectTask: IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

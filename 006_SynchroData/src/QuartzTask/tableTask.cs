@@ -7,6 +7,7 @@ using SynchroData.Mapping;
 using SynchroData.Model.MySQL;
 using SynchroData.Model.Response;
 using System;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Threading;
 using System.ServiceProcess;
@@ -29,7 +30,7 @@ namespace SynchroData.QuartzTask
         /// 接口URL：https://[ip]:[port]/k-occ/sync/table?timestamp=1556006687701&client_code=00001&store_code=001&api=1&tableName=table01&pageNo=1&updatetime=123
         /// </summary>
         /// <param name="context"></param>
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {
