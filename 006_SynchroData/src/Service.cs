@@ -100,6 +100,7 @@ namespace SynchroData
         {
             try
             {
+                SynchroData.Mapping.Log.SetConfig();
                 QuartzStart.quartzStart();
             }
             catch (Exception ex)
