@@ -24,6 +24,8 @@ namespace POS.ViewModel
     using POS.ViewModel.DAL;
     using POS.ViewModel.InterfaceRequest;
     using POS.ViewModel.Mapping;
+    using HttpHelper = SynchroData.InterfaceRequest.HttpHelper;
+    using SqlBuilderHelper = SynchroData.DAL.SqlBuilderHelper;
     using System;
     using System.Collections.Generic;
     using System.Drawing;
@@ -2171,7 +2173,7 @@ namespace POS.ViewModel
             string url = CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP + ":" + CashRegisterVariable.tf_Meter_Config_Record.SERVER_PORT + "/k-occ/wechat/public/decrypt/train/decrypt";
             string postData = Json.ObjectToJson(trainReq);
 
-            string json = httpHelper.PostUrlWB(url, postData);
+            string json = httpHelper.PostUrlJson(url, postData);
             TrainResp trainResp = null;
             if (!string.IsNullOrEmpty(json))
             {
@@ -2627,7 +2629,7 @@ namespace POS.ViewModel
             string url = CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP + ":" + CashRegisterVariable.tf_Meter_Config_Record.SERVER_PORT + "/k-occ/wechat/public/decrypt/judge/qrcode";
             HttpHelper httpHelper = new HttpHelper();
             string s = "{\"QRCODE_URL\":\"" + code + "\"}";
-            string json = httpHelper.PostUrlWB(url, s);
+            string json = httpHelper.PostUrlJson(url, s);
             if (json == null)
             {
                 cashRegister.money = "";
@@ -2772,7 +2774,7 @@ namespace POS.ViewModel
             string url = CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP + ":" + CashRegisterVariable.tf_Meter_Config_Record.SERVER_PORT + "/k-occ/wechat/public/decrypt/outsource/decrypt";
             string postData = Json.ObjectToJson(outsourceReq);
 
-            string json = httpHelper.PostUrlWB(url, postData);
+            string json = httpHelper.PostUrlJson(url, postData);
             outsourceResp trainResp = null;
             if (!string.IsNullOrEmpty(json))
             {
@@ -2985,7 +2987,7 @@ namespace POS.ViewModel
             string url = CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP + ":" + CashRegisterVariable.tf_Meter_Config_Record.SERVER_PORT + "/k-occ/wechat/public/decrypt/outsource/decrypt";
             string postData = Json.ObjectToJson(outsourceReq);
 
-            string json = httpHelper.PostUrlWB(url, postData);
+            string json = httpHelper.PostUrlJson(url, postData);
             outsourceResp trainResp = null;
             if (!string.IsNullOrEmpty(json))
             {

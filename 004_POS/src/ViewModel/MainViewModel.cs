@@ -18,6 +18,8 @@ using POS.ViewModel.DAL;
 using POS.ViewModel.DLL;
 using POS.ViewModel.InterfaceRequest;
 using POS.ViewModel.Mapping;
+using HttpHelper = SynchroData.InterfaceRequest.HttpHelper;
+using MyFile = SynchroData.QuartzTask.selectTask;
 
 namespace POS.ViewModel
 {

@@ -186,7 +186,7 @@ namespace POS.ViewModel
         public void ExcuteSelectionStore(Storeinfo store)
         {
             List<Model.MySQL.tf_meter_record> dd = new List<Model.MySQL.tf_meter_record>();
-            Mapping.typeConversion tc = new Mapping.typeConversion();
+            SynchroData.Mapping.typeConversion tc = new SynchroData.Mapping.typeConversion();
             // Converts the meters from the login response into local table records, turning the
             // timestamp fields into DateTime.
             foreach (var met in store.meterInfo)

@@ -6,6 +6,7 @@ using POS.Model.MySQL;
 using POS.ViewModel.DAL;
 using POS.ViewModel.InterfaceRequest;
 using POS.ViewModel.Mapping;
+using HttpHelper = SynchroData.InterfaceRequest.HttpHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

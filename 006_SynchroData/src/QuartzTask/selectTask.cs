@@ -23,7 +23,7 @@ namespace SynchroData.QuartzTask
 /// 在线支付回调主动查询
 /// </summary>
 [DisallowConcurrentExecution]
-    class selectTask: IJob
+    public class selectTask: IJob
     {
         public async Task Execute(IJobExecutionContext context)
         {
