@@ -1,0 +1,26 @@
+using POS.ViewModel.BLL;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Rules of the POS that its jobs rest on and that run without WPF.
+    /// </summary>
+    public class PosRuleTests
+    {
+        /// <summary>
+        /// The card jobs turn chip ids and block contents from hex text into the bytes they
+        /// connect with and write: high digit first, either case, an odd length padded in front.
+        /// </summary>
+        [Fact]
+        public void CardHexTextBecomesTheBytesWritten()
+        {
+            WriteCard writeCard = new WriteCard();
+            // ProductionCard: meter 26 is written to block 9 as "00001a64".
+            Assert.Equal(new byte[] { 0x00, 0x00, 0x1A, 0x64 }, writeCard.StringToByteArrayFastest("00001a64"));
+            // A chip id as the RFID inventory formats it (upper case) is the connect password.
+            Assert.Equal(new byte[] { 0xE0, 0x04, 0x01, 0x50, 0x8B, 0x3C, 0xA2, 0xF1 }, writeCard.StringToByteArrayFastest("E00401508B3CA2F1"));
+            Assert.Equal(new byte[] { 0x0A, 0xBC }, writeCard.StringToByteArrayFastest("abc"));
+        }
+    }
+}
