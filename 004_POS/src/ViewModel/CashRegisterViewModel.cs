@@ -132,6 +132,54 @@ namespace POS.ViewModel
             }
         }
 
+        public CashRegisterViewModel()
+        {
+            // 空闲状态：命令读到的 money、tips 不为 null
+            cashRegister = new CashRegisterModel();
+            RefreshSome();
+            cashRegister.tips = "请放托盘";
+            // 播报的提示与 Speek1 的提示音相同；循环的（次数 0）播到提示改变为止
+            SpeakTextList = new List<SpeakModel>
+            {
+                new SpeakModel("请支付"),
+                new SpeakModel("未付款", 0),
+                new SpeakModel("未授权餐具", 0),
+                new SpeakModel("未知餐具", 0),
+                new SpeakModel("支付成功"),
+                new SpeakModel("支付失败"),
+                new SpeakModel("该会员已注销"),
+                new SpeakModel("该会员不存在"),
+                new SpeakModel("该会员卡已挂失"),
+                new SpeakModel("账户被冻结"),
+                new SpeakModel("账户被注销"),
+                new SpeakModel("该会员卡已注销"),
+                new SpeakModel("余额不足"),
+                new SpeakModel("会员卡不存在"),
+                new SpeakModel("金额不足"),
+                new SpeakModel("无此商品"),
+                new SpeakModel("请将托盘放入指定区域", 0)
+            };
+            // 人脸支付设备：开启时接收它的支付数据和心跳
+            CashRegisterVariable.openFace = INI.Read("openFace");
+            if (CashRegisterVariable.openFace == "1")
+            {
+                TCPHelper tcp = new TCPHelper();
+                Task.Run(() =>
+                {
+                    tcp.DataServer(this);
+                });
+                Task.Run(() =>
+                {
+                    tcp.HeartbeatServer();
+                });
+            }
+            // 每秒：启动托盘识别和 D8 读卡器，更新时间、上传状态，超时刷新
+            t_60 = new System.Timers.Timer(1000);
+            t_60.Elapsed += new System.Timers.ElapsedEventHandler(OneMinute);
+            t_60.AutoReset = true;
+            t_60.Enabled = true;
+        }
+
         public RelayCommand<commodities> TextNumberChangedCmd
         {
             get
@@ -3196,6 +3244,7 @@ namespace POS.ViewModel
                 {
                     RFID.AntennaSel[temp++] = (byte)(svn + 1);
                 }
+                RFID.AntennaSelCount = temp;
             }
             //2.定时识别d8
             if (t_D8 == null)

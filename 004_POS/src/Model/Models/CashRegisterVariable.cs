@@ -31,7 +31,7 @@ namespace POS.Model.Models
             tf_Discount_Record = new tf_discount_record();
             tf_Meter_Config_Record = new tf_meter_config_record();
             orderList = new List<commodities>();
-            payType = new Dictionary<string, string>();
+            payType = new Dictionary<string, string> { { "0", "现金" }, { "1", "会员卡" }, { "2", "微信" }, { "3", "支付宝" }, { "4", "银行卡" }, { "8", "培训人员" }, { "9", "外包人员" } };
             // fixedPrice begins as an empty line, never null, so checking for null does not tell
             // whether a fixed-price sale is active; fixedPriceState does that.
             fixedPrice = new commodities();
