@@ -20,6 +20,8 @@ namespace POS
         public App()
 
         {
+            //log4net 读取 POS.exe.config
+            Log.SetConfig();
             //当调用应用程序的 Dispatcher.Run 时会在调用线程上引发
             DispatcherUnhandledException += App_DispatcherUnhandledException;
             //在默认应用程序域中，当异常未经捕获时会引发
