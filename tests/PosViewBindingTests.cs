@@ -80,8 +80,7 @@ namespace Tests
                 if (!Directory.Exists(Path.GetDirectoryName(page)) || !Directory.GetFiles(Path.GetDirectoryName(page)).Any(f => string.Equals(f, page, StringComparison.OrdinalIgnoreCase)))
                     faults.Add($"{jump.Item3}: JumpCmd opens {jump.Item2}, which is missing");
             }
-            // The cash register's view is another job's.
-            foreach (PropertyInfo vmProperty in typeof(ViewModelLocator).GetProperties().Where(p => p.Name != "CashRegister"))
+            foreach (PropertyInfo vmProperty in typeof(ViewModelLocator).GetProperties())
                 if (!bound.Contains(vmProperty.Name))
                     faults.Add($"no view takes Locator.{vmProperty.Name} as DataContext");
             Assert.True(faults.Count == 0, string.Join(Environment.NewLine, faults.Select(f => f.Replace(src, ""))));
