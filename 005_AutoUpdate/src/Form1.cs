@@ -1,4 +1,5 @@
 using ESBasic.Helpers;
+using POS.ViewModel.DAL;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,8 +15,8 @@ namespace AutoUpdate
 {
     public partial class Form1 : Form
     {
-        string callBackExeName = "MainProgram.exe";
-        string callBackPath = AppDomain.CurrentDomain.BaseDirectory + "MainProgram.exe";
+        string callBackExeName = "POS.exe";
+        string callBackPath = AppDomain.CurrentDomain.BaseDirectory + "POS.exe";
         bool startAppAfterClose = false;
 
         public Form1()
