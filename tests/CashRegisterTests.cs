@@ -96,9 +96,10 @@ namespace Tests
         /// </summary>
         private void Member(string card, string member, string cardStatus, string memberStatus, string accountStatus)
         {
-            servers.Execute($"INSERT INTO tf_cardinfo (IC_ID, MI_ID, IC_STATUS) VALUES ('{card}', '{member}', '{cardStatus}');"
-                + $"INSERT INTO tf_memberinfo (MI_ID, MI_NAME, MI_PHONE, MI_STATUS) VALUES ('{member}', 'name{member}', '138{member}', '{memberStatus}');"
-                + $"INSERT INTO tf_member_account_record (ACCOUNT_ID, MI_ID, ACCOUNT_TYPE, ACCOUNT_STATUS, BALANCE) VALUES ('{member}c', '{member}', '0', '{accountStatus}', '10'), ('{member}s', '{member}', '1', '{accountStatus}', '2.5');");
+            servers.Execute("INSERT INTO tf_cardinfo (IC_ID, MI_ID, IC_STATUS) VALUES (@p0, @p1, @p2);"
+                + "INSERT INTO tf_memberinfo (MI_ID, MI_NAME, MI_PHONE, MI_STATUS) VALUES (@p1, CONCAT('name', @p1), CONCAT('138', @p1), @p3);"
+                + "INSERT INTO tf_member_account_record (ACCOUNT_ID, MI_ID, ACCOUNT_TYPE, ACCOUNT_STATUS, BALANCE) VALUES (CONCAT(@p1, 'c'), @p1, '0', @p4, '10'), (CONCAT(@p1, 's'), @p1, '1', @p4, '2.5');",
+                card, member, cardStatus, memberStatus, accountStatus);
         }
 
         [Fact]

@@ -69,12 +69,16 @@ namespace Tests
             File.WriteAllText(BaseDir + "zennedexPOS.ini", ini);
         }
 
-        public int Execute(string sql)
+        /// <summary>Runs sql with the values bound to @p0, @p1, ...</summary>
+        public int Execute(string sql, params object[] values)
         {
             using (var conn = new MySqlConnection(ConnectionString))
             {
                 conn.Open();
-                return new MySqlCommand(sql, conn).ExecuteNonQuery();
+                var command = new MySqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                return command.ExecuteNonQuery();
             }
         }
 

@@ -13,7 +13,6 @@ namespace Tests
     public class SyncJobTests
     {
         private readonly Servers servers;
-        private static readonly string Today = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
         public SyncJobTests(Servers servers)
         {
@@ -48,9 +47,10 @@ namespace Tests
 
         private void Sale(string id, string payType, string status)
         {
-            servers.Execute($"INSERT INTO tf_consume_card_record (CCR_ID, COR_ID, CCR_MONEY, CCR_PAY_TYPE, CCR_STATUS, ISM_STATUS, CLIENT_CODE, STORE_CODE, CREATETIME) VALUES ('{id}', 'o{id}', 12.50, '{payType}', '{status}', '0', 'C1', 'S1', '{Today}');"
-                + $"INSERT INTO tf_consume_order_record (COR_ID, COR_AMOUNT, ISM_STATUS, CREATETIME) VALUES ('o{id}', 12.50, '0', '{Today}');"
-                + $"INSERT INTO tf_consume_details_record (CDR_ID, COR_ID, CDR_MONEY, ISM_STATUS, CREATETIME) VALUES ('d{id}', 'o{id}', '12.50', '0', '{Today}');");
+            servers.Execute("INSERT INTO tf_consume_card_record (CCR_ID, COR_ID, CCR_MONEY, CCR_PAY_TYPE, CCR_STATUS, ISM_STATUS, CLIENT_CODE, STORE_CODE, CREATETIME) VALUES (@p0, CONCAT('o', @p0), 12.50, @p1, @p2, '0', 'C1', 'S1', NOW());"
+                + "INSERT INTO tf_consume_order_record (COR_ID, COR_AMOUNT, ISM_STATUS, CREATETIME) VALUES (CONCAT('o', @p0), 12.50, '0', NOW());"
+                + "INSERT INTO tf_consume_details_record (CDR_ID, COR_ID, CDR_MONEY, ISM_STATUS, CREATETIME) VALUES (CONCAT('d', @p0), CONCAT('o', @p0), '12.50', '0', NOW());",
+                id, payType, status);
         }
 
         [Fact]
@@ -92,7 +92,7 @@ namespace Tests
         }
 
         [Fact]
-        public void InlineTaskKeepsSalesUnsentWhenTheServerDoesNotAnswer()
+        public void InlineTaskKeepsSalesUnsentWhileTheServerDoesNotAnswer()
         {
             Sale("c1", "1", "1");
             string ini = Servers.BaseDir + "zennedexSynchroData.ini";
@@ -107,6 +107,8 @@ namespace Tests
                 File.WriteAllText(ini, saved);
             }
             Assert.Equal("0", servers.Scalar("SELECT ISM_STATUS FROM tf_consume_card_record WHERE CCR_ID='c1'"));
+            Run(new inlineTask());
+            Assert.Equal("1", servers.Scalar("SELECT ISM_STATUS FROM tf_consume_card_record WHERE CCR_ID='c1'"));
         }
 
         [Fact]
@@ -148,6 +150,7 @@ namespace Tests
         {
             servers.Execute("INSERT INTO tf_machine_task (TASK_ID, MACHINE_NO, SQL_STR, TASK_STATUS, URL) VALUES (7, '1001', 'select MACHINE_NO, STORE_CODE from tf_meter_record', '0', '/k-occ/machine/task/result');"
                 + "INSERT INTO tf_machine_task (TASK_ID, MACHINE_NO, SQL_STR, TASK_STATUS, URL) VALUES (8, '2002', 'select 1', '0', '/k-occ/machine/task/result');");
+            Data("tf_machine_task.json", new[] { new { TASK_ID = 7, MACHINE_NO = "1001", URL = "/k-occ/machine/task/result" } });
             Run(new MachineTask());
             JArray posted = Posted("machine_task_result.json");
             Assert.Single(posted);

@@ -24,12 +24,6 @@ namespace AForge.Video.DirectShow
     {
         public string Name { get; }
         public string MonikerString { get; }
-
-        public FilterInfo(string name, string monikerString)
-        {
-            Name = name;
-            MonikerString = monikerString;
-        }
     }
 
     public class FilterInfoCollection : System.Collections.ObjectModel.ReadOnlyCollection<FilterInfo>
@@ -43,23 +37,16 @@ namespace AForge.Video.DirectShow
     public class VideoCapabilities
     {
         public Size FrameSize { get; }
-
-        public VideoCapabilities(Size frameSize)
-        {
-            FrameSize = frameSize;
-        }
     }
 
     public class VideoCaptureDevice : IVideoSource
     {
-        public string Source { get; }
         public VideoCapabilities[] VideoCapabilities { get; } = new VideoCapabilities[0];
         public VideoCapabilities VideoResolution { get; set; }
         public bool IsRunning => false;
 
         public VideoCaptureDevice(string deviceMoniker)
         {
-            Source = deviceMoniker;
         }
     }
 }

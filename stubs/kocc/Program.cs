@@ -142,6 +142,12 @@ namespace Kocc
                 Reply(stream, Fail("0001", "body is not JSON: " + ex.Message));
                 return;
             }
+            bool taskResult = Rows("tf_machine_task.json").Any(t => (string)t["URL"] == path);
+            if (path != "/k-occ/consume/inline" && path != "/k-occ/pay/result/select" && !taskResult)
+            {
+                Reply(stream, Fail("0001", "no such interface: " + path));
+                return;
+            }
             Store(path, posted);
             if (path == "/k-occ/consume/inline")
             {
@@ -159,7 +165,7 @@ namespace Kocc
             }
             else
             {
-                // machine-task result: MachineTask compares result with the string "true"
+                // the result of a task of tf_machine_task.json: MachineTask compares result with the string "true"
                 JObject reply = Ok(null);
                 reply["result"] = "true";
                 Reply(stream, reply);

@@ -159,20 +159,17 @@ namespace POS.ViewModel
                 new SpeakModel("无此商品"),
                 new SpeakModel("请将托盘放入指定区域", 0)
             };
-            // 人脸支付设备：开启时接收它的支付数据和心跳
+            // 人脸支付设备：接收它的支付数据和心跳
             CashRegisterVariable.openFace = INI.Read("openFace");
-            if (CashRegisterVariable.openFace == "1")
+            TCPHelper tcp = new TCPHelper();
+            Task.Run(() =>
             {
-                TCPHelper tcp = new TCPHelper();
-                Task.Run(() =>
-                {
-                    tcp.DataServer(this);
-                });
-                Task.Run(() =>
-                {
-                    tcp.HeartbeatServer();
-                });
-            }
+                tcp.DataServer(this);
+            });
+            Task.Run(() =>
+            {
+                tcp.HeartbeatServer();
+            });
             // 每秒：启动托盘识别和 D8 读卡器，更新时间、上传状态，超时刷新
             t_60 = new System.Timers.Timer(1000);
             t_60.Elapsed += new System.Timers.ElapsedEventHandler(OneMinute);

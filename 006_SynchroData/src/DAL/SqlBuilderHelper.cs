@@ -32,7 +32,7 @@ namespace SynchroData.DAL
 
         public static string UpdateSql(Dictionary<string, string> data, string tableName, string keyColumn, string keyValue)
         {
-            return $"UPDATE `{tableName}` SET {string.Join(",", data.Select(c => $"`{c.Key}`={Value(c.Value)}"))} WHERE `{keyColumn}`={Value(keyValue)};";
+            return $"UPDATE `{tableName}` SET {string.Join(",", data.Select(c => $"`{c.Key}`={Value(c.Value)}"))} WHERE {Condition(keyColumn, keyValue)};";
         }
 
         public static string UpdateSql<T>(T model, string tableName, string keyColumn)
@@ -43,7 +43,7 @@ namespace SynchroData.DAL
 
         public static string SelectCountSql(Dictionary<string, string> data, string tableName)
         {
-            return $"SELECT COUNT(*) FROM `{tableName}` WHERE {string.Join(" AND ", data.Select(c => c.Value == null ? $"`{c.Key}` IS NULL" : $"`{c.Key}`={Value(c.Value)}"))};";
+            return $"SELECT COUNT(*) FROM `{tableName}` WHERE {string.Join(" AND ", data.Select(c => Condition(c.Key, c.Value)))};";
         }
 
         private static Dictionary<string, string> ToDictionary(object model)
@@ -55,6 +55,11 @@ namespace SynchroData.DAL
                 data.Add(property.Name, value == null ? null : value is DateTime time ? time.ToString("yyyy-MM-dd HH:mm:ss") : Convert.ToString(value, CultureInfo.InvariantCulture));
             }
             return data;
+        }
+
+        private static string Condition(string column, string value)
+        {
+            return value == null ? $"`{column}` IS NULL" : $"`{column}`={Value(value)}";
         }
 
         private static string Values(IEnumerable<string> values)

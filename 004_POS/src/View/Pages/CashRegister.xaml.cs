@@ -6,7 +6,7 @@ namespace POS.View.Pages
     public partial class CashRegister : Page
     {
         /// <summary>
-        /// A page with an empty Grid. The constructor just loads the XAML.
+        /// The constructor just loads the XAML, whose controls bind to Locator.CashRegister.
         /// </summary>
         public CashRegister()
         {

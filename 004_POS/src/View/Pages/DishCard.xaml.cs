@@ -6,7 +6,7 @@ namespace POS.View.Pages
     public partial class DishCard : Page
     {
         /// <summary>
-        /// A page with an empty Grid. The constructor loads only the XAML.
+        /// The constructor loads only the XAML, whose controls bind to Locator.DishCard.
         /// </summary>
         public DishCard()
         {

@@ -6,7 +6,7 @@ namespace POS.View.Pages
     public partial class FlipCard : Page
     {
         /// <summary>
-        /// A page with an empty Grid. Its constructor only loads the XAML.
+        /// Its constructor only loads the XAML, whose controls bind to Locator.FlipCard.
         /// </summary>
         public FlipCard()
         {

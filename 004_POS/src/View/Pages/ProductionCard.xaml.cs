@@ -9,7 +9,7 @@ namespace POS.View.Pages
     public partial class ProductionCard : Page
     {
         /// <summary>
-        /// The constructor only loads this page's XAML, whose grid is empty.
+        /// The constructor only loads this page's XAML, whose controls bind to Locator.ProductionCard.
         /// </summary>
         public ProductionCard()
         {

@@ -19,8 +19,7 @@ namespace POS.View.Pages
     public partial class Set : Page
     {
         /// <summary>
-        /// cmbStore is declared in XAML with no items or binding, so after this call the picker has
-        /// nothing to choose.
+        /// cmbStore lists set.storeList; choosing a store runs SelectionStoreCmd.
         /// </summary>
         public Set()
         {

@@ -6,7 +6,7 @@ namespace POS.View.Pages
     public partial class validTime : Page
     {
         /// <summary>
-        /// A page with an empty Grid. The constructor only loads its XAML.
+        /// The constructor only loads its XAML, whose controls bind to Locator.validTime.
         /// </summary>
         public validTime()
         {

@@ -8,7 +8,7 @@ namespace POS.View.Windows
     public partial class BusinessHours : Window
     {
         /// <summary>
-        /// A window with an empty Grid. The constructor only loads its XAML.
+        /// The constructor only loads its XAML, whose list binds to Locator.BusinessHours.
         /// </summary>
         public BusinessHours()
         {

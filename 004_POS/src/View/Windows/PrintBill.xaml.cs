@@ -8,7 +8,7 @@ namespace POS.View.Windows
     public partial class PrintBill : Window
     {
         /// <summary>
-        /// A window with an empty Grid. The constructor only loads the XAML.
+        /// The constructor only loads the XAML, whose controls bind to Locator.PrintBill.
         /// </summary>
         public PrintBill()
         {

@@ -9,7 +9,7 @@ namespace POS.View.Pages.StatisticsSubPage
     public partial class Survey : Page
     {
         /// <summary>
-        /// StartTime and EndTime are created here; both start with no selected date.
+        /// StartTime and EndTime are created here, bound to the query's start and end dates.
         /// </summary>
         public Survey()
         {
