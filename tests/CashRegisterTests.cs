@@ -10,6 +10,8 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using CommonServiceLocator;
+using GalaSoft.MvvmLight.Ioc;
 using Newtonsoft.Json.Linq;
 using POS.Model.Models;
 using POS.Model.MySQL;
@@ -281,6 +283,26 @@ namespace Tests
             Assert.Equal("name4", basket.name);
             Assert.Equal("1384", basket.number);
             Assert.Equal(0, basket.tabIndex);
+        }
+
+        [Fact]
+        public void TrayModeFiveTakesTheTrayChipOutOfARead()
+        {
+            CashRegisterModel basket = till.cashRegister;
+            servers.Execute("DELETE FROM tf_userinfo; DELETE FROM tf_tray_record;"
+                + "INSERT INTO tf_userinfo (U_ID, UNAME) VALUES ('u1', 'cashier');"
+                + "INSERT INTO tf_tray_record (CHIP_ID, LOCATION_ID) VALUES ('0102030405060708', 'L1');");
+
+            // The refresh (Bind.Initialization) loads the trays in RFID mode 5, so the tray chip,
+            // read byte-reversed, is taken out of a read and the dish chip stays.
+            INI.Write("RFIDMODE", "5");
+            CashRegisterVariable.tf_Tray_Records = null;
+            SimpleIoc.Default.Reset();
+            SimpleIoc.Default.Register(() => till);
+            ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+            new Bind().Initialization();
+            List<string> dishes = RFID.RemoveLocationIC(basket, new List<string> { "0807060504030201", "AA00000000000001" });
+            Assert.Equal(new[] { "AA00000000000001" }, dishes);
         }
 
         [Fact]

@@ -2840,6 +2840,10 @@ namespace POS.ViewModel
                 sql += SqlBuilderHelper.InsertSql(tf_Consume_Card_Record, "tf_consume_card_record");
                 sql += SqlBuilderHelper.InsertSql(tf_Consume_Order_Record, "tf_consume_order_record");
                 sql += SqlBuilderHelper.BulkInsertSql(tf_Consume_Details_Records, "tf_consume_details_record");
+                //关键代码阻塞
+                while (SqlDbHelper.ExecuteNonQuery(sql) == 0)
+                {
+                }
                 cashRegister.tips = "支付超时";
                 cashRegister.netReceipts = cashRegister.receivable;
                 cashRegister.giveChange = 0;

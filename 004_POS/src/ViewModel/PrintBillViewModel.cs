@@ -201,8 +201,7 @@ namespace POS.ViewModel
             }
             printModel.amount = amount.ToString();
             printModel.totalPrice = tf_Consume_Card_Record.CCR_MONEY.ToString();
-            // Throws KeyNotFoundException for any pay type outside "0"–"4".
-            printModel.payType = payType[tf_Consume_Card_Record.CCR_PAY_TYPE];
+            printModel.payType = CashRegisterVariable.payType[tf_Consume_Card_Record.CCR_PAY_TYPE];
             if (tf_Consume_Card_Record.CCR_MONEY == null)
             {
                 printModel.netReceipts = tf_Consume_Card_Record.CCR_MONEY.ToString();

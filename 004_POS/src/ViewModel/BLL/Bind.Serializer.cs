@@ -582,7 +582,7 @@ namespace POS.ViewModel.BLL
                     CashRegisterVariable.tf_Meter_Config_Record.CARD_TYPE = INI.Read("CARD_TYPE");
                 }
 
-                if (CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "3" || CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "4")
+                if (CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "3" || CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "4" || CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "5")
                 {   //加载餐盘信息
                     sql = "SELECT * FROM tf_tray_record;";
                     CashRegisterVariable.tf_Tray_Records = SqlDbHelper.GetList<tf_tray_record>(sql);
@@ -677,7 +677,7 @@ namespace POS.ViewModel.BLL
                     CashRegisterVariable.tf_Meter_Config_Record.CARD_TYPE = INI.Read("CARD_TYPE");
                 }
 
-                if (CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "3" || CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "4")
+                if (CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "3" || CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "4" || CashRegisterVariable.tf_Meter_Config_Record.RFIDMODE == "5")
                 {   //加载餐盘信息
                     sql = "SELECT * FROM tf_tray_record;";
                     CashRegisterVariable.tf_Tray_Records = SqlDbHelper.GetList<tf_tray_record>(sql);
