@@ -75,19 +75,17 @@ namespace Tests
                     Task<string> output = process.StandardOutput.ReadToEndAsync();
                     Task<string> error = process.StandardError.ReadToEndAsync();
                     // Stopping the sync service fails here (Mono has no service manager) and the code
-                    // shows that in a message box: its OK is pressed as an operator would.
-                    ProcessStartInfo ok = new ProcessStartInfo("xdotool", "search --sync --onlyvisible --name ^OK$ mousemove --window %1 5 5 click 1") { UseShellExecute = false };
-                    ok.EnvironmentVariables["DISPLAY"] = display;
-                    using (Process click = Process.Start(ok))
-                    {
-                        if (!click.WaitForExit(60000))
-                            click.Kill();
-                    }
-                    bool ended = process.WaitForExit(60000);
+                    // shows that in a message box: its OK is pressed as an operator would, again until the
+                    // program ends, since a click that comes before the box is ready is lost.
+                    Stopwatch waited = Stopwatch.StartNew();
+                    while (!process.WaitForExit(1000) && waited.Elapsed.TotalSeconds < 120)
+                        Xdotool(display, "search --onlyvisible --name ^OK$ mousemove --window %1 5 5 click 1");
+                    bool ended = process.HasExited;
+                    string windows = ended ? "" : Xdotool(display, "search --onlyvisible --name . getwindowname %@");
                     if (!ended)
                         process.Kill();
-                    Assert.True(ended, "AutoUpdate did not end");
                     Assert.True(Task.WaitAll(new Task[] { output, error }, 30000));
+                    Assert.True(ended, "AutoUpdate did not end; windows shown: " + windows + "; printed: " + output.Result + error.Result);
                     return output.Result + error.Result;
                 }
             }
@@ -95,6 +93,18 @@ namespace Tests
             {
                 xvfb.Kill();
                 xvfb.WaitForExit();
+            }
+        }
+
+        private static string Xdotool(string display, string arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true };
+            info.EnvironmentVariables["DISPLAY"] = display;
+            using (Process xdotool = Process.Start(info))
+            {
+                string printed = xdotool.StandardOutput.ReadToEnd();
+                xdotool.WaitForExit();
+                return printed;
             }
         }
 
