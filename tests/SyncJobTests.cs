@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Quartz;
@@ -109,6 +110,24 @@ namespace Tests
             Assert.Equal("0", servers.Scalar("SELECT ISM_STATUS FROM tf_consume_card_record WHERE CCR_ID='c1'"));
             Run(new inlineTask());
             Assert.Equal("1", servers.Scalar("SELECT ISM_STATUS FROM tf_consume_card_record WHERE CCR_ID='c1'"));
+        }
+
+        [Fact]
+        public void InlineTaskWithoutAStartDayOrAnUnsentSaleWritesTodayAsTheStartDay()
+        {
+            Sale("unpaid", "1", "0");
+            string ini = Servers.BaseDir + "zennedexSynchroData.ini";
+            string saved = File.ReadAllText(ini);
+            File.WriteAllText(ini, Regex.Replace(saved, "SyncStartTime=.*\n", "") + "SyncStartTime=\n");
+            try
+            {
+                Run(new inlineTask());
+                Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), INI.Read("SyncStartTime"));
+            }
+            finally
+            {
+                File.WriteAllText(ini, saved);
+            }
         }
 
         [Fact]

@@ -47,8 +47,8 @@ namespace POS.ViewModel
             list = new List<dataGridData>();
             listDetails = new List<tf_consume_details_record>();
             payType = new Dictionary<string, string>();
-            // GetList runs before the payment names are added. This is harmless because only
-            // PrintBills reads payType.
+            // GetList runs before the payment names are added. PrintBills names the pay type
+            // from CashRegisterVariable.payType, not from this list.
             GetList();
             payType.Add("0", "现金");
             payType.Add("1", "会员卡");

@@ -34,7 +34,7 @@ namespace SynchroData.QuartzTask
                 if (string.IsNullOrEmpty(startTime))
                 {
                     tf_consume_card_record card = SqlDbHelper.GetData<tf_consume_card_record>("select MIN(CREATETIME) as CREATETIME  from tf_consume_card_record where ISM_STATUS=0 and CCR_STATUS=1;");
-                    if (card == null)
+                    if (card == null || card.CREATETIME == null)
                         startTime = DateTime.Now.ToString("yyyy-MM-dd");
                     else if (card.CREATETIME.Length > 10)
                         startTime = card.CREATETIME.Substring(0, 10);
