@@ -46,6 +46,21 @@ namespace Tests
             Assert.True(Task.Run(() => job.Execute(null)).Wait(TimeSpan.FromSeconds(60)), job.GetType().Name + " did not end");
         }
 
+        private static void WithIni(Func<string, string> change, Action action)
+        {
+            string ini = Servers.BaseDir + "zennedexSynchroData.ini";
+            string saved = File.ReadAllText(ini);
+            File.WriteAllText(ini, change(saved));
+            try
+            {
+                action();
+            }
+            finally
+            {
+                File.WriteAllText(ini, saved);
+            }
+        }
+
         private void Sale(string id, string payType, string status)
         {
             servers.Execute("INSERT INTO tf_consume_card_record (CCR_ID, COR_ID, CCR_MONEY, CCR_PAY_TYPE, CCR_STATUS, ISM_STATUS, CLIENT_CODE, STORE_CODE, CREATETIME) VALUES (@p0, CONCAT('o', @p0), 12.50, @p1, @p2, '0', 'C1', 'S1', NOW());"
@@ -96,17 +111,7 @@ namespace Tests
         public void InlineTaskKeepsSalesUnsentWhileTheServerDoesNotAnswer()
         {
             Sale("c1", "1", "1");
-            string ini = Servers.BaseDir + "zennedexSynchroData.ini";
-            string saved = File.ReadAllText(ini);
-            File.WriteAllText(ini, saved.Replace(servers.KoccUrl, "http://127.0.0.1:1"));
-            try
-            {
-                Run(new inlineTask());
-            }
-            finally
-            {
-                File.WriteAllText(ini, saved);
-            }
+            WithIni(saved => saved.Replace(servers.KoccUrl, "http://127.0.0.1:1"), () => Run(new inlineTask()));
             Assert.Equal("0", servers.Scalar("SELECT ISM_STATUS FROM tf_consume_card_record WHERE CCR_ID='c1'"));
             Run(new inlineTask());
             Assert.Equal("1", servers.Scalar("SELECT ISM_STATUS FROM tf_consume_card_record WHERE CCR_ID='c1'"));
@@ -116,18 +121,11 @@ namespace Tests
         public void InlineTaskWithoutAStartDayOrAnUnsentSaleWritesTodayAsTheStartDay()
         {
             Sale("unpaid", "1", "0");
-            string ini = Servers.BaseDir + "zennedexSynchroData.ini";
-            string saved = File.ReadAllText(ini);
-            File.WriteAllText(ini, Regex.Replace(saved, "SyncStartTime=.*\n", "") + "SyncStartTime=\n");
-            try
+            WithIni(saved => Regex.Replace(saved, "SyncStartTime=.*\n", "") + "SyncStartTime=\n", () =>
             {
                 Run(new inlineTask());
                 Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), INI.Read("SyncStartTime"));
-            }
-            finally
-            {
-                File.WriteAllText(ini, saved);
-            }
+            });
         }
 
         [Fact]
