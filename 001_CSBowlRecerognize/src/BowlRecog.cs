@@ -51,12 +51,12 @@ namespace CSBowlRecerognize
                 Console.WriteLine("inference time: {0} ms", this.detor.infer_time);
             if (88888 == choose)
             {
-                // This draws onto the caller's own mat. Line and font sizes scale with width by
-                // integer division, e.g. 1920 columns gives thickness 6 and font scale 2.
+                // This draws onto the caller's own mat. Line and font sizes scale with width, e.g.
+                // 1920 columns gives thickness 6 and font scale 2.4.
                 for (int i = 0; i < this.detor.idxs.Count; i++)
                 {
                     Cv2.Rectangle(mat, this.detor.boxes[i], new Scalar(0, 0, 255), mat.Cols / 300, LineTypes.Link8);
-                    Cv2.PutText(mat, this.detor.idxs[i].ToString(), this.detor.boxes[i].TopLeft, HersheyFonts.HersheyComplex, mat.Cols / 800, new Scalar(255, 0, 0), mat.Cols / 300, LineTypes.Link8);
+                    Cv2.PutText(mat, this.detor.idxs[i].ToString(), this.detor.boxes[i].TopLeft, HersheyFonts.HersheyComplex, mat.Cols / 800.0, new Scalar(255, 0, 0), mat.Cols / 300, LineTypes.Link8);
                 }
             }
 

@@ -167,7 +167,7 @@ namespace CSVnn {
 					OpenCvSharp.Mat out_i = OpenCvSharp.Mat.FromPixelData(outs[i].Size(0), outs[i].Size(1), OpenCvSharp.MatType.CV_32F, outs[i].Ptr(0));
 					for (int j = 0; j < out_i.Rows; j++)
 					{
-						OpenCvSharp.Mat scores = outs[i].RowRange(j, j + 1).ColRange(5, outs[i].Cols);
+						OpenCvSharp.Mat scores = outs[i].SubMat(j, j + 1, 5, outs[i].Cols);
 						OpenCvSharp.Point minLoc = new OpenCvSharp.Point(-1, -1);
 						OpenCvSharp.Point maxLoc = new OpenCvSharp.Point(-1, -1);
 						double min;
@@ -192,7 +192,10 @@ namespace CSVnn {
 							bksprobs.Add((float)max);
 							bksboxes.Add(new OpenCvSharp.Rect(left, top, width, height));
 						}
+						scores.Dispose();
 					}
+					out_i.Dispose();
+					outs[i].Dispose();
 				}
 			}
 
@@ -230,7 +233,10 @@ namespace CSVnn {
 						bksboxes.Add(new OpenCvSharp.Rect(x_1, y_1, width, height));
 					}
 				}
+				detps.Dispose();
+				detp.Dispose();
 			}
+			inputBlob.Dispose();
 
 			// Suppression runs only for thresholds strictly between 0.1 and 1. Any other value
 			// keeps every candidate that passed min_prob.

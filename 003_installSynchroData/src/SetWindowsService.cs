@@ -40,11 +40,11 @@ namespace installSynchroData
             // sc.exe needs a space after each "name=" and its value; every value is quoted so a
             // path or display name with spaces stays one argument.
             string text = string.Format(@"create {0} binpath= {1} displayName= {2} start= auto", QuoteArgument(serviceName), QuoteArgument(serviceFilePath), QuoteArgument(displayName));
-            // sc runs asynchronously and its exit code is never read, so the success message below
-            // prints even if creation fails.
-            Process.Start("sc", text);
+            // sc is waited for, and the success message prints only when it exits with 0.
+            Process sc = Process.Start("sc", text);
+            sc.WaitForExit();
 
-            Console.WriteLine(serviceName + "安装成功");
+            Console.WriteLine(serviceName + (sc.ExitCode == 0 ? "安装成功" : "安装失败"));
         }
 
         /// <summary>
