@@ -48,6 +48,7 @@ namespace POS.ViewModel
     {
         private CashRegisterModel _cashRegister;
         private static VideoSourcePlayer videoSourcePlayer = new VideoSourcePlayer();
+        private static readonly object _d8Lock = new object();
 
         private RelayCommand<commodities> textNumberChangedCmd;
 
@@ -1353,7 +1354,7 @@ namespace POS.ViewModel
                 }
             }
             //外包人员
-            if (code.Substring(0, 2) == "WB")
+            if (code.Substring(0, 2).ToUpper() == "WB")
             {
                 Scanpay_WB(code);
             }
@@ -1703,6 +1704,11 @@ namespace POS.ViewModel
                 return null;
             }
             tf_memberinfo memberinfo = SqlDbHelper.GetData<tf_memberinfo>(string.Format("select * from tf_memberinfo where MI_ID='{0}'", tf_Cardinfo.MI_ID));
+            if (memberinfo == null)
+            {
+                cashRegister.tips = "系统内部错误";
+                return null;
+            }
             member_type_record member_Type_Record = SqlDbHelper.GetData<member_type_record>(string.Format("select * from member_type_record  where SEQNO='{0}'", memberinfo.MI_TYPE));
             // 写入本消费单到DB
             MyRandom myRandom = new MyRandom();
@@ -1710,6 +1716,11 @@ namespace POS.ViewModel
             double discount = 1;
             if (CashRegisterVariable.tf_Discount_Record.DISCOUNT_TYPE == "1")
             {
+                if (member_Type_Record == null)
+                {
+                    cashRegister.tips = "系统内部错误";
+                    return null;
+                }
                 discount = Convert.ToDouble(member_Type_Record.DISCOUNT_RATE) / 100;
             }
             else if (CashRegisterVariable.tf_Discount_Record.DISCOUNT_TYPE == "0")
@@ -3221,6 +3232,7 @@ namespace POS.ViewModel
                 }
                 path = path + "\\" + CashRegisterVariable.phoneName + ".jpg";
                 currentImage.Save(path);
+                currentImage.Dispose();
                 Log.WriteErrorLog("2." + path);
                 return path;
             }
@@ -3306,7 +3318,7 @@ namespace POS.ViewModel
         public void timer(object sender, EventArgs e)
         {
 
-            lock (new object())
+            lock (_d8Lock)
             {
                
                 if (serial == null)

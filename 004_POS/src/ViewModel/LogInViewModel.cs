@@ -360,6 +360,8 @@ namespace POS.ViewModel
 
 
         }
+        // Counts the failure messages shown; only the newest one's task hides the border.
+        private int msgShown;
         /// <summary>
         /// 方法 登录失败信息显示
         /// </summary>
@@ -368,10 +370,12 @@ namespace POS.ViewModel
         {
             login.msg = msg;
             login.borderOpacity = 0.8;
+            int shown = ++msgShown;
             Task.Run(() =>
             {
                 Thread.Sleep(1000);
-                login.borderOpacity = 0;
+                if (shown == msgShown)
+                    login.borderOpacity = 0;
             });
         }
         /// <summary>

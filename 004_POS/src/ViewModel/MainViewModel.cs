@@ -126,11 +126,9 @@ namespace POS.ViewModel
             double _ram = ((_phyTotal / 1024 / 1024) / main.Total) * 100;
             if (_CPU > 70 || _ram > 60)
             {
-                // Throttles the high-load report to at most one every minute or so. ts.Minutes is
-                // the minutes component only, so it is 0 again from 60 minutes on, e.g. at 1 h 0 m
-                // 30 s.
+                // Throttles the high-load report to at most one a minute.
                 TimeSpan ts = DateDiff(main.dateOld, DateTime.Now);
-                if (ts.Minutes >= 1)
+                if (ts.TotalMinutes >= 1)
                 {
                     try
                     {

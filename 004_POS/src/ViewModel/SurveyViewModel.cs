@@ -243,7 +243,10 @@ namespace POS.ViewModel
             main.main.loading = Visibility.Visible;
             Task.Run(() =>
             {
-                GetData(main);
+                lock (survey.list)
+                {
+                    GetData(main);
+                }
             });
         }
 

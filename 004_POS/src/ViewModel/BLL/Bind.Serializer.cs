@@ -283,6 +283,11 @@ namespace POS.ViewModel.BLL
                         return;
                     }
                     tableResp tableResp = Json.JsonToObject<tableResp>(strJson);
+                    if (tableResp == null)
+                    {
+                        MessageBox.Show("json格式有误，请联系管理员查看日志");
+                        return;
+                    }
                     if (tableResp.code == "0000")
                     {
                         var data = GetTime(tableResp.data);

@@ -36,6 +36,7 @@ namespace POS.ViewModel.BLL
         /// </summary>
         private static int iret = 0;
         private static readonly object _readLock = new object();
+        private static readonly object _faceLock = new object();
         /// <summary> 
         /// 读卡器句柄 
         /// </summary> 
@@ -591,7 +592,7 @@ namespace POS.ViewModel.BLL
                 Thread.Sleep((5 - time.Seconds) * 1000);
                 TCPHelper.SendPayFailDateTime = new DateTime();
             }
-            lock (new object())
+            lock (_faceLock)
             {
                 MobileFaceOpenReq mobileFaceOpenReq = new MobileFaceOpenReq();
                 mobileFaceOpenReq.count = Convert.ToInt32(cashRegister.count);
@@ -682,7 +683,7 @@ namespace POS.ViewModel.BLL
             // ENDTIME. The query below then maps chip category plus meal time to a commodity.
             string DATE = DateTime.Now.ToString("HH:mm:ss");
             string sqlMT = $"select MT_ID from tf_mealtimes where '{DATE}' between STARTTIME and ENDTIME";
-            CashRegisterVariable.mealtimes = SqlDbHelper.GetData<tf_mealtimes>(sqlMT);
+            CashRegisterVariable.mealtimes = SqlDbHelper.GetData<tf_mealtimes>(sqlMT) ?? new tf_mealtimes();
             List<TmpCommodity> tmpCommoditiesModel = new List<TmpCommodity>();
             foreach (var item in dicChipInfo)
             {
@@ -917,7 +918,7 @@ namespace POS.ViewModel.BLL
             #region 根据餐具类型和餐次匹配商品
             string DATE = DateTime.Now.ToString("HH:mm:ss");
             string sqlMT = $"select MT_ID from tf_mealtimes where '{DATE}' between STARTTIME and ENDTIME";
-            CashRegisterVariable.mealtimes = SqlDbHelper.GetData<tf_mealtimes>(sqlMT);
+            CashRegisterVariable.mealtimes = SqlDbHelper.GetData<tf_mealtimes>(sqlMT) ?? new tf_mealtimes();
             List<TmpCommodity> tmpCommoditiesModel = new List<TmpCommodity>();
             foreach (var item in dicChipInfo)
             {

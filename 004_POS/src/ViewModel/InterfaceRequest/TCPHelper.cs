@@ -35,9 +35,10 @@ namespace POS.ViewModel.InterfaceRequest
 
             while (true)
             {
+                TcpClient client = null;
                 try
                 {
-                    TcpClient client = listener.AcceptTcpClient();
+                    client = listener.AcceptTcpClient();
                     byte[] bReadBuffer = new byte[client.ReceiveBufferSize];
                     NetworkStream ns = client.GetStream();
                     ns.Read(bReadBuffer, 0, bReadBuffer.Length);//读取客户端传入的信息
@@ -88,6 +89,7 @@ namespace POS.ViewModel.InterfaceRequest
                 catch (Exception ex)
                 {
                     Log.WriteErrorLog(ex.Message, ex);
+                    client?.Close();
                 }
             }
         }
@@ -100,9 +102,10 @@ namespace POS.ViewModel.InterfaceRequest
 
             while (true)
             {
+                TcpClient client = null;
                 try
                 {
-                    TcpClient client = listener.AcceptTcpClient();
+                    client = listener.AcceptTcpClient();
                     byte[] bReadBuffer = new byte[client.ReceiveBufferSize];
                     NetworkStream ns = client.GetStream();
                     ns.Read(bReadBuffer, 0, bReadBuffer.Length);//读取客户端传入的信息
@@ -126,6 +129,7 @@ namespace POS.ViewModel.InterfaceRequest
                 catch (Exception ex)
                 {
                     Log.WriteErrorLog(ex.Message, ex);
+                    client?.Close();
                 }
             }
         }
@@ -134,9 +138,10 @@ namespace POS.ViewModel.InterfaceRequest
         {
             while (true)
             {
+                TcpClient client = null;
                 try
                 {
-                    TcpClient client = new TcpClient(ip, port);//设定服务器IP地址，及指定端口
+                    client = new TcpClient(ip, port);//设定服务器IP地址，及指定端口
 
                     NetworkStream ns = client.GetStream();
 
@@ -161,6 +166,7 @@ namespace POS.ViewModel.InterfaceRequest
                 catch (Exception ex)
                 {
                     Log.WriteErrorLog(ex.Message, ex);
+                    client?.Close();
                 }
                 Thread.Sleep(30000);
             }
@@ -168,11 +174,12 @@ namespace POS.ViewModel.InterfaceRequest
 
         public String SendMsg(String ip, int port, string json)
         {
+            TcpClient client = null;
             try
             {
                 Log.WriteLogState(ip + ":" + port + '\r' + json);
                 Log.WriteDebugLog(ip + ":" + port + '\r' + json);
-                TcpClient client = new TcpClient(ip, port);
+                client = new TcpClient(ip, port);
 
                 NetworkStream ns = client.GetStream();
                 byte[] toSendBytes = Encoding.UTF8.GetBytes(json);
@@ -196,6 +203,7 @@ namespace POS.ViewModel.InterfaceRequest
             catch (Exception ex)
             {
                 Log.WriteErrorLog(ex.Message, ex);
+                client?.Close();
                 return null;
             }
         }

@@ -69,6 +69,10 @@ namespace POS.ViewModel.Mapping
                 Log.WriteErrorLog(ex.Message, ex);
                 flag = false;
             }
+            finally
+            {
+                pingSender.Dispose();
+            }
             return flag;
         }
     }
