@@ -74,8 +74,8 @@ namespace Tests
                 {
                     Task<string> output = process.StandardOutput.ReadToEndAsync();
                     Task<string> error = process.StandardError.ReadToEndAsync();
-                    // Stopping the sync service fails here (Mono has no service manager) and the code
-                    // shows that in a message box: its OK is pressed as an operator would, again until the
+                    // Stopping and starting the sync service fail here (Mono has no service manager) and the
+                    // code shows that in a message box: its OK is pressed as an operator would, again until the
                     // program ends, since a click that comes before the box is ready is lost.
                     Stopwatch waited = Stopwatch.StartNew();
                     while (!process.WaitForExit(1000) && waited.Elapsed.TotalSeconds < 120)
@@ -132,6 +132,23 @@ namespace Tests
             Assert.False(File.Exists(Path.Combine(app, "notes3.txt")));
             Assert.Equal("3.0", Ini("VERSION_NO_CLIENT"));
             Assert.Contains("Could not load file or assembly 'PresentationFramework", printed);
+        }
+
+        [Fact]
+        public void EmptyVersionListStartsPos()
+        {
+            File.WriteAllText(Path.Combine(servers.KoccData, "version.json"), "[]");
+            string printed = Run("1.0");
+            Assert.Equal("1.0", Ini("VERSION_NO_CLIENT"));
+            Assert.Contains("Could not load file or assembly 'PresentationFramework", printed);
+        }
+
+        [Fact]
+        public void FailingUpdateScriptLeavesTheVersionUnrecorded()
+        {
+            Offer("4.0", "update4.zip", "update4.sql", "INSERT INTO no_such_table (SEQNO) VALUES ('u4');\n");
+            Run("1.0");
+            Assert.Equal("1.0", Ini("VERSION_NO_CLIENT"));
         }
 
         /// <summary>

@@ -67,7 +67,7 @@ namespace AutoUpdate
                         try
                         {
                             sucessCount++;
-                            SqlDbHelper.ExecuteNonQuery(sql);
+                            SqlDbHelper.ExecuteScalarDetailed(sql);
                         }
                         catch (Exception ex)
                         {
@@ -100,9 +100,9 @@ namespace AutoUpdate
         /// </summary>
         private void AutoUpdate(int productId)
         {
+            SetWindowsService setWindowsService = new SetWindowsService();
             try
             {
-                SetWindowsService setWindowsService = new SetWindowsService();
                 //停止同步数据服务
                 setWindowsService.ServiceStop("ZENNEDEXSynchroDataSerive");
                 Thread.Sleep(1000);
@@ -115,19 +115,21 @@ namespace AutoUpdate
                 if (autoUpdateResp == null)
                 {
                     MessageBox.Show("获取版本时，返回的数据有误");
+                    setWindowsService.ServiceStart("ZENNEDEXSynchroDataSerive");
                     this.Close();
                     return;
                 }
                 if (autoUpdateResp.code != "0000")
                 {
                     MessageBox.Show(autoUpdateResp.msg);
+                    setWindowsService.ServiceStart("ZENNEDEXSynchroDataSerive");
                     this.Close();
                     return;
                 }
 
-                string VERSION_NO = autoUpdateResp.data[0].VERSION_NO;
+                string VERSION_NO = autoUpdateResp.data.FirstOrDefault()?.VERSION_NO;
                 string VERSION_NO_CLIENT = INI.Read("VERSION_NO_CLIENT");
-                if (VERSION_NO != VERSION_NO_CLIENT)
+                if (VERSION_NO != null && VERSION_NO != VERSION_NO_CLIENT)
                 {
                     lb_UpdateInfo.Text = string.Format("检测到最新版本：{0} ", autoUpdateResp.data[0].VERSION_NO.ToString());
                     Thread.Sleep(2000);
@@ -171,6 +173,7 @@ namespace AutoUpdate
                             Thread.Sleep(1000);
                             if (!Updateresult)
                             {
+                                setWindowsService.ServiceStart("ZENNEDEXSynchroDataSerive");
                                 this.Close();
                                 return;
                             }
@@ -179,6 +182,7 @@ namespace AutoUpdate
                         catch (Exception ex)
                         {
                             MessageBox.Show("升级失败:" + ex.Message);
+                            setWindowsService.ServiceStart("ZENNEDEXSynchroDataSerive");
                             this.Close();
                             return;
                         }
@@ -197,6 +201,7 @@ namespace AutoUpdate
             catch (Exception ex)
             {
                 MessageBox.Show("程序自动升级错误:" + ex.Message);
+                setWindowsService.ServiceStart("ZENNEDEXSynchroDataSerive");
                 this.Close();
             }
         }
@@ -248,7 +253,8 @@ namespace AutoUpdate
                                 lb_UpdateCountInfo.Text = pro_Update.Value.ToString() + "/" + pro_Update.Maximum.ToString();
                                 if (flinfo.Extension == ".sql")
                                 {
-                                    ExecuteSqlScript(DestinationPath + flinfo.Name);
+                                    if (ExecuteSqlScript(DestinationPath + flinfo.Name) < 0)
+                                        ret = false;
                                 }
                                 Thread.Sleep(100);
                                 break;
@@ -364,6 +370,7 @@ namespace AutoUpdate
             {
 
                 Application.Run(new Form1());
+                GC.KeepAlive(instance);
             }
             else
             {

@@ -17,6 +17,7 @@ namespace AutoUpdate
             {
 
                 Application.Run(new Form1());
+                GC.KeepAlive(instance);
             }
             else
             {

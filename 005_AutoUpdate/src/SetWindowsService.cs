@@ -72,7 +72,7 @@ namespace AutoUpdate
 
                 foreach (ServiceController s in services)
                 {
-                    if (s.ServiceName == serviceName)
+                    if (s.ServiceName.ToLower() == serviceName.ToLower())
                     {
                         if (s.Status == ServiceControllerStatus.Stopped)
                         {
@@ -82,8 +82,9 @@ namespace AutoUpdate
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
         public void ServiceStop(string serviceName)
@@ -96,7 +97,7 @@ namespace AutoUpdate
 
                 foreach (ServiceController s in services)
                 {
-                    if (s.ServiceName == serviceName)
+                    if (s.ServiceName.ToLower() == serviceName.ToLower())
                     {
                         if (s.Status == ServiceControllerStatus.Running)
                         {
