@@ -177,6 +177,7 @@ namespace Tests
             Assert.Equal(2, dish.number);
             Assert.Equal(4.0, basket.total);
             Assert.Equal(1.5, dish.unitPriceMember);
+            Assert.Equal(3.0, basket.totalMember);
             Assert.Equal("请支付", basket.tips);
         }
 

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Threading;
 using POS.ViewModel.BLL;
+using POS.ViewModel.Extend;
 using Xunit;
 
 namespace Tests
@@ -21,6 +24,26 @@ namespace Tests
             // A chip id as the RFID inventory formats it (upper case) is the connect password.
             Assert.Equal(new byte[] { 0xE0, 0x04, 0x01, 0x50, 0x8B, 0x3C, 0xA2, 0xF1 }, writeCard.StringToByteArrayFastest("E00401508B3CA2F1"));
             Assert.Equal(new byte[] { 0x0A, 0xBC }, writeCard.StringToByteArrayFastest("abc"));
+        }
+
+        /// <summary>
+        /// A change made off the creator's thread is raised on the creator's context before the
+        /// list changes again, so a bound view reads the list as the change left it.
+        /// </summary>
+        [Fact]
+        public void AsyncCollectionRaisesEachChangeBeforeTheNext()
+        {
+            SynchronizationContext test = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            AsyncObservableCollection<int> list = new AsyncObservableCollection<int>();
+            SynchronizationContext.SetSynchronizationContext(test);
+            List<int> seen = new List<int>();
+            list.CollectionChanged += (sender, e) => { lock (seen) seen.Add(list[e.NewStartingIndex]); };
+
+            list.Add(1);
+            list.Insert(0, 2);
+            Assert.True(SpinWait.SpinUntil(() => { lock (seen) return seen.Count == 2; }, 5000));
+            Assert.Equal(new[] { 1, 2 }, seen);
         }
     }
 }

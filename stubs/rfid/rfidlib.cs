@@ -50,6 +50,12 @@ namespace POS.ViewModel.DLL
             return 0;
         }
 
+        /// <summary>No tag is ever connected here, so there is none to release.</summary>
+        public static int RDR_TagDisconnect(UIntPtr hr, UIntPtr hTag)
+        {
+            return NoDevice.Error;
+        }
+
         /// <summary>Inventory fails: no reader, no tag.</summary>
         public static int RDR_TagInventory(UIntPtr hr, byte AIType, byte AntennaSelCount, byte[] AntennaSel, UIntPtr InvenParamSpecList)
         {

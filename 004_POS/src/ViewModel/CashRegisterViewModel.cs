@@ -727,6 +727,7 @@ namespace POS.ViewModel
             {
                 list[0].number++;
                 list[0].subtotal = list[0].number * list[0].unitPrice;
+                list[0].subtotalMember = list[0].number * list[0].unitPriceMember;
                 RFID.listChange(cashRegister);
             }
             else
@@ -1284,6 +1285,9 @@ namespace POS.ViewModel
                     if (list.Count > 0)
                     {
                         list[0].number++;
+                        list[0].subtotal = list[0].number * list[0].unitPrice;
+                        list[0].subtotalMember = list[0].number * list[0].unitPriceMember;
+                        RFID.listChange(cashRegister);
                     }
                     else
                     {
@@ -1482,7 +1486,7 @@ namespace POS.ViewModel
             tf_memberinfo tf_Memberinfo = new tf_memberinfo();
             //折扣
             double discount = 1;
-            if (CashRegisterVariable.tf_Discount_Record.DISCOUNT_TYPE == "0" || CashRegisterVariable.tf_Discount_Record.DISCOUNT_TYPE == "1")
+            if (CashRegisterVariable.tf_Discount_Record.DISCOUNT_TYPE == "0")
             {
                 discount = Convert.ToDouble(CashRegisterVariable.tf_Discount_Record.DISCOUNT_RATE_C1) / 100;
             }
@@ -1509,6 +1513,11 @@ namespace POS.ViewModel
             {
                 cashRegister.tips = "该会员已注销";
                 return null;
+            }
+            // A member-type discount uses the member type's rate, as the online payment does.
+            if (CashRegisterVariable.tf_Discount_Record.DISCOUNT_TYPE == "1")
+            {
+                discount = Convert.ToDouble(SqlDbHelper.ExecuteDataTable("select DISCOUNT_RATE from member_type_record where SEQNO=@SEQNO", new MySqlParameter("@SEQNO", tf_Memberinfo.MI_TYPE)).Rows[0][0]) / 100;
             }
             cashRegister.number = tf_Memberinfo.MI_PHONE;
             cashRegister.name = tf_Memberinfo.MI_NAME;

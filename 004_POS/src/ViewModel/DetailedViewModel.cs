@@ -376,13 +376,14 @@ namespace POS.ViewModel
                 foreach (var item in record)
                 {
                     // The ID fields are overwritten in place with display names, so these record
-                    // objects no longer hold IDs after this loop.
-                    item.U_ID = detailed.userList.FirstOrDefault(x => x.U_ID == item.U_ID).UNAME;
-                    item.MI_ID = item.MI_ID == null ? "--" : memberInfos.FirstOrDefault(x => x.MI_ID == item.MI_ID).MI_NAME;
+                    // objects no longer hold IDs after this loop; an ID with no loaded user, member
+                    // or meal time shows as blank.
+                    item.U_ID = detailed.userList.FirstOrDefault(x => x.U_ID == item.U_ID)?.UNAME;
+                    item.MI_ID = item.MI_ID == null ? "--" : memberInfos.FirstOrDefault(x => x.MI_ID == item.MI_ID)?.MI_NAME;
                     // Pay type and status codes are translated through the model's maps; a code
                     // missing from a map throws and is caught and logged below.
                     item.CCR_PAY_TYPE = detailed.payTypeMap[item.CCR_PAY_TYPE];
-                    item.MT_ID = detailed.mealTimeList.FirstOrDefault(x => x.MT_ID == item.MT_ID).MT_NAME;
+                    item.MT_ID = detailed.mealTimeList.FirstOrDefault(x => x.MT_ID == item.MT_ID)?.MT_NAME;
                     item.CCR_STATUS = detailed.payState[item.CCR_STATUS];
                     detailed.list.Add(item);
                 }

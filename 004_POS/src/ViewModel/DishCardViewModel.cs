@@ -158,6 +158,11 @@ namespace POS.ViewModel
                         {
                             dishCard.msg = data.CI_NAME.Replace("\r\n", "") + ">>>>写卡失败";
                         }
+                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, CardIndex);
+                    }
+                    else
+                    {
+                        dishCard.msg = "未读取到卡片";
                     }
                 }
                 else
@@ -167,6 +172,10 @@ namespace POS.ViewModel
                 // Puts the reader back into tag-update report mode after the one-shot read,
                 // whatever the write result.
                 rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, (uint)rfidlib_reader_def.RFID_READER_REPORT_MODE.RFID_READER_REPORT_MODE_TAG_UPDATE);
+            }
+            else
+            {
+                dishCard.msg = "未打开RFID";
             }
         }
     }

@@ -308,53 +308,49 @@ namespace POS.ViewModel
                 {
                     sql = string.Format("select * from tf_memberinfo where MI_NO='{0}';", MySqlHelper.EscapeString(login.user ?? ""));
                     tf_memberinfo memberinfo = SqlDbHelper.GetData<tf_memberinfo>(sql);
-                    if (memberinfo != null && memberinfo.MI_PASSWORD != pw)
-                    {
-                        MsgLoding("密码错误");
-                    }
+                    // The member's password stands in for the empty one, so the checks below
+                    // report a wrong or missing member password and a match logs in.
+                    userinfo.UPASSWORD = memberinfo?.MI_PASSWORD;
+                }
+                if (userinfo.UPASSWORD != pw)
+                {
+                    MsgLoding("密码错误");
+                    return;
+                }
+                else if (userinfo.UTYPE == "0")
+                {
+                    MsgLoding("权限不够，无法登陆");
+                    return;
+                }
+                CashRegisterVariable.tf_Userinfo = userinfo;
+
+                //本地保存账号
+                if (login.save)
+                {
+                    INI.Write("user", login.user);
+                    INI.Write("password", login.password);
                 }
                 else
                 {
-                    if (userinfo.UPASSWORD != pw)
+                    INI.Write("user", "");
+                    INI.Write("password", "");
+                }
+                if (CashRegisterVariable.tf_Userinfo.UTYPE == "1")   //判断是否是管理员
+                {
+                    //判断营业时间段
+                    sql = "select * from tf_mealtimes where '" + DateTime.Now.ToString("HH:mm:ss") + "' between STARTTIME and ENDTIME;";
+                    List<tf_mealtimes> mealtimes = SqlDbHelper.GetList<tf_mealtimes>(sql);
+                    if (mealtimes.Count == 0)   //当前时间段没有，打开营业时间段页面
                     {
-                        MsgLoding("密码错误");
+                        BusinessHours hours = new BusinessHours();
+                        hours.ShowDialog();
                         return;
                     }
-                    else if (userinfo.UTYPE == "0")
-                    {
-                        MsgLoding("权限不够，无法登陆");
-                        return;
-                    }
-                    CashRegisterVariable.tf_Userinfo = userinfo;
-
-                    //本地保存账号
-                    if (login.save)
-                    {
-                        INI.Write("user", login.user);
-                        INI.Write("password", login.password);
-                    }
-                    else
-                    {
-                        INI.Write("user", "");
-                        INI.Write("password", "");
-                    }
-                    if (CashRegisterVariable.tf_Userinfo.UTYPE == "1")   //判断是否是管理员
-                    {
-                        //判断营业时间段
-                        sql = "select * from tf_mealtimes where '" + DateTime.Now.ToString("HH:mm:ss") + "' between STARTTIME and ENDTIME;";
-                        List<tf_mealtimes> mealtimes = SqlDbHelper.GetList<tf_mealtimes>(sql);
-                        if (mealtimes.Count == 0)   //当前时间段没有，打开营业时间段页面
-                        {
-                            BusinessHours hours = new BusinessHours();
-                            hours.ShowDialog();
-                            return;
-                        }
-                        ServiceLocator.Current.GetInstance<MainViewModel>().main.pageContext = "..\\Pages\\CashRegister.xaml";
-                    }
-                    else
-                    {
-                        ServiceLocator.Current.GetInstance<MainViewModel>().main.pageContext = "..\\Pages\\main.xaml";
-                    }
+                    ServiceLocator.Current.GetInstance<MainViewModel>().main.pageContext = "..\\Pages\\CashRegister.xaml";
+                }
+                else
+                {
+                    ServiceLocator.Current.GetInstance<MainViewModel>().main.pageContext = "..\\Pages\\main.xaml";
                 }
             }
 

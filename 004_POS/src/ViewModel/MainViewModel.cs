@@ -110,9 +110,9 @@ namespace POS.ViewModel
                 }
             }
   
-            // The value is divided again by the core count, so the 70 threshold is compared
-            // against this scaled figure, not the raw percentage.
-            float _CPU = _oPerformanceCounter.NextValue() / Environment.ProcessorCount;
+            // The _Total instance is already the average over all cores, so the 70 threshold is
+            // compared against the machine's CPU percentage.
+            float _CPU = _oPerformanceCounter.NextValue();
             var processes = System.Diagnostics.Process.GetProcesses();
             long _phyTotal = 0;
             foreach (System.Diagnostics.Process _proc in processes)

@@ -161,7 +161,6 @@ namespace POS.ViewModel
                         }
                         blkDataSt += Convert.ToString(100, 16);
                         byte[] blkData = wc.StringToByteArrayFastest(blkDataSt);
-                        // A failed connect skips the write silently and leaves msg unchanged.
                         fret = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(RFID.hreader, hAIRequest, blkAddr, blkTotal, blkData, (uint)blkData.Length);
                         if (fret == 0)
                         {
@@ -173,6 +172,11 @@ namespace POS.ViewModel
                         {
                             productionCard.msg = data.MK_NAME.Replace("\r\n", "") + ">>>>写卡失败";
                         }
+                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, hAIRequest);
+                    }
+                    else
+                    {
+                        productionCard.msg = "未读取到卡片";
                     }
                 }
                 else
@@ -182,6 +186,10 @@ namespace POS.ViewModel
 
                 // Called with 2 after the report has been read; its result is not used.
                 hTagReportc = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, 2);
+            }
+            else
+            {
+                productionCard.msg = "未打开RFID";
             }
         #endregion
         }

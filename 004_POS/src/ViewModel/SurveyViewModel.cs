@@ -56,10 +56,10 @@ namespace POS.ViewModel
             {
                 jsonResult = Mapping.Json.JsonToObject<JObject>(result);
             }
-            // On an empty or unparsable reply the handler returns before re-enabling the timer, so
-            // polling stops for good.
+            // An empty or unparsable reply leaves the count as it was and polling goes on.
             if (jsonResult == null)
             {
+                t_uptui.Enabled = true;
                 return;
             }
             // Only code "0000" updates the count; other codes keep the old value and polling goes

@@ -245,8 +245,7 @@ namespace POS.ViewModel.BLL
                 }
 
                 // If the server did not list the member consume config table, a default entry is
-                // added. It copies client and store codes from inserts[0], so the server list must
-                // not be empty.
+                // added with this terminal's client and store codes, which the list was asked for.
                 if (inserts.Find(x => x.TABLENAME == "member_consume_config_record") == null)
                 {
                     inserts.Add(new sync_table_record()
@@ -256,8 +255,8 @@ namespace POS.ViewModel.BLL
                         PRIMARYKEY = "MI_ID",
                         INIT_STATUS = "0",
                         ISM_STATUS = "0",
-                        CLIENT_CODE = inserts[0].CLIENT_CODE,
-                        STORE_CODE = inserts[0].STORE_CODE,
+                        CLIENT_CODE = tf_Meter_Record.CLIENT_CODE,
+                        STORE_CODE = tf_Meter_Record.STORE_CODE,
                         CREATETIME = "2000-01-01 00:00:00",
                         UPDATETIME = "2000-01-01 00:00:00",
                         QUESTTIME = 5000,
@@ -269,6 +268,11 @@ namespace POS.ViewModel.BLL
                 if (SqlDbHelper.ExecuteNonQuery(sql) > 0)
                 {
                     tabelTask(inserts, main);//获取同步表数据任务
+                }
+                else
+                {
+                    MessageBox.Show("注册信息保存失败");
+                    return;
                 }
                 // In configModel 1 only page 0 of the meter config is fetched. Rows whose SEQNO
                 // already exists are skipped.
@@ -296,8 +300,12 @@ namespace POS.ViewModel.BLL
                         }
                         if (sql != "")
                         {
-                            // Retries the insert batch until it affects a row.
-                            while (SqlDbHelper.ExecuteNonQuery(sql) <= 0) { }
+                            // A batch the database does not take ends the binding unfinished.
+                            if (SqlDbHelper.ExecuteNonQuery(sql) <= 0)
+                            {
+                                MessageBox.Show("注册信息保存失败");
+                                return;
+                            }
                         }
                         set.set.msgState = true;
                         return;
@@ -348,10 +356,11 @@ namespace POS.ViewModel.BLL
                 int pagecount = 0;
                 string update = "1970-01-01 08:00:00";
                 string table_requestUrl = "";
-                // This loop ends only when a page comes back empty. The page number moves on only
-                // after a successful insert or a page with nothing new. An empty response, a
-                // failed insert or a non-success code retries the same page after the 100 ms
-                // sleep.
+                // This loop ends when a page comes back empty. The page number moves on only
+                // after a successful insert or a page with nothing new. An empty response retries
+                // the same page after the 100 ms sleep; a failed insert or a non-success code ends
+                // this table's download here, and the sync service goes on with it from the
+                // newest stored row.
                 while (true)
                 {
                     if (item.TABLENAME == "tf_machine_task")
@@ -433,6 +442,10 @@ namespace POS.ViewModel.BLL
                                 {
                                     pagecount++;
                                 }
+                                else
+                                {
+                                    break;
+                                }
                             }
                             else
                             {
@@ -442,6 +455,7 @@ namespace POS.ViewModel.BLL
                         else
                         {
                             Log.WriteErrorLog(tableResp.msg);
+                            break;
                         }
                     }
                     System.Threading.Thread.Sleep(100);
@@ -450,8 +464,9 @@ namespace POS.ViewModel.BLL
                 // as its watermark. An empty table leaves the record unchanged.
                 sql = $"SELECT MAX(UPDATETIME) FROM {QuoteIdentifier(item.TABLENAME)};";
                 DataTable dataTable = SqlDbHelper.ExecuteDataTable(sql);
-                // A null DataTable is taken as a failed query and retried at once with no delay.
+                // A null DataTable is taken as a failed query and retried every 100 ms.
                 while (dataTable == null) {
+                    System.Threading.Thread.Sleep(100);
                     dataTable = SqlDbHelper.ExecuteDataTable(sql);
                 }
                 string maxtime= "1970-01-01 08:00:00";

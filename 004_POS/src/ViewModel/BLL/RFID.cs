@@ -1022,7 +1022,7 @@ namespace POS.ViewModel.BLL
                     // lines and all of them are paid, for example a paid tray being lifted away.
                     if (Models_NO_Payed != null || commodities_chipID == null)
                     {
-                        cashRegister.tips = "请将托盘放入指定区域。";
+                        cashRegister.tips = "请将托盘放入指定区域";
                         return null;
                     }
                 }

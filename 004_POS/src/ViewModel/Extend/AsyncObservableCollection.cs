@@ -33,8 +33,9 @@ namespace POS.ViewModel.Extend
             }
             else
             {
-                // Raises the CollectionChanged event on the creator thread
-                _synchronizationContext.Post(RaiseCollectionChanged, e);
+                // Raises the CollectionChanged event on the creator thread and waits for it, so
+                // the list does not change again before the view has seen this change
+                _synchronizationContext.Send(RaiseCollectionChanged, e);
             }
         }
 
@@ -53,8 +54,8 @@ namespace POS.ViewModel.Extend
             }
             else
             {
-                // Raises the PropertyChanged event on the creator thread
-                _synchronizationContext.Post(RaisePropertyChanged, e);
+                // Raises the PropertyChanged event on the creator thread and waits for it
+                _synchronizationContext.Send(RaisePropertyChanged, e);
             }
         }
 

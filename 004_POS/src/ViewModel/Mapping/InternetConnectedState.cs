@@ -15,7 +15,7 @@ namespace POS.ViewModel.Mapping
         {
             string urls;
             if (Model.Models.CashRegisterVariable.tf_Meter_Config_Record != null)
-                urls = Model.Models.CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP.Replace("http://", "");
+                urls = Model.Models.CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP.Replace("http://", "").Split(':')[0];
             else
             {
                 urls = INI.Read("k-occ").Replace("http://", "");

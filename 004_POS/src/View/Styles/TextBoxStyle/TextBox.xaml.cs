@@ -54,9 +54,9 @@ namespace POS.View.Styles.TextBoxStyle
                         {
                             i = int.Parse(tb.Text);
                         }
-                        // From 1, minus asks before removing the item. OK sets "0" and Cancel
-                        // leaves 1.
-                        if(i == 1)
+                        // From 1 or less (an empty box counts as 0), minus asks before removing the
+                        // item. OK sets "0" and Cancel leaves the number as it was.
+                        if(i <= 1)
                         {
                             if (MessageBox.Show("是否移除此商品？", "提示", MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK)
                             {
