@@ -120,6 +120,7 @@ namespace POS.ViewModel
                                 msg = "后翻卡>>>>写卡失败";
                             }
                         }
+                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, CardIndex);
                     }
                     else
                     {

@@ -1073,14 +1073,17 @@ namespace POS.ViewModel.BLL
                 uint blockStatus = 0;
                 if (!main.main.signal)
                 {
+                    rfidlib_reader.RDR_TagDisconnect(hreader, hblk);
                     return false;
                 }
                 if (rfidlib_aip_iso15693.ISO15693_ReadSingleBlock(hreader, hblk, 0, startBlkNo, displaybytes, uiDataLen, ref blockStatus) == 0)
                 {
                     if (!listid.ContainsKey(v))
                         listid.Add(v, BitConverter.ToString(displaybytes, 0, (int)blockStatus).Replace("-", string.Empty));
+                    rfidlib_reader.RDR_TagDisconnect(hreader, hblk);
                     return true;
                 }
+                rfidlib_reader.RDR_TagDisconnect(hreader, hblk);
             }
             return false;
         }
@@ -1139,10 +1142,12 @@ namespace POS.ViewModel.BLL
                                     // blocks stay written and later ones are not tried.
                                     if (iret != 0)
                                     {
+                                        rfidlib_reader.RDR_TagDisconnect(hreader, hblk);
                                         return "写卡失败";
                                     }
                                     num++;
                                 }
+                                rfidlib_reader.RDR_TagDisconnect(hreader, hblk);
                             }
                             else
                             {
