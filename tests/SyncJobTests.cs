@@ -91,6 +91,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TableTaskGoesOnToTheNextTableWhenOneCannotBeSynced()
+        {
+            servers.Execute("INSERT INTO sync_table_record (SEQNO, TABLENAME, PRIMARYKEY, ISM_STATUS, CLIENT_CODE, STORE_CODE) VALUES ('1', 'no_such_table', 'SEQNO', '0', 'C1', 'S1'),"
+                + "('2', 'commodity_type_record', 'SEQNO', '0', 'C1', 'S1'), ('3', 'tf_machine_task', 'TASK_ID', '0', 'C1', 'S1');");
+            Data("commodity_type_record.json", new[] { new { SEQNO = "t1", TYPE_NAME = "rice", NO_SUCH_COLUMN = "x", UPDATETIME = Ms("2024-01-01 10:00:00") } });
+            Data("tf_machine_task.json", new[] { new { TASK_ID = 5, MACHINE_NO = "1001", UPDATETIME = Ms("2024-01-01 10:00:00") } });
+            Run(new tableTask());
+            Assert.Equal("0", servers.Scalar("SELECT ISM_STATUS FROM sync_table_record WHERE SEQNO='2'"));
+            Assert.Equal(1L, servers.Scalar("SELECT COUNT(*) FROM tf_machine_task WHERE TASK_ID=5"));
+
+            // a server that answers every table with an error code
+            WithIni(saved => saved.Replace(servers.KoccUrl, servers.KoccUrl + "/x"), () => Run(new tableTask()));
+        }
+
+        [Fact]
         public void InlineTaskUploadsPaidSalesInBatchesOfTenAndMarksThemSent()
         {
             for (int i = 0; i < 11; i++)
@@ -145,7 +160,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ConfigTaskInsertsThisTerminalsConfigThenUpdatesIt()
+        public void ConfigTaskInsertsThisTerminalsConfigThenUpdatesItAndEndsOnOneItCannotStore()
         {
             Data("tf_meter_config_record.json", new[]
             {
@@ -160,6 +175,10 @@ namespace Tests
             Run(new configTask());
             Assert.Equal("second", servers.Scalar("SELECT SERVER_IP FROM tf_meter_config_record WHERE SEQNO='cfg1'"));
             Assert.Equal(1L, servers.Scalar("SELECT COUNT(*) FROM tf_meter_config_record"));
+
+            Data("tf_meter_config_record.json", new[] { new { SEQNO = "cfg1", MACHINE_NO = "1001", SERVER_IP = "third", NO_SUCH_COLUMN = "x", UPDATETIME = Ms("2024-04-01 10:00:00") } });
+            Run(new configTask());
+            Assert.Equal("second", servers.Scalar("SELECT SERVER_IP FROM tf_meter_config_record WHERE SEQNO='cfg1'"));
         }
 
         [Fact]
@@ -176,6 +195,13 @@ namespace Tests
             Assert.Equal(1, (int)posted[0]["EXCE_RESULT"]);
             Assert.Equal("1", servers.Scalar("SELECT TASK_STATUS FROM tf_machine_task WHERE TASK_ID=7"));
             Assert.Equal("0", servers.Scalar("SELECT TASK_STATUS FROM tf_machine_task WHERE TASK_ID=8"));
+        }
+
+        [Fact]
+        public void MachineTaskOnATerminalNotYetRegisteredDoesNothing()
+        {
+            servers.Execute("DELETE FROM tf_meter_record;");
+            Run(new MachineTask());
         }
     }
 }

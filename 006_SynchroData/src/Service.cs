@@ -52,9 +52,11 @@ namespace SynchroData
 
     public class QuartzStart
     {
+        public static IScheduler scheduler;
+
         public static void quartzStart()
         {
-            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler().Result;
+            scheduler = StdSchedulerFactory.GetDefaultScheduler().Result;
             IJobDetail jobDetail = JobBuilder.Create<tableTask>().WithIdentity("tableTask定时作业", "tableTask作业").Build();
             ITrigger trigger = TriggerBuilder.Create().WithIdentity("tableTask定时触发器", "tableTask触发器")
             .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds((30)).RepeatForever()).Build();
@@ -106,10 +108,12 @@ namespace SynchroData
             catch (Exception ex)
             {
                 SynchroData.Mapping.Log.WriteErrorLog(ex.Message, ex);
+                throw;
             }
         }
         protected override void OnStop()
         {
+            QuartzStart.scheduler?.Shutdown().Wait();
         }
         protected override void Dispose(bool disposing)
         {

@@ -131,18 +131,19 @@ namespace Kocc
             }
 
             // Everything else is something a terminal hands in: sales, pay-result queries, machine-task
-            // results. Forms are sent as "data=" + raw JSON; pay type 3 and task results send bare JSON.
+            // results. Sales and queries are forms whose field data is the raw JSON ("data=" + JSON);
+            // task results are bare JSON.
+            bool taskResult = Rows("tf_machine_task.json").Any(t => (string)t["URL"] == path);
             JToken posted;
             try
             {
-                posted = JToken.Parse(body.StartsWith("data=") ? body.Substring(5) : body);
+                posted = JToken.Parse(taskResult ? body : body.StartsWith("data=") ? body.Substring(5) : "");
             }
             catch (JsonException ex)
             {
                 Reply(stream, Fail("0001", "body is not JSON: " + ex.Message));
                 return;
             }
-            bool taskResult = Rows("tf_machine_task.json").Any(t => (string)t["URL"] == path);
             if (path != "/k-occ/consume/inline" && path != "/k-occ/pay/result/select" && !taskResult)
             {
                 Reply(stream, Fail("0001", "no such interface: " + path));

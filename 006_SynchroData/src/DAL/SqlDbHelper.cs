@@ -195,9 +195,9 @@ namespace SynchroData.DAL
                     conn.Open();
                 }
                 MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(safeSql, conn);
-                // type decides whether safeSql is plain text or a stored procedure name; values
-                // are not added to the command.
+                // type decides whether safeSql is plain text or a stored procedure name.
                 cmd.CommandType = type;
+                cmd.Parameters.AddRange(values);//添加参数
 
                 DataSet ds = new DataSet();
 
@@ -300,14 +300,14 @@ namespace SynchroData.DAL
 
                 MySql.Data.MySqlClient.MySqlDataAdapter sqlda = new MySql.Data.MySqlClient.MySqlDataAdapter(cmd);
 
-                // Fill errors are swallowed; the caller gets a DataSet without the table tabName
-                // and cannot tell that the query failed.
+                // Fill errors reach the caller, as in the other overloads that take parameters.
                 try
                 {
                     sqlda.Fill(ds, tabName);
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
 
 

@@ -21,6 +21,8 @@ namespace SynchroData.QuartzTask
             HttpHelper http = new HttpHelper();
             string sql = "select MACHINE_NO from tf_meter_record";
             tf_meter_record meter = SqlDbHelper.GetData<tf_meter_record>(sql);
+            if (meter == null)
+                return;
             sql = $"select * from tf_machine_task where MACHINE_NO={meter.MACHINE_NO} and TASK_STATUS=0";
             List<tf_machine_task> taskList = SqlDbHelper.GetList<tf_machine_task>(sql);
             string url = $"{INI.Read("k-occ")}";

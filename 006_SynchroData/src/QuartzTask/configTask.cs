@@ -71,7 +71,7 @@ namespace SynchroData.QuartzTask
                         }
                         if (sql != "")
                         {
-                            while (true)
+                            for (int i = 0; i < 3; i++)
                             {
                                 if (SqlDbHelper.ExecuteNonQuery(sql) > 0)
                                 {

@@ -72,7 +72,7 @@ namespace SynchroData.QuartzTask
                     select.storeCode = tf_Consume_Card_Record.STORE_CODE;
                     select.payType = "3";
                     select.corId = tf_Consume_Card_Record.COR_ID;
-                    string body = Json.ObjectToJson(select);
+                    string body = "data=" + Json.ObjectToJson(select);
                     string json = httphelp.PostUrl(url, body);
                     if (json != null)
                     {

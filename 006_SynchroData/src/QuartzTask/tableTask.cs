@@ -48,9 +48,9 @@ namespace SynchroData.QuartzTask
                     int pageNo = 0;
                     sql = $"SELECT MAX(UPDATETIME) FROM {item.TABLENAME};";
                     DataTable dt = SqlDbHelper.ExecuteDataTable(sql);
-                    while(dt==null)
+                    if (dt == null)
                     {
-                        dt = SqlDbHelper.ExecuteDataTable(sql);
+                        continue;
                     }
                     string updatetime = "1970-01-01 08:00:00";
                     if (dt.Rows.Count > 0 && !Convert.IsDBNull(dt.Rows[0][0]))
@@ -122,14 +122,18 @@ namespace SynchroData.QuartzTask
                                 if (SqlDbHelper.ExecuteNonQuery(sql)>0)
                                 {
                                     pageNo++;
+                                    continue;
                                 }
                                 
                             }
+                            // A page that could not be stored ends this table until the next run.
+                            break;
                             #endregion
                         }
                         else
                         {
                             Log.WriteErrorLog(resp.msg);
+                            break;
                         }
                        
                     }
