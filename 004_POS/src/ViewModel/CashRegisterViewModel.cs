@@ -727,9 +727,7 @@ namespace POS.ViewModel
             if (list.Count > 0)
             {
                 list[0].number++;
-                list[0].subtotal = list[0].number * list[0].unitPrice;
-                list[0].subtotalMember = list[0].number * list[0].unitPriceMember;
-                RFID.listChange(cashRegister);
+                ExcuteTextNumberChanged(list[0]);
             }
             else
             {
@@ -1286,9 +1284,7 @@ namespace POS.ViewModel
                     if (list.Count > 0)
                     {
                         list[0].number++;
-                        list[0].subtotal = list[0].number * list[0].unitPrice;
-                        list[0].subtotalMember = list[0].number * list[0].unitPriceMember;
-                        RFID.listChange(cashRegister);
+                        ExcuteTextNumberChanged(list[0]);
                     }
                     else
                     {
