@@ -39,9 +39,9 @@ namespace installSynchroData
             }
             // sc.exe needs a space after each "name=" and its value; every value is quoted so a
             // path or display name with spaces stays one argument.
-            string text = string.Format(@"create {0} binpath= {1} displayName= {2} start= auto", QuoteArgument(serviceName), QuoteArgument(serviceFilePath), QuoteArgument(displayName));
+            string command = string.Format(@"create {0} binpath= {1} displayName= {2} start= auto", QuoteArgument(serviceName), QuoteArgument(serviceFilePath), QuoteArgument(displayName));
             // sc is waited for, and the success message prints only when it exits with 0.
-            Process sc = Process.Start("sc", text);
+            Process sc = Process.Start("sc", command);
             sc.WaitForExit();
 
             Console.WriteLine(serviceName + (sc.ExitCode == 0 ? "安装成功" : "安装失败"));
