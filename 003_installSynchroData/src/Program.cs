@@ -10,11 +10,11 @@ namespace installSynchroData
     {
         static SetWindowsService setWindowsService = new SetWindowsService();
         /// <summary>
-        /// Each tick prints one countdown number; with i starting at 3 the service starts on the
+        /// Each tick prints one countdown number; with countdown starting at 3 the service starts on the
         /// fourth tick, about 6 seconds in.
         /// </summary>
-        static System.Timers.Timer t = new System.Timers.Timer(1500);//实例化Timer类，设置间隔时间为1500毫秒（1.5秒）；   
-        static int i = 3;
+        static System.Timers.Timer timer = new System.Timers.Timer(1500);//实例化Timer类，设置间隔时间为1500毫秒（1.5秒）；   
+        static int countdown = 3;
 
         static void Main(string[] args)
         {
@@ -25,28 +25,28 @@ namespace installSynchroData
             Console.WriteLine(serviceFilePath);
             setWindowsService.InstallService("ZENNEDEXSynchroDataSerive", serviceFilePath, "科拜斯同步数据服务");
             Console.WriteLine("正在启动服务...");
-            t.Elapsed += new System.Timers.ElapsedEventHandler(theout);//到达时间的时候执行事件；   
+            timer.Elapsed += new System.Timers.ElapsedEventHandler(OnTimerElapsed);//到达时间的时候执行事件；   
             // AutoReset stays true so the countdown repeats; the tick at zero disables the timer.
-            t.AutoReset = true;//设置是执行一次（false）还是一直执行(true)；  
-            t.Enabled = true;//是否执行System.Timers.Timer.Elapsed事件；  
+            timer.AutoReset = true;//设置是执行一次（false）还是一直执行(true)；  
+            timer.Enabled = true;//是否执行System.Timers.Timer.Elapsed事件；  
 
 
             // Blocking on input keeps the process alive so the timer thread can fire.
             Console.Read();
         }
-        public static void theout(Object source, System.Timers.ElapsedEventArgs e)//到达时间的时候执行事件；   
+        public static void OnTimerElapsed(Object source, System.Timers.ElapsedEventArgs e)//到达时间的时候执行事件；   
         {
             {
-                if (i == 0)
+                if (countdown == 0)
                 {
                     setWindowsService.ServiceStart("ZENNEDEXSynchroDataSerive");
-                    t.Enabled = false;
+                    timer.Enabled = false;
                     return;
                 }
                 else
                 {
-                    Console.WriteLine(i);
-                    i--;
+                    Console.WriteLine(countdown);
+                    countdown--;
                 }
             }
         }
