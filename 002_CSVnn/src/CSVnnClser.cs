@@ -200,7 +200,7 @@ namespace CSVnn
             net.SetInput(inputBlob, "");
 
 			// Make forward pass, compute output.
-			OpenCvSharp.Mat detp = net.Forward();
+			OpenCvSharp.Mat output = net.Forward();
 
 			double[] layersTimings;
 			// The tick frequency is divided by 1000, so infer_time is in milliseconds.
@@ -214,12 +214,12 @@ namespace CSVnn
 
 			// The output is flattened to one row, so maxLoc.X is the index of the highest class
 			// score.
-			OpenCvSharp.Cv2.MinMaxLoc(detp.Reshape(1, 1), out min, out max, out minLoc, out maxLoc);
+			OpenCvSharp.Cv2.MinMaxLoc(output.Reshape(1, 1), out min, out max, out minLoc, out maxLoc);
 
 			prob = (float)max;
-			idx = (int)maxLoc.X;
+			idx = maxLoc.X;
 
-			return (int)maxLoc.X;
+			return maxLoc.X;
 		}
 
 		private Net net;

@@ -112,9 +112,9 @@ namespace CSVnn {
 			boxes.Clear();
 			probs.Clear();
 			
-			List<int> bksidxs = new List<int>();
-			List<float> bksprobs = new List<float>();
-			List<OpenCvSharp.Rect> bksboxes = new List<OpenCvSharp.Rect>();
+			List<int> candidateIdxs = new List<int>();
+			List<float> candidateProbs = new List<float>();
+			List<OpenCvSharp.Rect> candidateBoxes = new List<OpenCvSharp.Rect>();
 
 			OpenCvSharp.Mat inputBlob = new OpenCvSharp.Mat();
 
@@ -156,8 +156,7 @@ namespace CSVnn {
 				List<string> outBlobNames = getOutputsNames(net);
 				for (int i = 0; i < outBlobNames.Count; i++)
 				{
-					OpenCvSharp.Mat out_i = net.Forward(outBlobNames[i]);
-					outs.Add(out_i);
+					outs.Add(net.Forward(outBlobNames[i]));
 				}
 
 				for (int i = 0; i < outs.Count; i++)
@@ -188,9 +187,9 @@ namespace CSVnn {
 							int left = cx - width / 2;
 							int top = cy - height / 2;
 
-							bksidxs.Add(maxLoc.X);
-							bksprobs.Add((float)max);
-							bksboxes.Add(new OpenCvSharp.Rect(left, top, width, height));
+							candidateIdxs.Add(maxLoc.X);
+							candidateProbs.Add((float)max);
+							candidateBoxes.Add(new OpenCvSharp.Rect(left, top, width, height));
 						}
 						scores.Dispose();
 					}
@@ -204,37 +203,37 @@ namespace CSVnn {
 				net.SetInput(inputBlob, "");
 
 				// Make forward pass, compute output.
-				OpenCvSharp.Mat detp = net.Forward("detection_out");
+				OpenCvSharp.Mat detectionOut = net.Forward("detection_out");
 
 				// The detection_out blob is 1x1xNx7, viewed here as N rows of 7 floats. Column 1
 				// is the class, column 2 the score, and columns 3 to 6 are normalised corners.
-				OpenCvSharp.Mat detps = OpenCvSharp.Mat.FromPixelData(detp.Size(2), detp.Size(3), OpenCvSharp.MatType.CV_32F, detp.Ptr(0));
+				OpenCvSharp.Mat detections = OpenCvSharp.Mat.FromPixelData(detectionOut.Size(2), detectionOut.Size(3), OpenCvSharp.MatType.CV_32F, detectionOut.Ptr(0));
 
-				for (int i = 0; i < detps.Rows; i++)
+				for (int i = 0; i < detections.Rows; i++)
 				{
-					float min_i = detps.At<float>(i, 2);
+					float score = detections.At<float>(i, 2);
 
-					if (min_i > min_prob)
+					if (score > min_prob)
 					{
-						int idx__ = (int)detps.At<float>(i, 1);
+						int classId = (int)detections.At<float>(i, 1);
 
 						// The corners are scaled by the original image size, not input_size, so
 						// the boxes are in image pixels.
-						int x_1 = (int)(detps.At<float>(i, 3) * mat.Cols);
-						int y_1 = (int)(detps.At<float>(i, 4) * mat.Rows);
-						int x_2 = (int)(detps.At<float>(i, 5) * mat.Cols);
-						int y_2 = (int)(detps.At<float>(i, 6) * mat.Rows);
+						int x_1 = (int)(detections.At<float>(i, 3) * mat.Cols);
+						int y_1 = (int)(detections.At<float>(i, 4) * mat.Rows);
+						int x_2 = (int)(detections.At<float>(i, 5) * mat.Cols);
+						int y_2 = (int)(detections.At<float>(i, 6) * mat.Rows);
 
 						int width = x_2 - x_1;
 						int height = y_2 - y_1;
 
-						bksidxs.Add(idx__);
-						bksprobs.Add(min_i);
-						bksboxes.Add(new OpenCvSharp.Rect(x_1, y_1, width, height));
+						candidateIdxs.Add(classId);
+						candidateProbs.Add(score);
+						candidateBoxes.Add(new OpenCvSharp.Rect(x_1, y_1, width, height));
 					}
 				}
-				detps.Dispose();
-				detp.Dispose();
+				detections.Dispose();
+				detectionOut.Dispose();
 			}
 			inputBlob.Dispose();
 
@@ -243,26 +242,26 @@ namespace CSVnn {
 			if (nms_th > 0.1 && nms_th < 1)
 			{
 				int[] indices;
-				// NMSBoxes also filters by min_prob, and the returned indices point into the bks
+				// NMSBoxes also filters by min_prob, and the returned indices point into the candidate
 				// lists.
-				OpenCvSharp.Dnn.CvDnn.NMSBoxes(bksboxes, bksprobs, min_prob, nms_th, out indices);
+				OpenCvSharp.Dnn.CvDnn.NMSBoxes(candidateBoxes, candidateProbs, min_prob, nms_th, out indices);
 
 				for (int i = 0; i < indices.Length; i++)
 				{
-					int _i = indices[i];
+					int index = indices[i];
 
-					idxs.Add(bksidxs[_i]);
-					probs.Add(bksprobs[_i]);
-					boxes.Add(bksboxes[_i]);
+					idxs.Add(candidateIdxs[index]);
+					probs.Add(candidateProbs[index]);
+					boxes.Add(candidateBoxes[index]);
 				}
 			}
 			else
 			{
-				for (int i = 0; i < bksidxs.Count; i++)
+				for (int i = 0; i < candidateIdxs.Count; i++)
 				{
-					idxs.Add(bksidxs[i]);
-					probs.Add(bksprobs[i]);
-					boxes.Add(bksboxes[i]);
+					idxs.Add(candidateIdxs[i]);
+					probs.Add(candidateProbs[i]);
+					boxes.Add(candidateBoxes[i]);
 				}
 			}
 
