@@ -143,25 +143,25 @@ namespace AutoUpdate
                         try
                         {
                             //下载地址
-                            string[] urlforlder = autoUpdateResp.data[i].DOWNLOAD_URL.Split('/');
+                            string[] urlParts = autoUpdateResp.data[i].DOWNLOAD_URL.Split('/');
                             //压缩包路径
-                            string filepath = AppDomain.CurrentDomain.BaseDirectory + urlforlder[urlforlder.Length - 1];
+                            string filepath = AppDomain.CurrentDomain.BaseDirectory + urlParts[urlParts.Length - 1];
                             //解压后的文件路径
-                            string unzipPath = AppDomain.CurrentDomain.BaseDirectory + urlforlder[urlforlder.Length - 1].Split('.')[0];
+                            string unzipPath = AppDomain.CurrentDomain.BaseDirectory + urlParts[urlParts.Length - 1].Split('.')[0];
                             //解压后的文件夹路径
-                            string forlder_path = AppDomain.CurrentDomain.BaseDirectory + urlforlder[urlforlder.Length - 1].Split('.')[0];
+                            string folderPath = AppDomain.CurrentDomain.BaseDirectory + urlParts[urlParts.Length - 1].Split('.')[0];
                             //开始下载
-                            lb_UpdateInfo.Text = string.Format("正在下载更新包：{0}", urlforlder[urlforlder.Length - 1]);
+                            lb_UpdateInfo.Text = string.Format("正在下载更新包：{0}", urlParts[urlParts.Length - 1]);
                             webclient.DownloadFile(new Uri(autoUpdateResp.data[i].DOWNLOAD_URL), filepath);
                             //开始解压
-                            lb_UpdateInfo.Text = string.Format("正在解压更新包：{0}", urlforlder[urlforlder.Length - 1]);
+                            lb_UpdateInfo.Text = string.Format("正在解压更新包：{0}", urlParts[urlParts.Length - 1]);
                             Thread.Sleep(1000);
                             if (Directory.Exists(unzipPath))
                             {
                                 Directory.Delete(unzipPath, true);
                             }
                             ZipFile.ExtractToDirectory(filepath, AppDomain.CurrentDomain.BaseDirectory + "\\");
-                            pro_Update.Maximum = GetFilesCount(forlder_path);
+                            pro_Update.Maximum = GetFilesCount(folderPath);
                             pro_Update.Value = 0;
                             bool Updateresult = CopyDirectory(unzipPath, AppDomain.CurrentDomain.BaseDirectory + "\\", true);
                             //删除更新文件
@@ -169,7 +169,7 @@ namespace AutoUpdate
                             File.Delete(filepath);
                             Thread.Sleep(1000);
                             lb_UpdateInfo.Text = string.Format("正在删除压缩目录");
-                            Directory.Delete(forlder_path, true);
+                            Directory.Delete(folderPath, true);
                             Thread.Sleep(1000);
                             if (!Updateresult)
                             {
@@ -196,7 +196,7 @@ namespace AutoUpdate
                 //启动同步数据服务
                 setWindowsService.ServiceStart("ZENNEDEXSynchroDataSerive");
 
-                StarPOS();
+                StartPOS();
             }
             catch (Exception ex)
             {
@@ -319,7 +319,7 @@ namespace AutoUpdate
         /// <summary>
         /// 启动POS
         /// </summary>
-        private void StarPOS()
+        private void StartPOS()
         {
             startAppAfterClose = true;
             try
@@ -358,7 +358,7 @@ namespace AutoUpdate
         /// <summary>
         /// 程序事例单一
         /// </summary>
-        private void test()
+        private void RunSingleInstance()
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
