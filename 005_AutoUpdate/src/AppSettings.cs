@@ -18,18 +18,12 @@ namespace AutoUpdate
 
         public static string GetConnectionString(string connectionName)
         {
-            string ConnectedString = config.ConnectionStrings.ConnectionStrings[connectionName].ConnectionString.ToString();
-            return ConnectedString;
+            return config.ConnectionStrings.ConnectionStrings[connectionName].ConnectionString.ToString();
         }
 
         public static void setConnectionString(string name, string conString, string providerName)
         {
-            bool Exists = false;
             if (config.ConnectionStrings.ConnectionStrings[name] != null)
-            {
-                Exists = true;
-            }
-            if (Exists)
             {
                 config.ConnectionStrings.ConnectionStrings.Remove(name);
             }

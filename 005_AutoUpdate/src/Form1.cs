@@ -131,7 +131,7 @@ namespace AutoUpdate
                 string VERSION_NO_CLIENT = INI.Read("VERSION_NO_CLIENT");
                 if (VERSION_NO != null && VERSION_NO != VERSION_NO_CLIENT)
                 {
-                    lb_UpdateInfo.Text = string.Format("检测到最新版本：{0} ", autoUpdateResp.data[0].VERSION_NO.ToString());
+                    lb_UpdateInfo.Text = string.Format("检测到最新版本：{0} ", autoUpdateResp.data[0].VERSION_NO);
                     Thread.Sleep(2000);
                     //显示进度条
                     pro_Update.Visible = true;
@@ -334,7 +334,7 @@ namespace AutoUpdate
 
                 if (File.Exists(callBackPath))
                 {
-                    System.Diagnostics.Process pro = System.Diagnostics.Process.Start(callBackPath);
+                    System.Diagnostics.Process.Start(callBackPath);
                     this.Close();
                 }
             }

@@ -19,8 +19,7 @@ namespace AutoUpdate
             JsonSerializerSettings jsetting = new JsonSerializerSettings();
             jsetting.NullValueHandling = NullValueHandling.Ignore;
             jsetting.DateFormatString = "yyyy-MM-dd HH:mm:ss";
-            string json = JsonConvert.SerializeObject(obj, Formatting.Indented, jsetting);
-            return json;
+            return JsonConvert.SerializeObject(obj, Formatting.Indented, jsetting);
         }
 
         /// <summary>
