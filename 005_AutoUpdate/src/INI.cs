@@ -66,7 +66,7 @@ namespace AutoUpdate
 
         private static readonly object locker = new object();
 
-        private static string set = "Data";
+        private static string section = "Data";
 
         /// <summary>
         /// 读取配置信息
@@ -85,7 +85,7 @@ namespace AutoUpdate
                     FS.Close();
                 }
                 //读键值
-                return ReadIniData(set, Key, path);
+                return ReadIniData(section, Key, path);
             }
         }
         /// <summary>
@@ -105,7 +105,7 @@ namespace AutoUpdate
                     System.IO.FileStream FS = new System.IO.FileStream(path, System.IO.FileMode.Create);
                     FS.Close();
                 }
-                return WriteIniData(set, Key, Value, path);
+                return WriteIniData(section, Key, Value, path);
             }
         }
     }
