@@ -63,8 +63,8 @@ namespace POS.ViewModel
                 dishCard.list.Add(tab);
             }
 
-            var readrfid = RFID.ReadRFID();
-            if (readrfid.Count == 0)
+            var tags = RFID.ReadRFID();
+            if (tags.Count == 0)
             {
                 dishCard.msg = "请放入RFID标签";
             }
@@ -113,43 +113,43 @@ namespace POS.ViewModel
         public void ExcuteMakingCard(DishCardData data)
         {
             int state;
-            byte[] tagUIDs = new byte[64];
-            byte antennaNo = 0x00;
-            UIntPtr tagType = UIntPtr.Zero;
-            state = rfidlib_reader.RDR_TagInventory(RFID.hreader, RFID.AIType, antennaNo, tagUIDs, tagType);
+            byte[] antennaSel = new byte[64];
+            byte antennaSelCount = 0x00;
+            UIntPtr invenParamSpecList = UIntPtr.Zero;
+            state = rfidlib_reader.RDR_TagInventory(RFID.hreader, RFID.AIType, antennaSelCount, antennaSel, invenParamSpecList);
             if (state == 0)
             {
-                UIntPtr tagDatas = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, (uint)rfidlib_reader_def.RFID_READER_REPORT_MODE.RFID_READER_REPORT_MODE_NON_INVENTORY_ONCE);
+                UIntPtr tagReport = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, (uint)rfidlib_reader_def.RFID_READER_REPORT_MODE.RFID_READER_REPORT_MODE_NON_INVENTORY_ONCE);
                 byte[] uid = new byte[64];
                 byte[] otherdata = new byte[40];
                 uint uidlen = 8;
-                uint ohterLen = Convert.ToUInt32(otherdata.Length);
-                state = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(tagDatas, uid, ref uidlen, otherdata, ref ohterLen);
+                uint otherLen = Convert.ToUInt32(otherdata.Length);
+                state = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(tagReport, uid, ref uidlen, otherdata, ref otherLen);
                 if (state == 0)
                 {
                     // Only the first eight bytes are used as the UID, matching the uidlen of 8
                     // requested above.
-                    string str = System.BitConverter.ToString(uid, 0, 8).Replace("-", String.Empty);
+                    string uidHex = System.BitConverter.ToString(uid, 0, 8).Replace("-", String.Empty);
                     WriteCard writeCard = new WriteCard();
-                    byte[] abUID = writeCard.StringToByteArrayFastest(str);
-                    uint AntennaNo = 1;
-                    byte Optional = 0x01;
-                    UIntPtr CardIndex = UIntPtr.Zero;
-                    state = rfidlib_aip_iso15693.ISO15693_Connect(RFID.hreader, AntennaNo, Optional, abUID, ref CardIndex);
+                    byte[] abUID = writeCard.StringToByteArrayFastest(uidHex);
+                    uint connectMode = 1;
+                    byte addressed = 0x01;
+                    UIntPtr tagHandle = UIntPtr.Zero;
+                    state = rfidlib_aip_iso15693.ISO15693_Connect(RFID.hreader, connectMode, addressed, abUID, ref tagHandle);
                     if (state == 0)
                     {
                         uint blockAddr = 9;
                         uint blockCount = 1;
                         // The block holds the dish ID as six hex digits, zero-padded, followed by
                         // the hex of 110 ("6e"); ID 300 gives "00012c6e", four bytes.
-                        string astr = Convert.ToString(Convert.ToInt32(data.CI_ID), 16);
-                        while (astr.Length < 6)
+                        string blockHex = Convert.ToString(Convert.ToInt32(data.CI_ID), 16);
+                        while (blockHex.Length < 6)
                         {
-                            astr = "0" + astr;
+                            blockHex = "0" + blockHex;
                         }
-                        astr = astr + Convert.ToString(110, 16);
-                        byte[] bData = writeCard.StringToByteArrayFastest(astr);
-                        state = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(RFID.hreader, CardIndex, blockAddr, blockCount, bData, Convert.ToUInt32(bData.Length));
+                        blockHex = blockHex + Convert.ToString(110, 16);
+                        byte[] bData = writeCard.StringToByteArrayFastest(blockHex);
+                        state = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(RFID.hreader, tagHandle, blockAddr, blockCount, bData, Convert.ToUInt32(bData.Length));
                         if (state == 0)
                         {
                             dishCard.msg = data.CI_NAME.Replace("\r\n", "") + ">>>>写卡成功";
@@ -158,7 +158,7 @@ namespace POS.ViewModel
                         {
                             dishCard.msg = data.CI_NAME.Replace("\r\n", "") + ">>>>写卡失败";
                         }
-                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, CardIndex);
+                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, tagHandle);
                     }
                     else
                     {

@@ -18,8 +18,8 @@ namespace POS.ViewModel
 
         public FlipCardViewModel()
         {
-            var readrfid = RFID.ReadRFID();
-            if (readrfid.Count == 0)
+            var tags = RFID.ReadRFID();
+            if (tags.Count == 0)
             {
                 msg = "请放入RFID标签";
             }
@@ -68,36 +68,36 @@ namespace POS.ViewModel
         public void ExcuteMakingCard(int key)
         {
             int state;
-            byte[] tagUIDs = new byte[64];
-            byte antennaNo = 0x00;
-            UIntPtr tagType = UIntPtr.Zero;
-            state = rfidlib_reader.RDR_TagInventory(RFID.hreader, RFID.AIType, antennaNo, tagUIDs, tagType);
+            byte[] antennaSel = new byte[64];
+            byte antennaSelCount = 0x00;
+            UIntPtr invenParamSpecList = UIntPtr.Zero;
+            state = rfidlib_reader.RDR_TagInventory(RFID.hreader, RFID.AIType, antennaSelCount, antennaSel, invenParamSpecList);
             if (state == 0)
             {
-                UIntPtr tagDatas = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, (uint)rfidlib_reader_def.RFID_READER_REPORT_MODE.RFID_READER_REPORT_MODE_NON_INVENTORY_ONCE);
+                UIntPtr tagReport = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, (uint)rfidlib_reader_def.RFID_READER_REPORT_MODE.RFID_READER_REPORT_MODE_NON_INVENTORY_ONCE);
                 byte[] uid = new byte[64];
                 byte[] otherdata = new byte[40];
                 uint uidlen = 8;
-                uint ohterLen = Convert.ToUInt32(otherdata.Length);
-                state = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(tagDatas, uid, ref uidlen, otherdata, ref ohterLen);
+                uint otherLen = Convert.ToUInt32(otherdata.Length);
+                state = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(tagReport, uid, ref uidlen, otherdata, ref otherLen);
                 if (state == 0)
                 {
-                    string str = System.BitConverter.ToString(uid, 0, 8).Replace("-", String.Empty);
+                    string uidHex = System.BitConverter.ToString(uid, 0, 8).Replace("-", String.Empty);
                     WriteCard writeCard = new WriteCard();
-                    byte[] abUID = writeCard.StringToByteArrayFastest(str);
-                    uint AntennaNo = 1;
-                    byte Optional = 0x01;
-                    UIntPtr CardIndex = UIntPtr.Zero;
-                    state = rfidlib_aip_iso15693.ISO15693_Connect(RFID.hreader, AntennaNo, Optional, abUID, ref CardIndex);
+                    byte[] abUID = writeCard.StringToByteArrayFastest(uidHex);
+                    uint connectMode = 1;
+                    byte addressed = 0x01;
+                    UIntPtr tagHandle = UIntPtr.Zero;
+                    state = rfidlib_aip_iso15693.ISO15693_Connect(RFID.hreader, connectMode, addressed, abUID, ref tagHandle);
                     if (state == 0)
                     {
                         uint blockAddr = 9;
                         uint blockCount = 1;
                         // Six zero digits plus the key in hex, e.g. 90 gives "0000005a"; this
                         // stays four bytes only while the key is two hex digits.
-                        string astr = "000000" + Convert.ToString(key, 16);
-                        byte[] bData = writeCard.StringToByteArrayFastest(astr);
-                        state = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(RFID.hreader, CardIndex, blockAddr, blockCount, bData, Convert.ToUInt32(bData.Length));
+                        string blockHex = "000000" + Convert.ToString(key, 16);
+                        byte[] bData = writeCard.StringToByteArrayFastest(blockHex);
+                        state = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(RFID.hreader, tagHandle, blockAddr, blockCount, bData, Convert.ToUInt32(bData.Length));
                         if (state == 0)
                         {
                             if (key == 90)
@@ -120,7 +120,7 @@ namespace POS.ViewModel
                                 msg = "后翻卡>>>>写卡失败";
                             }
                         }
-                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, CardIndex);
+                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, tagHandle);
                     }
                     else
                     {

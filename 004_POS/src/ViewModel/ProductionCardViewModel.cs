@@ -28,37 +28,37 @@ namespace POS.ViewModel
             _productionCard = new ProductionCardModel();
             // Both tables are loaded whole and joined in memory by MK_TYPE_ID, so a meal line with
             // no meters produces no tab.
-            var meal= DAL.SqlDbHelper.GetList<Model.MySQL.tf_meal_line_record>("select * from tf_meal_line_record");
-            var card = DAL.SqlDbHelper.GetList<Model.MySQL.tf_mk_meter_record>("select * from tf_mk_meter_record");
-            foreach (var item in meal)
+            var mealLines= DAL.SqlDbHelper.GetList<Model.MySQL.tf_meal_line_record>("select * from tf_meal_line_record");
+            var meters = DAL.SqlDbHelper.GetList<Model.MySQL.tf_mk_meter_record>("select * from tf_mk_meter_record");
+            foreach (var item in mealLines)
             {
-                List<Model.MySQL.tf_mk_meter_record> li = card.Where(x => x.MK_TYPE_ID == item.MK_TYPE_ID).ToList();
-                if(li.Count>0)
+                List<Model.MySQL.tf_mk_meter_record> lineMeters = meters.Where(x => x.MK_TYPE_ID == item.MK_TYPE_ID).ToList();
+                if(lineMeters.Count>0)
                 {
                     ProductionCardTab tab = new ProductionCardTab();
                     tab.header = item.MK_TYPE_NAME;
-                    foreach (var temp in li)
+                    foreach (var meter in lineMeters)
                     {
-                        ProductionCardData tempDa = new ProductionCardData();
+                        ProductionCardData cardData = new ProductionCardData();
                         // Names longer than 5 characters are split into 5-character lines so they
                         // fit on a button, e.g. a 12-character name becomes 5 + "\r\n" + 5 +
                         // "\r\n" + 2.
-                        if(temp.MK_NAME.Length>5)
+                        if(meter.MK_NAME.Length>5)
                         {
-                            string tempStr = temp.MK_NAME;
-                            string st = "";
-                            while (tempStr.Length>5)
+                            string readyWords = meter.MK_NAME;
+                            string completedWords = "";
+                            while (readyWords.Length>5)
                             {
-                                st += tempStr.Substring(0, 5) + "\r\n";
-                                tempStr = tempStr.Substring(5);
+                                completedWords += readyWords.Substring(0, 5) + "\r\n";
+                                readyWords = readyWords.Substring(5);
                             }
-                            st += tempStr;
-                            tempDa.MK_NAME = st;
+                            completedWords += readyWords;
+                            cardData.MK_NAME = completedWords;
                         }
-                        else { tempDa.MK_NAME = temp.MK_NAME; }
+                        else { cardData.MK_NAME = meter.MK_NAME; }
                         
-                        tempDa.MK_ID = temp.MK_ID.ToString();
-                        tab.list.Add(tempDa);
+                        cardData.MK_ID = meter.MK_ID.ToString();
+                        tab.list.Add(cardData);
                     }
                     productionCard.list.Add(tab);
                 }
@@ -66,8 +66,8 @@ namespace POS.ViewModel
 
             // Only sets a prompt when no tag is present; construction still succeeds and the card
             // can be placed later.
-            var tikeNum = RFID.ReadRFID().Count;
-            if (tikeNum==0)
+            var tagCount = RFID.ReadRFID().Count;
+            if (tagCount==0)
             {
                 productionCard.msg = "请放入RFID标签";
             }
@@ -123,31 +123,31 @@ namespace POS.ViewModel
         {
             // Writes the chosen meter's ID into block 9 of the first ISO 15693 tag found by
             // inventory.
-            byte[] piconedata = new byte[64];// Variable that receive the data of return message
+            byte[] antennaSel = new byte[64];
 
-            byte SecNum = 0x00;
-            UIntPtr hTagReport = System.UIntPtr.Zero;
-            UIntPtr hAIRequest = System.UIntPtr.Zero;
+            byte antennaSelCount = 0x00;
+            UIntPtr invenParamSpecList = System.UIntPtr.Zero;
+            UIntPtr tagHandle = System.UIntPtr.Zero;
             int fret;
-            fret = rfidlib_reader.RDR_TagInventory(RFID.hreader, RFID.AIType, SecNum, piconedata, hTagReport);
+            fret = rfidlib_reader.RDR_TagInventory(RFID.hreader, RFID.AIType, antennaSelCount, antennaSel, invenParamSpecList);
             if (fret == 0)
             {
-                UIntPtr hTagReportc = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, 1);
-                byte[] ant = new byte[64];
-                byte[] tagUID = new byte[40];
-                uint len = 8;
-                uint dsfidLen = (uint)tagUID.Length;
+                UIntPtr tagReport = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, (uint)rfidlib_reader_def.RFID_READER_REPORT_MODE.RFID_READER_REPORT_MODE_NON_INVENTORY_ONCE);
+                byte[] uid = new byte[64];
+                byte[] otherData = new byte[40];
+                uint uidLen = 8;
+                uint otherDataLen = (uint)otherData.Length;
                 // The UID lands in the buffer passed second; its first 8 bytes are used as the tag
                 // address below.
-                fret = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(hTagReportc, ant, ref len, tagUID, ref dsfidLen);
+                fret = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(tagReport, uid, ref uidLen, otherData, ref otherDataLen);
                 if (fret == 0)
                 {
-                    string st = BitConverter.ToString(ant, 0, 8).Replace("-", string.Empty);
+                    string uidHex = BitConverter.ToString(uid, 0, 8).Replace("-", string.Empty);
                     WriteCard wc = new WriteCard();                       
-                    byte[] uidBt = wc.StringToByteArrayFastest(st);
+                    byte[] uidBt = wc.StringToByteArrayFastest(uidHex);
                     uint target_mode = 1;
-                    byte Addressed = 1;           
-                    fret = rfidlib_aip_iso15693.ISO15693_Connect(RFID.hreader, target_mode, Addressed, uidBt, ref hAIRequest);
+                    byte addressed = 1;           
+                    fret = rfidlib_aip_iso15693.ISO15693_Connect(RFID.hreader, target_mode, addressed, uidBt, ref tagHandle);
                     if (fret == 0)
                     {
                         uint blkAddr = 9;     // Address of the block to write
@@ -161,7 +161,7 @@ namespace POS.ViewModel
                         }
                         blkDataSt += Convert.ToString(100, 16);
                         byte[] blkData = wc.StringToByteArrayFastest(blkDataSt);
-                        fret = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(RFID.hreader, hAIRequest, blkAddr, blkTotal, blkData, (uint)blkData.Length);
+                        fret = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(RFID.hreader, tagHandle, blkAddr, blkTotal, blkData, (uint)blkData.Length);
                         if (fret == 0)
                         {
                             // The "\r\n" breaks added for button layout are stripped before
@@ -172,7 +172,7 @@ namespace POS.ViewModel
                         {
                             productionCard.msg = data.MK_NAME.Replace("\r\n", "") + ">>>>写卡失败";
                         }
-                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, hAIRequest);
+                        rfidlib_reader.RDR_TagDisconnect(RFID.hreader, tagHandle);
                     }
                     else
                     {
@@ -184,8 +184,8 @@ namespace POS.ViewModel
                     productionCard.msg = "未读取到卡片";
                 }
 
-                // Called with 2 after the report has been read; its result is not used.
-                hTagReportc = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, 2);
+                // Back to tag-update mode once the report is read; the result is not used.
+                tagReport = rfidlib_reader.RDR_GetTagDataReport(RFID.hreader, (uint)rfidlib_reader_def.RFID_READER_REPORT_MODE.RFID_READER_REPORT_MODE_TAG_UPDATE);
             }
             else
             {

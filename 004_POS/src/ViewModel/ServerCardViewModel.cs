@@ -15,8 +15,8 @@ namespace POS.ViewModel
         public ServerCardViewModel()
         {
             _serverCard = new Model.Models.ServerCardModel();
-            var tikeNum = BLL.RFID.ReadRFID().Count;
-            if (tikeNum == 0)
+            var tagCount = BLL.RFID.ReadRFID().Count;
+            if (tagCount == 0)
             {
                 serverCard.msg = "请放入RFID标签";
             }
@@ -70,12 +70,12 @@ namespace POS.ViewModel
             string ip = "";
             foreach (var item in serverCard.IP.Split('.'))
             {
-                string st = Convert.ToString(Convert.ToInt32(item), 16);
-                if (st.Length == 1)
+                string octetHex = Convert.ToString(Convert.ToInt32(item), 16);
+                if (octetHex.Length == 1)
                 {
-                    st = "0" + st;
+                    octetHex = "0" + octetHex;
                 }
-                ip += st;
+                ip += octetHex;
             }
             // Each port is written as 6 hex digits, e.g. 8080 gives "001f90".
             string heartPo = Convert.ToString(Convert.ToInt32(serverCard.heartPort), 16);
