@@ -371,7 +371,7 @@ namespace POS.ViewModel
                 }
                 // All members are loaded once per query and matched in memory instead of one
                 // lookup per record.
-                List<tf_memberinfo> memberInfos = SqlDbHelper.GetList<tf_memberinfo>(string.Format($"select * from tf_memberinfo"));
+                List<tf_memberinfo> memberInfos = SqlDbHelper.GetList<tf_memberinfo>("select * from tf_memberinfo");
                 detailed.list.Clear();
                 foreach (var item in record)
                 {

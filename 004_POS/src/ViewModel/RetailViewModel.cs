@@ -304,8 +304,8 @@ namespace POS.ViewModel
                 retail.ellipsis = retail.pageNumber > 8 ? "......" : null;
                 // MySQL "limit offset,count": page 3 with pageNo 10 gives offset 20 and up to 10
                 // rows.
-                List<POS.Model.Models.RetailData> dd = DAL.SqlDbHelper.GetList<POS.Model.Models.RetailData>(string.Format("SELECT commodity_record.CI_NAME,sum(tf_consume_details_record.CDR_NUMBER) as 'number',sum(tf_consume_details_record.CDR_MONEY) as 'total' FROM(SELECT DISTINCT COR_ID FROM tf_consume_card_record WHERE	tf_consume_card_record.CREATETIME BETWEEN '{0}' AND '{1}' AND tf_consume_card_record.CCR_STATUS = '1') a INNER JOIN tf_consume_details_record ON a.COR_ID = tf_consume_details_record.COR_ID INNER JOIN commodity_record ON tf_consume_details_record.CDR_NO = commodity_record.CI_ID GROUP BY commodity_record.CI_ID limit {2},{3};", startT, endT, (retail.pageIndex - 1) * retail.pageNo, retail.pageNo));
-                dd.ForEach(x =>
+                List<POS.Model.Models.RetailData> rows = DAL.SqlDbHelper.GetList<POS.Model.Models.RetailData>(string.Format("SELECT commodity_record.CI_NAME,sum(tf_consume_details_record.CDR_NUMBER) as 'number',sum(tf_consume_details_record.CDR_MONEY) as 'total' FROM(SELECT DISTINCT COR_ID FROM tf_consume_card_record WHERE	tf_consume_card_record.CREATETIME BETWEEN '{0}' AND '{1}' AND tf_consume_card_record.CCR_STATUS = '1') a INNER JOIN tf_consume_details_record ON a.COR_ID = tf_consume_details_record.COR_ID INNER JOIN commodity_record ON tf_consume_details_record.CDR_NO = commodity_record.CI_ID GROUP BY commodity_record.CI_ID limit {2},{3};", startT, endT, (retail.pageIndex - 1) * retail.pageNo, retail.pageNo));
+                rows.ForEach(x =>
                 {
                     // Rounds totals to one decimal place by formatting and reparsing.
                     x.total = Convert.ToDouble(x.total.ToString("0.0"));
@@ -313,9 +313,9 @@ namespace POS.ViewModel
                 // The list is rebuilt from the pool thread, so the bound collection must accept
                 // changes off the UI thread.
                 retail.list.Clear();
-                foreach (var tempData in dd)
+                foreach (var row in rows)
                 {
-                    retail.list.Add(tempData);
+                    retail.list.Add(row);
                 }
                 Refresh();
 

@@ -218,9 +218,9 @@ namespace POS.ViewModel
         {
             // Without a login the screen returns to the main page; after a login it returns to the
             // login page.
-            string ss = CashRegisterVariable.logindata == null ? "../Pages/main.xaml" : "../Pages/Login.xaml"; ;
+            string page = CashRegisterVariable.logindata == null ? "../Pages/main.xaml" : "../Pages/Login.xaml";
             MainViewModel main = CommonServiceLocator.ServiceLocator.Current.GetInstance<MainViewModel>();
-            main.main.pageContext = ss;
+            main.main.pageContext = page;
         }
         /// <summary>
         /// 绑定按钮

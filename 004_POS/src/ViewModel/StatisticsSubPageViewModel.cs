@@ -28,9 +28,9 @@ namespace POS.ViewModel
             List<tf_userinfo> userInfoList = SqlDbHelper.GetList<tf_userinfo>("select * from tf_userinfo;");
             // An entry with no U_ID stands for all cashiers; GetData treats a null U_ID as no
             // cashier filter.
-            tf_userinfo tf_U = new tf_userinfo();
-            tf_U.UNAME = "全部";
-            userInfoList.Add(tf_U);
+            tf_userinfo allCashiers = new tf_userinfo();
+            allCashiers.UNAME = "全部";
+            userInfoList.Add(allCashiers);
             foreach (tf_userinfo tf_userinfo in userInfoList)
             {
                 statisticsSubPage.userList.Add(tf_userinfo);

@@ -21,7 +21,7 @@ namespace POS.ViewModel
     /// </summary>
     public class SurveyViewModel : ViewModelBase
     {
-        System.Timers.Timer t_uptui;
+        System.Timers.Timer t_deviceCount;
         private SurveyModel _survey;
         private RelayCommand queryCmd;
         private RelayCommand jumpCmd;
@@ -31,19 +31,19 @@ namespace POS.ViewModel
         public SurveyViewModel()
         {
             _survey = new SurveyModel();
-            if (t_uptui == null)
+            if (t_deviceCount == null)
             {
                 // Polls every 1000 ms; the handler turns the timer off while a request is running
                 // so calls never overlap.
-                t_uptui = new System.Timers.Timer(1000D);
-                t_uptui.Elapsed += new System.Timers.ElapsedEventHandler(this.uptui);
-                t_uptui.AutoReset = true;
-                t_uptui.Enabled = true;
+                t_deviceCount = new System.Timers.Timer(1000);
+                t_deviceCount.Elapsed += new System.Timers.ElapsedEventHandler(this.PollDeviceCount);
+                t_deviceCount.AutoReset = true;
+                t_deviceCount.Enabled = true;
             }
         }
-        private void uptui(object sender, System.EventArgs e)
+        private void PollDeviceCount(object sender, System.EventArgs e)
         {
-            t_uptui.Enabled = false;
+            t_deviceCount.Enabled = false;
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("clientCode", CashRegisterVariable.tf_Meter_Record.CLIENT_CODE);
             dic.Add("storeCode", CashRegisterVariable.tf_Meter_Record.STORE_CODE);
@@ -59,7 +59,7 @@ namespace POS.ViewModel
             // An empty or unparsable reply leaves the count as it was and polling goes on.
             if (jsonResult == null)
             {
-                t_uptui.Enabled = true;
+                t_deviceCount.Enabled = true;
                 return;
             }
             // Only code "0000" updates the count; other codes keep the old value and polling goes
@@ -68,9 +68,9 @@ namespace POS.ViewModel
             {
                 survey.dtdczjcnum = (int)jsonResult["data"];          
             }
-            t_uptui.Enabled = true;
+            t_deviceCount.Enabled = true;
         }
-        private void qrycns()
+        private void QueryDeviceCount()
         {
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("clientCode", CashRegisterVariable.tf_Meter_Record.CLIENT_CODE);
@@ -256,23 +256,23 @@ namespace POS.ViewModel
             {
                 string startTime = survey.StartTime.ToString("yyyy-MM-dd") + " 00:00:00";
                 string endTime = survey.EndTime.ToString("yyyy-MM-dd") + " 23:59:59";
-                string s3 = string.Format(
+                string countSql = string.Format(
                                   @"SELECT count(*) FROM(SELECT DATE_FORMAT(CREATETIME, '%Y-%m-%d') AS 'date' FROM tf_consume_card_record WHERE CREATETIME BETWEEN '{0}' AND '{1}' and CCR_STATUS='1' GROUP BY date) a;",
                                   startTime, endTime);
-                long pageQuantity = SqlDbHelper.ExecuteScalarDetailed(s3);
+                long dayCount = SqlDbHelper.ExecuteScalarDetailed(countSql);
                 // Page count is the day count rounded up, e.g. 17 days with pageNo 8 gives 3
                 // pages; no days gives 0 pages.
-                if (pageQuantity == 0)
+                if (dayCount == 0)
                 {
                     survey.pageNumber = 0;
                 }
-                else if (pageQuantity % survey.pageNo == 0)
+                else if (dayCount % survey.pageNo == 0)
                 {
-                    survey.pageNumber = pageQuantity / survey.pageNo;
+                    survey.pageNumber = dayCount / survey.pageNo;
                 }
                 else
                 {
-                    survey.pageNumber = (pageQuantity / survey.pageNo) + 1;
+                    survey.pageNumber = (dayCount / survey.pageNo) + 1;
                 }
                 // Page 1 is exempt so an empty result still loads. Otherwise the index goes back
                 // to the highlighted button and the data is not reloaded.
