@@ -41,7 +41,7 @@ namespace POS.ViewModel
 
         #region 循环事件
         private Timer heartbeat;
-        private Timer Monitor;
+        private Timer monitor;
 
         /// <summary>
         /// Total CPU across all cores; the first NextValue call on a new counter returns 0, so the
@@ -92,9 +92,9 @@ namespace POS.ViewModel
         {
             // The first tick fires 1 ms after start, then the interval becomes 5 s; that first
             // tick only measures the server delay.
-            if (Monitor.Interval == 1)
+            if (monitor.Interval == 1)
             {
-                Monitor.Interval = 5000;
+                monitor.Interval = 5000;
                 Ping();
                 return;
             }
@@ -112,19 +112,19 @@ namespace POS.ViewModel
   
             // The _Total instance is already the average over all cores, so the 70 threshold is
             // compared against the machine's CPU percentage.
-            float _CPU = _oPerformanceCounter.NextValue();
+            float cpu = _oPerformanceCounter.NextValue();
             var processes = System.Diagnostics.Process.GetProcesses();
-            long _phyTotal = 0;
-            foreach (System.Diagnostics.Process _proc in processes)
+            long workingSetTotal = 0;
+            foreach (System.Diagnostics.Process process in processes)
             {
-                _phyTotal += _proc.WorkingSet64;
+                workingSetTotal += process.WorkingSet64;
             }
 
             // Sums the working sets of every process in MB, then divides by main.Total. The
             // division is integer division when main.Total is an integer type. Example: 6000 MB
             // used over 8000 total gives 0 and then 0 %, not 75 %.
-            double _ram = ((_phyTotal / 1024 / 1024) / main.Total) * 100;
-            if (_CPU > 70 || _ram > 60)
+            double ram = ((workingSetTotal / 1024 / 1024) / main.Total) * 100;
+            if (cpu > 70 || ram > 60)
             {
                 // Throttles the high-load report to at most one a minute.
                 TimeSpan ts = DateDiff(main.dateOld, DateTime.Now);
@@ -143,7 +143,7 @@ namespace POS.ViewModel
 
                             loggerReq loggerReq = new loggerReq();
                             loggerReq.MACHINE_NO = CashRegisterVariable.tf_Meter_Record.MACHINE_NO;
-                            loggerReq.EXCEPTION_LOGGER = $"当前CPU使用率：{_CPU.ToString("0.0")}%   内存使用率：{_ram.ToString("0.0")}%"; ;
+                            loggerReq.EXCEPTION_LOGGER = $"当前CPU使用率：{cpu.ToString("0.0")}%   内存使用率：{ram.ToString("0.0")}%";
                             loggerReq.EXCEPTION_LEVEL = "0";
                             loggerReq.CREATETIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                             loggerReq.CLIENT_CODE = CashRegisterVariable.tf_Meter_Record.CLIENT_CODE;
@@ -235,10 +235,10 @@ namespace POS.ViewModel
             heartbeat.AutoReset = true;                                       
             heartbeat.Enabled = true;                                
 
-            Monitor = new Timer(1);
-            Monitor.Elapsed += new ElapsedEventHandler(Monitortimer);//到达时间的时候执行事件；   
-            Monitor.AutoReset = true;                                        
-            Monitor.Enabled = true;                                          
+            monitor = new Timer(1);
+            monitor.Elapsed += new ElapsedEventHandler(Monitortimer);//到达时间的时候执行事件；   
+            monitor.AutoReset = true;                                        
+            monitor.Enabled = true;                                          
 
             main.dateOld = DateTime.Now;
             main.progressValue = 1;
@@ -309,10 +309,10 @@ namespace POS.ViewModel
 
                     // A window running from midnight today to midnight tomorrow. BETWEEN is
                     // inclusive, so a record stamped exactly at the next midnight is counted too.
-                    int PassengerFlow = SqlDbHelper.ExecuteScalar($"select count(*) from tf_consume_card_record where CREATETIME between '{StartDate}' and '{EndDate}' and CCR_STATUS='1';");
+                    int passengerFlow = SqlDbHelper.ExecuteScalar($"select count(*) from tf_consume_card_record where CREATETIME between '{StartDate}' and '{EndDate}' and CCR_STATUS='1';");
 
                     // Negative results are clamped to 0 before being shown.
-                    vm.cashRegister.passengerFlow = PassengerFlow < 0 ? 0 : PassengerFlow;
+                    vm.cashRegister.passengerFlow = passengerFlow < 0 ? 0 : passengerFlow;
                 }
             }
             catch (Exception ex)
@@ -343,8 +343,8 @@ namespace POS.ViewModel
             MyFile myFile = new MyFile();
             foreach (string file in filesInfo)
             {
-                string _fileName = Path.GetFileNameWithoutExtension(file);
-                if (!names.Contains(_fileName))
+                string fileName = Path.GetFileNameWithoutExtension(file);
+                if (!names.Contains(fileName))
                 {
                     myFile.DeleteFile(file);
                 }
@@ -353,8 +353,8 @@ namespace POS.ViewModel
             string[] filesError= Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "Log\\LogError", "*.log");
             foreach (string file in filesError)
             {
-                string _fileName = Path.GetFileNameWithoutExtension(file);
-                if (!names.Contains(_fileName))
+                string fileName = Path.GetFileNameWithoutExtension(file);
+                if (!names.Contains(fileName))
                 {
                     myFile.DeleteFile(file);
                 }
@@ -363,8 +363,8 @@ namespace POS.ViewModel
             string[] filesDebug = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "Log\\LogDebug", "*.log");
             foreach (string file in filesDebug)
             {
-                string _fileName = Path.GetFileNameWithoutExtension(file);
-                if (!names.Contains(_fileName))
+                string fileName = Path.GetFileNameWithoutExtension(file);
+                if (!names.Contains(fileName))
                 {
                     myFile.DeleteFile(file);
                 }
@@ -373,8 +373,8 @@ namespace POS.ViewModel
             string[] filesLogFatal = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "Log\\LogFatal", "*.log");
             foreach (string file in filesLogFatal)
             {
-                string _fileName = Path.GetFileNameWithoutExtension(file);
-                if (!names.Contains(_fileName))
+                string fileName = Path.GetFileNameWithoutExtension(file);
+                if (!names.Contains(fileName))
                 {
                     myFile.DeleteFile(file);
                 }
@@ -383,8 +383,8 @@ namespace POS.ViewModel
             string[] filesLogWarn = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "Log\\LogWarn", "*.log");//文件
             foreach (string file in filesLogWarn)
             {
-                string _fileName = Path.GetFileNameWithoutExtension(file);
-                if (!names.Contains(_fileName))
+                string fileName = Path.GetFileNameWithoutExtension(file);
+                if (!names.Contains(fileName))
                 {
                     myFile.DeleteFile(file);
                 }
@@ -432,11 +432,9 @@ namespace POS.ViewModel
         private TimeSpan DateDiff(DateTime DateTime1, DateTime DateTime2)
         {
             // Returns the absolute difference, so the argument order does not matter.
-            TimeSpan dateDiff;
             TimeSpan ts1 = new TimeSpan(DateTime1.Ticks);
             TimeSpan ts2 = new TimeSpan(DateTime2.Ticks);
-            dateDiff = ts1.Subtract(ts2).Duration();
-            return dateDiff;
+            return ts1.Subtract(ts2).Duration();
         }
 
         #region 界面跳转
@@ -483,14 +481,14 @@ namespace POS.ViewModel
             main.pageContext = path;
             if (path.Contains("Statistics"))
             {
-                var vm = CommonServiceLocator.ServiceLocator.Current.GetInstance<SurveyViewModel>();
-                vm.FirstLoad();
-                var vm1 = CommonServiceLocator.ServiceLocator.Current.GetInstance<DetailedViewModel>();
-                vm1.FirstLoad();
-                var vm2 = CommonServiceLocator.ServiceLocator.Current.GetInstance<StatisticsSubPageViewModel>();
-                vm2.FirstLoad();
-                var vm3 = CommonServiceLocator.ServiceLocator.Current.GetInstance<RetailViewModel>();
-                vm3.FirstLoad();
+                var surveyVM = CommonServiceLocator.ServiceLocator.Current.GetInstance<SurveyViewModel>();
+                surveyVM.FirstLoad();
+                var detailedVM = CommonServiceLocator.ServiceLocator.Current.GetInstance<DetailedViewModel>();
+                detailedVM.FirstLoad();
+                var statisticsSubPageVM = CommonServiceLocator.ServiceLocator.Current.GetInstance<StatisticsSubPageViewModel>();
+                statisticsSubPageVM.FirstLoad();
+                var retailVM = CommonServiceLocator.ServiceLocator.Current.GetInstance<RetailViewModel>();
+                retailVM.FirstLoad();
             }
         }
         #endregion
