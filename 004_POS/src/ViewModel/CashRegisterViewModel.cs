@@ -116,7 +116,7 @@ namespace POS.ViewModel
 
         private System.Timers.Timer t_D8;
 
-        private System.Timers.Timer t_60;
+        private System.Timers.Timer t_Second;
 
         /// <summary>
         /// D8读卡器
@@ -139,7 +139,7 @@ namespace POS.ViewModel
             cashRegister = new CashRegisterModel();
             RefreshSome();
             cashRegister.tips = "请放托盘";
-            // 播报的提示与 Speek1 的提示音相同；循环的（次数 0）播到提示改变为止
+            // 播报的提示与 PlayTipsSound 的提示音相同；循环的（次数 0）播到提示改变为止
             SpeakTextList = new List<SpeakModel>
             {
                 new SpeakModel("请支付"),
@@ -172,10 +172,10 @@ namespace POS.ViewModel
                 tcp.HeartbeatServer();
             });
             // 每秒：启动托盘识别和 D8 读卡器，更新时间、上传状态，超时刷新
-            t_60 = new System.Timers.Timer(1000);
-            t_60.Elapsed += new System.Timers.ElapsedEventHandler(OneMinute);
-            t_60.AutoReset = true;
-            t_60.Enabled = true;
+            t_Second = new System.Timers.Timer(1000);
+            t_Second.Elapsed += new System.Timers.ElapsedEventHandler(OneSecond);
+            t_Second.AutoReset = true;
+            t_Second.Enabled = true;
         }
 
         public RelayCommand<commodities> TextNumberChangedCmd
@@ -420,7 +420,7 @@ namespace POS.ViewModel
                         fixedPricePlay();
                     });
                 }
-                Speak2(cashRegister.tips);
+                SpeakTips(cashRegister.tips);
 
                 RFID.MergeOrderState = true;
                 if (cashRegister.tips.Contains("中"))
@@ -437,7 +437,7 @@ namespace POS.ViewModel
                 Log.WriteErrorLog(e.Message, e);
             }
         }
-        private void Speek1(string tips)
+        private void PlayTipsSound(string tips)
         {
             if (tips == "请支付")
             {
@@ -520,7 +520,7 @@ namespace POS.ViewModel
         /// 播放文本
         /// </summary>
         /// <param name="tips"></param>
-        public void Speak2(string tips)
+        public void SpeakTips(string tips)
         {
             var speakText = SpeakTextList.Find(x => x.Text == tips);
             if (speakText == null)
@@ -1229,8 +1229,8 @@ namespace POS.ViewModel
                     return;
                 }
                 Log.WriteLog("扫码内容：" + code);
-                string temp = code.Substring(0, 2).ToLower();
-                if (code.Length == 10 || code.Length == 17 || code.Length == 18 || code.Length >= 28 || temp == "wb")
+                string prefix = code.Substring(0, 2).ToLower();
+                if (code.Length == 10 || code.Length == 17 || code.Length == 18 || code.Length >= 28 || prefix == "wb")
                 {
                     if (cashRegister.tips.Contains("成功") || code.Length < 10)
                     {
@@ -1837,10 +1837,10 @@ namespace POS.ViewModel
             lineCardResp.tf_Consume_Card_Record.SUBSIDY_ORIGINALAMOUNT = null;
             lineCardResp.tf_Consume_Card_Record.CASH_ACCOUNT_ID = null;
             lineCardResp.tf_Consume_Card_Record.SUBSIDY_ACCOUNT_ID = null;
-            tf_member_account_record tf_Member_Account_Record1 = lineCardResp.tf_Member_Account_Records.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
-            tf_member_account_record tf_Member_Account_Record2 = lineCardResp.tf_Member_Account_Records.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
-            string sql = string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", cash, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, tf_Member_Account_Record1.ACCOUNT_ID, tf_Member_Account_Record1.ACCOUNT_TYPE);
-            sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", subsidy, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, tf_Member_Account_Record2.ACCOUNT_ID, tf_Member_Account_Record2.ACCOUNT_TYPE);
+            tf_member_account_record cashAccount = lineCardResp.tf_Member_Account_Records.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
+            tf_member_account_record subsidyAccount = lineCardResp.tf_Member_Account_Records.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
+            string sql = string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", cash, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, cashAccount.ACCOUNT_ID, cashAccount.ACCOUNT_TYPE);
+            sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", subsidy, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, subsidyAccount.ACCOUNT_ID, subsidyAccount.ACCOUNT_TYPE);
             sql += SqlBuilderHelper.InsertSql(lineCardResp.tf_Consume_Card_Record, "tf_consume_card_record");
             sql += SqlBuilderHelper.InsertSql(lineCardResp.tf_Consume_Order_Record, "tf_consume_order_record");
             sql += SqlBuilderHelper.BulkInsertSql(lineCardResp.tf_Consume_Details_Records, "tf_consume_details_record");
@@ -1857,16 +1857,16 @@ namespace POS.ViewModel
                 PaySuccess(lineCardResp.tf_Consume_Card_Record, lineCardResp.discount, lineCardResp.tf_Consume_Order_Record);
                 cashRegister.tabIndex = 0;
 
-                MobileFacePayResultData mobileFace_Pay_Result_Data = new MobileFacePayResultData();
-                mobileFace_Pay_Result_Data.type = "1";
-                mobileFace_Pay_Result_Data.amount = Convert.ToInt32(lineCardResp.tf_Consume_Card_Record.CCR_MONEY * priceTimes);
-                mobileFace_Pay_Result_Data.balance = Convert.ToInt32(cashRegister.balance* priceTimes);
-                mobileFace_Pay_Result_Data.cash_money = Convert.ToInt32(cashRegister.totalMember * 100);
-                mobileFace_Pay_Result_Data.user_name = cashRegister.name;
+                MobileFacePayResultData mobileFacePayResult = new MobileFacePayResultData();
+                mobileFacePayResult.type = "1";
+                mobileFacePayResult.amount = Convert.ToInt32(lineCardResp.tf_Consume_Card_Record.CCR_MONEY * priceTimes);
+                mobileFacePayResult.balance = Convert.ToInt32(cashRegister.balance* priceTimes);
+                mobileFacePayResult.cash_money = Convert.ToInt32(cashRegister.totalMember * priceTimes);
+                mobileFacePayResult.user_name = cashRegister.name;
                 var tcp = new TCPHelper();
                 Task.Run(() =>
                 {
-                    tcp.SendPaySuccess(mobileFace_Pay_Result_Data);
+                    tcp.SendPaySuccess(mobileFacePayResult);
                 });
 
             }
@@ -1877,7 +1877,7 @@ namespace POS.ViewModel
                 cashRegister.money = "";
                 cashRegister.tips = "支付失败";
                 cashRegister.giveChange = 0;
-                cashRegister.balance = Convert.ToDouble(tf_Member_Account_Record1.BALANCE) + Convert.ToDouble(tf_Member_Account_Record2.BALANCE);
+                cashRegister.balance = Convert.ToDouble(cashAccount.BALANCE) + Convert.ToDouble(subsidyAccount.BALANCE);
             }
         }
 
@@ -1930,11 +1930,11 @@ namespace POS.ViewModel
                 TimeSpan timeSpan = DateTime.UtcNow - UtcNowTime;
                 lineCardResp.tf_Consume_Card_Record.ELAPSEDTIME = Convert.ToInt32(timeSpan.TotalSeconds * 100);
                 lineCardResp.tf_Consume_Card_Record.ISM_STATUS = "1";
-                onlineAccount onlineAccount1 = onlineResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
-                onlineAccount onlineAccount2 = onlineResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
+                onlineAccount cashAccount = onlineResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
+                onlineAccount subsidyAccount = onlineResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
                 lineCardResp.tf_Consume_Card_Record.CCR_ORIGINALAMOUNT = ChangeToDecimal(onlineResp.data.account[0].BALANCE) + ChangeToDecimal(onlineResp.data.account[1].BALANCE);
-                string sql = string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", onlineAccount1.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, onlineAccount1.ACCOUNT_ID, onlineAccount1.ACCOUNT_TYPE);
-                sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", onlineAccount2.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, onlineAccount2.ACCOUNT_ID, onlineAccount2.ACCOUNT_TYPE);
+                string sql = string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", cashAccount.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, cashAccount.ACCOUNT_ID, cashAccount.ACCOUNT_TYPE);
+                sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", subsidyAccount.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, subsidyAccount.ACCOUNT_ID, subsidyAccount.ACCOUNT_TYPE);
                 sql += SqlBuilderHelper.InsertSql(lineCardResp.tf_Consume_Card_Record, "tf_consume_card_record");
                 sql += SqlBuilderHelper.InsertSql(lineCardResp.tf_Consume_Order_Record, "tf_consume_order_record");
                 sql += SqlBuilderHelper.BulkInsertSql(lineCardResp.tf_Consume_Details_Records, "tf_consume_details_record");
@@ -1958,16 +1958,16 @@ namespace POS.ViewModel
                 cashRegister.total2 = Convert.ToDouble(onlineResp.cardJson.CCR_MONEY);
                 cashRegister.tabIndex = 0;
 
-                MobileFacePayResultData mobileFace_Pay_Result_Data = new MobileFacePayResultData();
-                mobileFace_Pay_Result_Data.type = "1";
-                mobileFace_Pay_Result_Data.amount = Convert.ToInt32(cashRegister.total2* priceTimes);
-                mobileFace_Pay_Result_Data.balance = Convert.ToInt32(cashRegister.balance* priceTimes);
-                mobileFace_Pay_Result_Data.cash_money = Convert.ToInt32(cashRegister.total2* priceTimes);
-                mobileFace_Pay_Result_Data.user_name = cashRegister.name;
+                MobileFacePayResultData mobileFacePayResult = new MobileFacePayResultData();
+                mobileFacePayResult.type = "1";
+                mobileFacePayResult.amount = Convert.ToInt32(cashRegister.total2* priceTimes);
+                mobileFacePayResult.balance = Convert.ToInt32(cashRegister.balance* priceTimes);
+                mobileFacePayResult.cash_money = Convert.ToInt32(cashRegister.total2* priceTimes);
+                mobileFacePayResult.user_name = cashRegister.name;
                 var tcp = new TCPHelper();
                 Task.Run(() =>
                 {
-                    tcp.SendPaySuccess(mobileFace_Pay_Result_Data);
+                    tcp.SendPaySuccess(mobileFacePayResult);
                 });
 
                 PaySuccess(lineCardResp.tf_Consume_Card_Record, lineCardResp.discount, lineCardResp.tf_Consume_Order_Record);
@@ -1992,18 +1992,18 @@ namespace POS.ViewModel
                 }
                 if (resp.code == "0000")
                 {
-                    Account account = resp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
-                    Account account1 = resp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
-                    if (account == null || account1 == null)
+                    Account cashAccount = resp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
+                    Account subsidyAccount = resp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
+                    if (cashAccount == null || subsidyAccount == null)
                     {
                         cashRegister.tips = "系统内部异常";
                         return;
                     }
-                    string sql = string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", account.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account.ACCOUNT_ID, account.ACCOUNT_TYPE);
-                    sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", account1.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account1.ACCOUNT_ID, account1.ACCOUNT_TYPE);
+                    string sql = string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", cashAccount.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, cashAccount.ACCOUNT_ID, cashAccount.ACCOUNT_TYPE);
+                    sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", subsidyAccount.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, subsidyAccount.ACCOUNT_ID, subsidyAccount.ACCOUNT_TYPE);
                     SqlDbHelper.ExecuteNonQuery(sql);
                     cashRegister.number = resp.data.member.MI_PHONE;
-                    cashRegister.balance = Convert.ToDouble(account.BALANCE) + Convert.ToDouble(account1.BALANCE);
+                    cashRegister.balance = Convert.ToDouble(cashAccount.BALANCE) + Convert.ToDouble(subsidyAccount.BALANCE);
                     cashRegister.name = resp.data.member.MI_NAME;
                     cashRegister.tips = "余额不足";
                     cashRegister.tabIndex = 0;
@@ -2159,16 +2159,16 @@ namespace POS.ViewModel
                     cashRegister.netReceipts = cashRegister.receivable;
                     cashRegister.giveChange = 0;
 
-                    MobileFacePayResultData mobileFace_Pay_Result_Data = new MobileFacePayResultData();
-                    mobileFace_Pay_Result_Data.type = code.Substring(0, 2) == "13" ? "2" : "3";
-                    mobileFace_Pay_Result_Data.amount =Convert.ToInt32( tf_Consume_Card_Record.CCR_MONEY * priceTimes);
-                    mobileFace_Pay_Result_Data.balance = 0;
-                    mobileFace_Pay_Result_Data.cash_money = mobileFace_Pay_Result_Data.amount;
-                    mobileFace_Pay_Result_Data.user_name = null;
+                    MobileFacePayResultData mobileFacePayResult = new MobileFacePayResultData();
+                    mobileFacePayResult.type = code.Substring(0, 2) == "13" ? "2" : "3";
+                    mobileFacePayResult.amount =Convert.ToInt32( tf_Consume_Card_Record.CCR_MONEY * priceTimes);
+                    mobileFacePayResult.balance = 0;
+                    mobileFacePayResult.cash_money = mobileFacePayResult.amount;
+                    mobileFacePayResult.user_name = null;
                     var tcp = new TCPHelper();
                     Task.Run(() =>
                     {
-                        tcp.SendPaySuccess(mobileFace_Pay_Result_Data);
+                        tcp.SendPaySuccess(mobileFacePayResult);
                     });
                 }
                 else
@@ -2341,16 +2341,16 @@ namespace POS.ViewModel
                     cashRegister.total2 = Convert.ToDouble(tf_Consume_Card_Record.CCR_MONEY);
                     cashRegister.netReceipts = cashRegister.receivable;
                     cashRegister.giveChange = 0;
-                    MobileFacePayResultData mobileFace_Pay_Result_Data = new MobileFacePayResultData();
-                    mobileFace_Pay_Result_Data.type = "2";
-                    mobileFace_Pay_Result_Data.amount = Convert.ToInt32(tf_Consume_Card_Record.CCR_MONEY* priceTimes);
-                    mobileFace_Pay_Result_Data.balance = 0;
-                    mobileFace_Pay_Result_Data.cash_money = mobileFace_Pay_Result_Data.amount;
-                    mobileFace_Pay_Result_Data.user_name = null;
+                    MobileFacePayResultData mobileFacePayResult = new MobileFacePayResultData();
+                    mobileFacePayResult.type = "2";
+                    mobileFacePayResult.amount = Convert.ToInt32(tf_Consume_Card_Record.CCR_MONEY* priceTimes);
+                    mobileFacePayResult.balance = 0;
+                    mobileFacePayResult.cash_money = mobileFacePayResult.amount;
+                    mobileFacePayResult.user_name = null;
                     var tcp = new TCPHelper();
                     Task.Run(() =>
                     {
-                        tcp.SendPaySuccess(mobileFace_Pay_Result_Data);
+                        tcp.SendPaySuccess(mobileFacePayResult);
                     });
                 }
                 else
@@ -2632,10 +2632,10 @@ namespace POS.ViewModel
             lineCardResp.tf_Consume_Card_Record.SUBSIDY_ORIGINALAMOUNT = null;
             lineCardResp.tf_Consume_Card_Record.CASH_ACCOUNT_ID = null;
             lineCardResp.tf_Consume_Card_Record.SUBSIDY_ACCOUNT_ID = null;
-            tf_member_account_record tf_Member_Account_Record1 = lineCardResp.tf_Member_Account_Records.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
-            tf_member_account_record tf_Member_Account_Record2 = lineCardResp.tf_Member_Account_Records.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
-            string sql = string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", cash, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, tf_Member_Account_Record1.ACCOUNT_ID, tf_Member_Account_Record1.ACCOUNT_TYPE);
-            sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", subsidy, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, tf_Member_Account_Record2.ACCOUNT_ID, tf_Member_Account_Record2.ACCOUNT_TYPE);
+            tf_member_account_record cashAccount = lineCardResp.tf_Member_Account_Records.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
+            tf_member_account_record subsidyAccount = lineCardResp.tf_Member_Account_Records.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
+            string sql = string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", cash, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, cashAccount.ACCOUNT_ID, cashAccount.ACCOUNT_TYPE);
+            sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", subsidy, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, subsidyAccount.ACCOUNT_ID, subsidyAccount.ACCOUNT_TYPE);
             sql += SqlBuilderHelper.InsertSql(lineCardResp.tf_Consume_Card_Record, "tf_consume_card_record");
             sql += SqlBuilderHelper.InsertSql(lineCardResp.tf_Consume_Order_Record, "tf_consume_order_record");
             sql += SqlBuilderHelper.BulkInsertSql(lineCardResp.tf_Consume_Details_Records, "tf_consume_details_record");
@@ -2652,16 +2652,16 @@ namespace POS.ViewModel
                 PaySuccess(lineCardResp.tf_Consume_Card_Record, lineCardResp.discount, lineCardResp.tf_Consume_Order_Record);
                 cashRegister.tabIndex = 0;
 
-                MobileFacePayResultData mobileFace_Pay_Result_Data = new MobileFacePayResultData();
-                mobileFace_Pay_Result_Data.type = "1";
-                mobileFace_Pay_Result_Data.amount = Convert.ToInt32(lineCardResp.tf_Consume_Card_Record.CCR_MONEY* priceTimes);
-                mobileFace_Pay_Result_Data.balance = Convert.ToInt32(cashRegister.balance* priceTimes);
-                mobileFace_Pay_Result_Data.cash_money = Convert.ToInt32(cashRegister.totalMember * 100);
-                mobileFace_Pay_Result_Data.user_name = cashRegister.name;
+                MobileFacePayResultData mobileFacePayResult = new MobileFacePayResultData();
+                mobileFacePayResult.type = "1";
+                mobileFacePayResult.amount = Convert.ToInt32(lineCardResp.tf_Consume_Card_Record.CCR_MONEY* priceTimes);
+                mobileFacePayResult.balance = Convert.ToInt32(cashRegister.balance* priceTimes);
+                mobileFacePayResult.cash_money = Convert.ToInt32(cashRegister.totalMember * priceTimes);
+                mobileFacePayResult.user_name = cashRegister.name;
                 var tcp = new TCPHelper();
                 Task.Run(() =>
                 {
-                    tcp.SendPaySuccess(mobileFace_Pay_Result_Data);
+                    tcp.SendPaySuccess(mobileFacePayResult);
                 });
 
             }
@@ -2672,7 +2672,7 @@ namespace POS.ViewModel
                 cashRegister.money = "";
                 cashRegister.tips = "支付失败";
                 cashRegister.giveChange = 0;
-                cashRegister.balance = Convert.ToDouble(tf_Member_Account_Record1.BALANCE) + Convert.ToDouble(tf_Member_Account_Record2.BALANCE);
+                cashRegister.balance = Convert.ToDouble(cashAccount.BALANCE) + Convert.ToDouble(subsidyAccount.BALANCE);
             }
         }
 
@@ -2689,8 +2689,8 @@ namespace POS.ViewModel
 
             string url = CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP + ":" + CashRegisterVariable.tf_Meter_Config_Record.SERVER_PORT + "/k-occ/wechat/public/decrypt/judge/qrcode";
             HttpHelper httpHelper = new HttpHelper();
-            string s = "{\"QRCODE_URL\":\"" + code + "\"}";
-            string json = httpHelper.PostUrlJson(url, s);
+            string postData = "{\"QRCODE_URL\":\"" + code + "\"}";
+            string json = httpHelper.PostUrlJson(url, postData);
             if (json == null)
             {
                 cashRegister.money = "";
@@ -2836,12 +2836,12 @@ namespace POS.ViewModel
             string postData = Json.ObjectToJson(outsourceReq);
 
             string json = httpHelper.PostUrlJson(url, postData);
-            outsourceResp trainResp = null;
+            outsourceResp outsourceResp = null;
             if (!string.IsNullOrEmpty(json))
             {
                 try
                 {
-                    trainResp = Json.JsonToObject<outsourceResp>(json);
+                    outsourceResp = Json.JsonToObject<outsourceResp>(json);
                 }
                 catch (Exception ex)
                 {
@@ -2850,7 +2850,7 @@ namespace POS.ViewModel
                 }
             }
             string sql = "";
-            if (trainResp == null)
+            if (outsourceResp == null)
             {
                 tf_Consume_Card_Record.CCR_STATUS = "0";
                 sql += SqlBuilderHelper.InsertSql(tf_Consume_Card_Record, "tf_consume_card_record");
@@ -2866,7 +2866,7 @@ namespace POS.ViewModel
             }
             else
             {
-                if (trainResp.code.ToString() == "0000")
+                if (outsourceResp.code.ToString() == "0000")
                 {
                     cashRegister.tabIndex = 0;
                     tf_Consume_Card_Record.CCR_STATUS = "1";
@@ -2878,36 +2878,36 @@ namespace POS.ViewModel
                     while (SqlDbHelper.ExecuteNonQuery(sql) == 0)
                     {
                     }
-                    outAccount account = trainResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
-                    outAccount account1 = trainResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
-                    if (account == null || account1 == null)
+                    outAccount cashAccount = outsourceResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
+                    outAccount subsidyAccount = outsourceResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
+                    if (cashAccount == null || subsidyAccount == null)
                     {
                         cashRegister.tips = "系统内部异常";
                         return;
                     }
                     sql = "update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';";
-                    sql = String.Format(sql, account.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account.ACCOUNT_ID, account.ACCOUNT_TYPE);
-                    sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", account1.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account1.ACCOUNT_ID, account1.ACCOUNT_TYPE);
+                    sql = String.Format(sql, cashAccount.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, cashAccount.ACCOUNT_ID, cashAccount.ACCOUNT_TYPE);
+                    sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", subsidyAccount.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, subsidyAccount.ACCOUNT_ID, subsidyAccount.ACCOUNT_TYPE);
                     SqlDbHelper.ExecuteNonQuery(sql);
                     CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
 
                     cashRegister.tips = "支付成功";
-                    cashRegister.number = trainResp.data.account[0].MI_NO;
-                    cashRegister.name = trainResp.data.account[0].MI_NAME;
-                    cashRegister.balance = System.Convert.ToDouble(account.BALANCE + account1.BALANCE);
-                    cashRegister.total2 = System.Convert.ToDouble(trainResp.cardJson.CCR_MONEY);
+                    cashRegister.number = outsourceResp.data.account[0].MI_NO;
+                    cashRegister.name = outsourceResp.data.account[0].MI_NAME;
+                    cashRegister.balance = Convert.ToDouble(cashAccount.BALANCE + subsidyAccount.BALANCE);
+                    cashRegister.total2 = Convert.ToDouble(outsourceResp.cardJson.CCR_MONEY);
                     cashRegister.netReceipts = cashRegister.receivable;
                     cashRegister.giveChange = 0;
-                    MobileFacePayResultData mobileFace_Pay_Result_Data = new MobileFacePayResultData();
-                    mobileFace_Pay_Result_Data.type = "2";
-                    mobileFace_Pay_Result_Data.amount = Convert.ToInt32(tf_Consume_Card_Record.CCR_MONEY * priceTimes);
-                    mobileFace_Pay_Result_Data.balance = 0;
-                    mobileFace_Pay_Result_Data.cash_money = mobileFace_Pay_Result_Data.amount;
-                    mobileFace_Pay_Result_Data.user_name = null;
+                    MobileFacePayResultData mobileFacePayResult = new MobileFacePayResultData();
+                    mobileFacePayResult.type = "2";
+                    mobileFacePayResult.amount = Convert.ToInt32(tf_Consume_Card_Record.CCR_MONEY * priceTimes);
+                    mobileFacePayResult.balance = 0;
+                    mobileFacePayResult.cash_money = mobileFacePayResult.amount;
+                    mobileFacePayResult.user_name = null;
                     var tcp = new TCPHelper();
                     Task.Run(() =>
                     {
-                        tcp.SendPaySuccess(mobileFace_Pay_Result_Data);
+                        tcp.SendPaySuccess(mobileFacePayResult);
                     });
                 }
                 else
@@ -2920,7 +2920,7 @@ namespace POS.ViewModel
                     while (SqlDbHelper.ExecuteNonQuery(sql) == 0)
                     {
                     }
-                    cashRegister.tips = trainResp.msg + "";
+                    cashRegister.tips = outsourceResp.msg + "";
                     cashRegister.netReceipts = cashRegister.receivable;
                     cashRegister.giveChange = 0;
                 }
@@ -3053,13 +3053,13 @@ namespace POS.ViewModel
             string postData = Json.ObjectToJson(outsourceReq);
 
             string json = httpHelper.PostUrlJson(url, postData);
-            outsourceResp trainResp = null;
+            outsourceResp outsourceResp = null;
             if (!string.IsNullOrEmpty(json))
             {
-                trainResp = Json.JsonToObject<outsourceResp>(json);
+                outsourceResp = Json.JsonToObject<outsourceResp>(json);
             }
             string sql = "";
-            if (trainResp == null)
+            if (outsourceResp == null)
             {
                 tf_Consume_Card_Record.CCR_STATUS = "0";
                 sql += SqlBuilderHelper.InsertSql(tf_Consume_Card_Record, "tf_consume_card_record");
@@ -3075,7 +3075,7 @@ namespace POS.ViewModel
             }
             else
             {
-                if (trainResp.code.ToString() == "0000")
+                if (outsourceResp.code.ToString() == "0000")
                 {
                     cashRegister.tabIndex = 0;
                     tf_Consume_Card_Record.CCR_STATUS = "1";
@@ -3089,38 +3089,38 @@ namespace POS.ViewModel
                     }
                     CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
 
-                    outAccount account = trainResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
-                    outAccount account1 = trainResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
-                    if (account == null || account1 == null)
+                    outAccount cashAccount = outsourceResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
+                    outAccount subsidyAccount = outsourceResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
+                    if (cashAccount == null || subsidyAccount == null)
                     {
                         cashRegister.tips = "系统内部异常";
                         return;
                     }
                     sql = "update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';";
-                    sql = String.Format(sql, account.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account.ACCOUNT_ID, account.ACCOUNT_TYPE);
+                    sql = String.Format(sql, cashAccount.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, cashAccount.ACCOUNT_ID, cashAccount.ACCOUNT_TYPE);
                     
-                    sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", account1.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account1.ACCOUNT_ID, account1.ACCOUNT_TYPE);
+                    sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", subsidyAccount.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, subsidyAccount.ACCOUNT_ID, subsidyAccount.ACCOUNT_TYPE);
 
                     SqlDbHelper.ExecuteNonQuery(sql);
                     CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
                     cashRegister.tips = "支付成功";
-                    cashRegister.number = trainResp.data.account[0].MI_NO;
-                    cashRegister.name = trainResp.data.account[0].MI_NAME;
-                    cashRegister.balance = System.Convert.ToDouble(trainResp.cardJson.CCR_MONEY);
+                    cashRegister.number = outsourceResp.data.account[0].MI_NO;
+                    cashRegister.name = outsourceResp.data.account[0].MI_NAME;
+                    cashRegister.balance = Convert.ToDouble(outsourceResp.cardJson.CCR_MONEY);
                     cashRegister.netReceipts = cashRegister.receivable;
-                    cashRegister.total2 = System.Convert.ToDouble(trainResp.cardJson.CCR_MONEY);
+                    cashRegister.total2 = Convert.ToDouble(outsourceResp.cardJson.CCR_MONEY);
                     cashRegister.giveChange = 0;
 
-                    MobileFacePayResultData mobileFace_Pay_Result_Data = new MobileFacePayResultData();
-                    mobileFace_Pay_Result_Data.type = "2";
-                    mobileFace_Pay_Result_Data.amount = Convert.ToInt32(tf_Consume_Card_Record.CCR_MONEY * priceTimes);
-                    mobileFace_Pay_Result_Data.balance = 0;
-                    mobileFace_Pay_Result_Data.cash_money = mobileFace_Pay_Result_Data.amount;
-                    mobileFace_Pay_Result_Data.user_name = null;
+                    MobileFacePayResultData mobileFacePayResult = new MobileFacePayResultData();
+                    mobileFacePayResult.type = "2";
+                    mobileFacePayResult.amount = Convert.ToInt32(tf_Consume_Card_Record.CCR_MONEY * priceTimes);
+                    mobileFacePayResult.balance = 0;
+                    mobileFacePayResult.cash_money = mobileFacePayResult.amount;
+                    mobileFacePayResult.user_name = null;
                     var tcp = new TCPHelper();
                     Task.Run(() =>
                     {
-                        tcp.SendPaySuccess(mobileFace_Pay_Result_Data);
+                        tcp.SendPaySuccess(mobileFacePayResult);
                     });
                 }
                 else
@@ -3133,7 +3133,7 @@ namespace POS.ViewModel
                     while (SqlDbHelper.ExecuteNonQuery(sql) == 0)
                     {
                     }
-                    cashRegister.tips = trainResp.msg + "";
+                    cashRegister.tips = outsourceResp.msg + "";
                     cashRegister.netReceipts = cashRegister.receivable;
                     cashRegister.giveChange = 0;
                 }
@@ -3150,16 +3150,16 @@ namespace POS.ViewModel
         /// <returns></returns>
         private decimal ChangeToDecimal(string strData)
         {
-            decimal temp = new decimal(0, 0, 0, false, 1);
+            decimal value = 0.0m;
             if (strData.Contains("E"))
             {
-                temp = Convert.ToDecimal(decimal.Parse(strData.ToString(), System.Globalization.NumberStyles.Float));
+                value = decimal.Parse(strData, System.Globalization.NumberStyles.Float);
             }
             else
             {
-                temp = Convert.ToDecimal(strData);
+                value = Convert.ToDecimal(strData);
             }
-            return Math.Round(temp, 4);
+            return Math.Round(value, 4);
         }
 
         /// <summary>
@@ -3257,18 +3257,18 @@ namespace POS.ViewModel
                 t_RFID.Elapsed += new System.Timers.ElapsedEventHandler(InventoryProc);
                 t_RFID.AutoReset = true;
                 t_RFID.Enabled = true;
-                byte temp = 0;
-                for (int svn = 0; svn < 2; svn++)
+                byte antennaCount = 0;
+                for (int i = 0; i < 2; i++)
                 {
-                    RFID.AntennaSel[temp++] = (byte)(svn + 1);
+                    RFID.AntennaSel[antennaCount++] = (byte)(i + 1);
                 }
-                RFID.AntennaSelCount = temp;
+                RFID.AntennaSelCount = antennaCount;
             }
             //2.定时识别d8
             if (t_D8 == null)
             {
                 t_D8 = INI.Read("OpenTest") == "1" ? new System.Timers.Timer(500) : new System.Timers.Timer(350);
-                t_D8.Elapsed += new System.Timers.ElapsedEventHandler(timer);
+                t_D8.Elapsed += new System.Timers.ElapsedEventHandler(QueryD8);
                 t_D8.AutoReset = true;
                 t_D8.Enabled = true;
                 if (CashRegisterVariable.tf_Meter_Config_Record.CARD_TYPE == "0")  //卡号接口
@@ -3320,7 +3320,7 @@ namespace POS.ViewModel
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public void timer(object sender, EventArgs e)
+        public void QueryD8(object sender, EventArgs e)
         {
 
             lock (_d8Lock)
@@ -3388,7 +3388,7 @@ namespace POS.ViewModel
         /// <summary>
         /// 定时调取的方法
         /// </summary>
-        public void OneMinute(object sender, EventArgs e)
+        public void OneSecond(object sender, EventArgs e)
         {
             if (!RFID.LoadState) return;
             Start();
@@ -3469,12 +3469,12 @@ namespace POS.ViewModel
                 cardId = Convert.ToInt64(cardId, 16).ToString();
                 if (cardId.Length < 10)
                 {
-                    string s = "";
+                    string zeros = "";
                     for (int i = 0; i < 10 - cardId.Length; i++)
                     {
-                        s += "0";
+                        zeros += "0";
                     }
-                    cardId = s + cardId;
+                    cardId = zeros + cardId;
                 }
                 Log.WriteDebugLog("10进制的卡号：" + cardId);
                 // 支付成功和菜品无效的时候不能扫卡支付
