@@ -290,9 +290,9 @@ namespace POS.ViewModel
             {
                 // Dates are widened to whole days, e.g. 2-Mar to 5-Mar becomes "… 00:00:00" to "…
                 // 23:59:59", so BETWEEN covers both end days fully.
-                string startime = detailed.StartTime.ToString("yyyy-MM-dd") + " 00:00:00";
-                string endtime = detailed.EndTime.ToString("yyyy-MM-dd") + " 23:59:59";
-                string countSql = String.Format("select count(*) from tf_consume_card_record where CREATETIME between '{0}' and '{1}'", startime, endtime);
+                string startTime = detailed.StartTime.ToString("yyyy-MM-dd") + " 00:00:00";
+                string endTime = detailed.EndTime.ToString("yyyy-MM-dd") + " 23:59:59";
+                string countSql = String.Format("select count(*) from tf_consume_card_record where CREATETIME between '{0}' and '{1}'", startTime, endTime);
                 if (detailed.tf_Userinfo != null && detailed.tf_Userinfo.U_ID != null)
                 {
                     countSql += " and tf_consume_card_record.U_ID='" + detailed.tf_Userinfo.U_ID + "'";
@@ -344,7 +344,7 @@ namespace POS.ViewModel
                     detailed.ellipsis = "......";
                 else
                     detailed.ellipsis = null;
-                string sql = String.Format("SELECT CREATETIME,COR_ID,CCR_STATUS,CCR_MONEY,CCR_PAY_TYPE,U_ID,MT_ID,MI_ID FROM tf_consume_card_record where CREATETIME between '{0}' and '{1}'", startime, endtime);
+                string sql = String.Format("SELECT CREATETIME,COR_ID,CCR_STATUS,CCR_MONEY,CCR_PAY_TYPE,U_ID,MT_ID,MI_ID FROM tf_consume_card_record where CREATETIME between '{0}' and '{1}'", startTime, endTime);
                 if (detailed.tf_Userinfo != null && detailed.tf_Userinfo.U_ID != null)
                 {
                     sql += " and U_ID='" + detailed.tf_Userinfo.U_ID + "'";
@@ -360,8 +360,8 @@ namespace POS.ViewModel
                 sql += " order by CREATETIME desc";
                 // MySQL LIMIT offset,count: page 3 at pageNo 20 gives "limit 40,20".
                 sql = sql + " limit " + ((detailed.pageIndex - 1) * detailed.pageNo).ToString() + "," + detailed.pageNo.ToString() + ";";
-                List<tf_consume_card_record> record = SqlDbHelper.GetList<tf_consume_card_record>(sql);
-                if (record.Count == 0)
+                List<tf_consume_card_record> records = SqlDbHelper.GetList<tf_consume_card_record>(sql);
+                if (records.Count == 0)
                 {
                     detailed.tips = "选择条件无消费记录";
                 }
@@ -373,7 +373,7 @@ namespace POS.ViewModel
                 // lookup per record.
                 List<tf_memberinfo> memberInfos = SqlDbHelper.GetList<tf_memberinfo>("select * from tf_memberinfo");
                 detailed.list.Clear();
-                foreach (var item in record)
+                foreach (var item in records)
                 {
                     // The ID fields are overwritten in place with display names, so these record
                     // objects no longer hold IDs after this loop; an ID with no loaded user, member

@@ -256,12 +256,12 @@ namespace POS.ViewModel
 
                 // The range covers whole days, from the first second of StartTime's date to the
                 // last second of EndTime's date.
-                string startT = retail.StartTime.ToString("yyyy-MM-dd") + " 00:00:00";
-                string endT = retail.EndTime.ToString("yyyy-MM-dd") + " 23:59:59";
+                string startTime = retail.StartTime.ToString("yyyy-MM-dd") + " 00:00:00";
+                string endTime = retail.EndTime.ToString("yyyy-MM-dd") + " 23:59:59";
 
                 // Counts the distinct items sold, i.e. the rows the page query would return, in
                 // completed records (CCR_STATUS = '1') within the range.
-                long count = DAL.SqlDbHelper.ExecuteScalarDetailed(string.Format("SELECT count(*) FROM(SELECT commodity_record.CI_NAME,sum(tf_consume_details_record.CDR_NUMBER) as 'number',commodity_record.CI_PRICE,sum(tf_consume_details_record.CDR_MONEY) as 'total' FROM(SELECT DISTINCT COR_ID FROM tf_consume_card_record WHERE	tf_consume_card_record.CREATETIME BETWEEN '{0}' AND '{1}' AND tf_consume_card_record.CCR_STATUS = '1') a INNER JOIN tf_consume_details_record ON a.COR_ID = tf_consume_details_record.COR_ID INNER JOIN commodity_record ON tf_consume_details_record.CDR_NO = commodity_record.CI_ID GROUP BY commodity_record.CI_ID) a;", startT, endT));
+                long count = DAL.SqlDbHelper.ExecuteScalarDetailed(string.Format("SELECT count(*) FROM(SELECT commodity_record.CI_NAME,sum(tf_consume_details_record.CDR_NUMBER) as 'number',commodity_record.CI_PRICE,sum(tf_consume_details_record.CDR_MONEY) as 'total' FROM(SELECT DISTINCT COR_ID FROM tf_consume_card_record WHERE	tf_consume_card_record.CREATETIME BETWEEN '{0}' AND '{1}' AND tf_consume_card_record.CCR_STATUS = '1') a INNER JOIN tf_consume_details_record ON a.COR_ID = tf_consume_details_record.COR_ID INNER JOIN commodity_record ON tf_consume_details_record.CDR_NO = commodity_record.CI_ID GROUP BY commodity_record.CI_ID) a;", startTime, endTime));
                 //计算总页码数
                 if (count == 0)
                 {
@@ -304,7 +304,7 @@ namespace POS.ViewModel
                 retail.ellipsis = retail.pageNumber > 8 ? "......" : null;
                 // MySQL "limit offset,count": page 3 with pageNo 10 gives offset 20 and up to 10
                 // rows.
-                List<POS.Model.Models.RetailData> rows = DAL.SqlDbHelper.GetList<POS.Model.Models.RetailData>(string.Format("SELECT commodity_record.CI_NAME,sum(tf_consume_details_record.CDR_NUMBER) as 'number',sum(tf_consume_details_record.CDR_MONEY) as 'total' FROM(SELECT DISTINCT COR_ID FROM tf_consume_card_record WHERE	tf_consume_card_record.CREATETIME BETWEEN '{0}' AND '{1}' AND tf_consume_card_record.CCR_STATUS = '1') a INNER JOIN tf_consume_details_record ON a.COR_ID = tf_consume_details_record.COR_ID INNER JOIN commodity_record ON tf_consume_details_record.CDR_NO = commodity_record.CI_ID GROUP BY commodity_record.CI_ID limit {2},{3};", startT, endT, (retail.pageIndex - 1) * retail.pageNo, retail.pageNo));
+                List<POS.Model.Models.RetailData> rows = DAL.SqlDbHelper.GetList<POS.Model.Models.RetailData>(string.Format("SELECT commodity_record.CI_NAME,sum(tf_consume_details_record.CDR_NUMBER) as 'number',sum(tf_consume_details_record.CDR_MONEY) as 'total' FROM(SELECT DISTINCT COR_ID FROM tf_consume_card_record WHERE	tf_consume_card_record.CREATETIME BETWEEN '{0}' AND '{1}' AND tf_consume_card_record.CCR_STATUS = '1') a INNER JOIN tf_consume_details_record ON a.COR_ID = tf_consume_details_record.COR_ID INNER JOIN commodity_record ON tf_consume_details_record.CDR_NO = commodity_record.CI_ID GROUP BY commodity_record.CI_ID limit {2},{3};", startTime, endTime, (retail.pageIndex - 1) * retail.pageNo, retail.pageNo));
                 rows.ForEach(x =>
                 {
                     // Rounds totals to one decimal place by formatting and reparsing.
