@@ -26,7 +26,7 @@ namespace POS.ViewModel.DAL
         /// <returns></returns>
         public static int ExecuteNonQuery(string safeSql)
         {
-            int num;
+            int affectedRows;
             using (MySqlConnection connection = new MySqlConnection(connectionString))
             {
                 connection.Open();
@@ -44,10 +44,9 @@ namespace POS.ViewModel.DAL
                     {
                         connection.Open();
                     }
-                    int num1 = dbCommand.ExecuteNonQuery();
-                    Mapping.Log.WriteLogState(safeSql + "\r\n result：" + num1);
+                    affectedRows = dbCommand.ExecuteNonQuery();
+                    Mapping.Log.WriteLogState(safeSql + "\r\n result：" + affectedRows);
                     tx.Commit();
-                    num = num1;
                 }
                 catch (Exception exception)
                 {
@@ -55,15 +54,15 @@ namespace POS.ViewModel.DAL
                     tx.Rollback();
                     // Failures return 0, the same value as a statement that affects no rows, so
                     // callers cannot tell an error from a no-op by this value alone.
-                    num = 0;
+                    affectedRows = 0;
                 }
             }
-            return num;
+            return affectedRows;
         }
 
         public static int ExecuteNonQuery(string sql, MySqlParameter[] values)
         {
-            int num;
+            int affectedRows;
             using (MySqlConnection connection = new MySqlConnection(connectionString))
             {
                 connection.Open();
@@ -83,19 +82,18 @@ namespace POS.ViewModel.DAL
                     }
                     // Unlike the overload without parameters, the result is not written to the
                     // state log.
-                    int result = dbCommand.ExecuteNonQuery();
+                    affectedRows = dbCommand.ExecuteNonQuery();
                     tx.Commit();
-                    num = result;
                 }
                 catch (Exception exception)
                 {
                     Mapping.Log.WriteErrorLog(exception.Message + "\r\n SQL语句：" + sql, exception);
 
                     tx.Rollback();
-                    num = 0;
+                    affectedRows = 0;
                 }
             }
-            return num;
+            return affectedRows;
         }
 
         /// <summary>
@@ -141,13 +139,12 @@ namespace POS.ViewModel.DAL
                     // the int range throws and is reported as -1, so -1 is ambiguous if the query
                     // can return it.
                     int result = Convert.ToInt32(new MySqlCommand(safeSql, connection).ExecuteScalar());
-                    Mapping.Log.WriteLogState(string.Concat(safeSql, "\r\n result：", result.ToString()));
+                    Mapping.Log.WriteLogState(safeSql + "\r\n result：" + result);
                     return result;
                 }
             }
-            catch (Exception ex)
+            catch (Exception exception)
             {
-                Exception exception = ex;
                 Mapping.Log.WriteErrorLog(exception.Message + "\r\n SQL语句：" + safeSql, exception);
 
                 return -1;
@@ -176,7 +173,7 @@ namespace POS.ViewModel.DAL
         /// </summary>
         public static int ExecuteScalar(string sql, MySqlParameter[] values)
         {
-            int num;
+            int result;
             using (MySqlConnection connection = new MySqlConnection(connectionString))
             {
                 if (connection.State != ConnectionState.Open)
@@ -185,31 +182,31 @@ namespace POS.ViewModel.DAL
                 }
                 MySqlCommand dbCommand = new MySqlCommand(sql, connection);
                 dbCommand.Parameters.AddRange(values);
-                num = Convert.ToInt32(dbCommand.ExecuteScalar());
+                result = Convert.ToInt32(dbCommand.ExecuteScalar());
             }
-            return num;
+            return result;
         }
 
         /// <summary>
         /// The caller owns the connection and must keep it open until the reader is closed, then
         /// dispose of both.
         /// </summary>
-        public static MySqlDataReader ExecuteReader(string safeSql, MySqlConnection Connection)
+        public static MySqlDataReader ExecuteReader(string safeSql, MySqlConnection connection)
         {
-            if (Connection.State != ConnectionState.Open)
+            if (connection.State != ConnectionState.Open)
             {
-                Connection.Open();
+                connection.Open();
             }
-            return new MySqlCommand(safeSql, Connection).ExecuteReader();
+            return new MySqlCommand(safeSql, connection).ExecuteReader();
         }
 
-        public static MySqlDataReader ExecuteReader(string sql, MySqlParameter[] values, MySqlConnection Connection)
+        public static MySqlDataReader ExecuteReader(string sql, MySqlParameter[] values, MySqlConnection connection)
         {
-            if (Connection.State != ConnectionState.Open)
+            if (connection.State != ConnectionState.Open)
             {
-                Connection.Open();
+                connection.Open();
             }
-            MySqlCommand cmd = new MySqlCommand(sql, Connection);
+            MySqlCommand cmd = new MySqlCommand(sql, connection);
             cmd.Parameters.AddRange(values);
             return cmd.ExecuteReader();
         }
@@ -282,9 +279,9 @@ namespace POS.ViewModel.DAL
                     dt = ds.Tables[0];
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Mapping.Log.WriteErrorLog(exception1.Message + "\r\n SQL语句："+safeSql, exception1);
+                Mapping.Log.WriteErrorLog(exception.Message + "\r\n SQL语句："+safeSql, exception);
                 dt = null;
             }
             return dt;
@@ -298,25 +295,25 @@ namespace POS.ViewModel.DAL
         /// <returns></returns>
         public static DataTable ExecuteDataTable(string sql, params MySqlParameter[] values)
         {
-            DataTable ExecuteTable;
+            DataTable table;
             using (MySqlConnection connection = new MySqlConnection(connectionString))
             {
                 if (connection.State != ConnectionState.Open)
                 {
                     connection.Open();
                 }
-                DataSet SqlDataSet = new DataSet();
+                DataSet ds = new DataSet();
                 MySqlCommand dbCommand = new MySqlCommand(sql, connection)
                 {
                     CommandTimeout = 0
                 };
                 // Unlike the other overload, a null values array throws.
                 dbCommand.Parameters.AddRange(values);
-                MySqlDataAdapter SqlDataAdapter = new MySqlDataAdapter(dbCommand);
-                SqlDataAdapter.Fill(SqlDataSet);
-                ExecuteTable = SqlDataSet.Tables[0];
+                MySqlDataAdapter sda = new MySqlDataAdapter(dbCommand);
+                sda.Fill(ds);
+                table = ds.Tables[0];
             }
-            return ExecuteTable;
+            return table;
         }
 
         public static DataSet GetDataSet(string safeSql, string tabName, params MySqlParameter[] values)
@@ -353,7 +350,7 @@ namespace POS.ViewModel.DAL
 
         public static int ExecureData(DataSet ds, string strTblName)
         {
-            int num;
+            int affectedRows;
             try
             {
                 using (MySqlConnection con = new MySqlConnection(connectionString))
@@ -373,7 +370,7 @@ namespace POS.ViewModel.DAL
                     // The builder attaches to the adapter when it is created, so it has to be
                     // constructed before Update is called even though the instance is not kept.
                     new MySqlCommandBuilder(oda);
-                    num = oda.Update(ds, strTblName);
+                    affectedRows = oda.Update(ds, strTblName);
                 }
             }
             catch (Exception exception)
@@ -381,7 +378,7 @@ namespace POS.ViewModel.DAL
                 // Rethrowing this way resets the stack trace to this line.
                 throw exception;
             }
-            return num;
+            return affectedRows;
         }
         #endregion
 
@@ -394,12 +391,12 @@ namespace POS.ViewModel.DAL
             {
                 using (MySqlConnection con = new MySqlConnection(connectionString))
                 {
-                    using (MySqlDataAdapter command = new MySqlDataAdapter(select, con))
+                    using (MySqlDataAdapter adapter = new MySqlDataAdapter(select, con))
                     {
                         DataSet ds = new DataSet();
                         // The adapter opens and closes the connection itself, so no explicit Open
                         // is needed.
-                        command.Fill(ds);
+                        adapter.Fill(ds);
                         Mapping.Log.WriteLogState(select);
                         return DataSetToList<T>(ds, 0);
                     }
@@ -489,10 +486,10 @@ namespace POS.ViewModel.DAL
             {
                 using (MySqlConnection con = new MySqlConnection(connectionString))
                 {
-                    using (MySqlDataAdapter command = new MySqlDataAdapter(select, con))
+                    using (MySqlDataAdapter adapter = new MySqlDataAdapter(select, con))
                     {
                         DataSet ds = new DataSet();
-                        command.Fill(ds);
+                        adapter.Fill(ds);
                         Mapping.Log.WriteLogState(select);
                         return DataSetToObject<T>(ds, 0);
                     }
@@ -562,10 +559,10 @@ namespace POS.ViewModel.DAL
             {
                 using (MySqlConnection con = new MySqlConnection(connectionString))
                 {
-                    using (MySqlDataAdapter command = new MySqlDataAdapter(select, con))
+                    using (MySqlDataAdapter adapter = new MySqlDataAdapter(select, con))
                     {
                         DataSet ds = new DataSet();
-                        command.Fill(ds);
+                        adapter.Fill(ds);
                         // Unlike GetList and GetData, a successful query is not written to the
                         // state log.
                         return DataSetToObservableCollection<T>(ds, 0);
