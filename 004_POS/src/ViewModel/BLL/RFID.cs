@@ -191,14 +191,14 @@ namespace POS.ViewModel.BLL
                         dnhReport = rfidlib_reader.RDR_GetTagDataReport(hreader, (byte)EnumRfReadTagDataReportOption.RF_READ_TAG_DATA_REPORT_OPTION_RESET);
                     }
                     
-                    string str = CashRegisterVariable.tf_Meter_Config_Record.CLEAR_PAYED_BOWL?.Trim();
-                    if (str == "0")
+                    string clearPaidMinutes = CashRegisterVariable.tf_Meter_Config_Record.CLEAR_PAYED_BOWL?.Trim();
+                    if (clearPaidMinutes == "0")
                     {
                         CashRegisterVariable.listState.RemoveAll(o => { return o.time < DateTime.Now.AddMinutes(-30); });
                     }
                     else
                     {
-                        CashRegisterVariable.listState.RemoveAll(o => { return o.time < DateTime.Now.AddMinutes(-Convert.ToDouble(str)); });
+                        CashRegisterVariable.listState.RemoveAll(o => { return o.time < DateTime.Now.AddMinutes(-Convert.ToDouble(clearPaidMinutes)); });
                     }
                     listIDTmp = listIDTmp.Distinct().ToList();
                     Log.WriteDebugLog("读取到的芯片id：" + Json.ObjectToJson(listIDTmp));
@@ -342,8 +342,8 @@ namespace POS.ViewModel.BLL
                     {
                         if (cashRegister.list.Count > 0)
                         {
-                            commodities item2 = cashRegister.list.FirstOrDefault(x => !x.state);
-                            cashRegister.tips = item2 == null ? "已支付" : "请支付";
+                            commodities unpaidItem = cashRegister.list.FirstOrDefault(x => !x.state);
+                            cashRegister.tips = unpaidItem == null ? "已支付" : "请支付";
                         }
                         else
                         {
@@ -521,7 +521,7 @@ namespace POS.ViewModel.BLL
             {
                 int totalNumber = 0;//总数
                 double totalSum = 0;//总额
-                double summer_totalSum = 0;//总额
+                double memberTotalSum = 0;//总额
                 double receivable = 0;//应收
                 foreach (commodities item in cashRegister.list)
                 {
@@ -529,7 +529,7 @@ namespace POS.ViewModel.BLL
                     {
                         totalNumber += item.number;
                         totalSum += item.subtotal;
-                        summer_totalSum += item.subtotalMember;
+                        memberTotalSum += item.subtotalMember;
                         receivable += item.subtotal;
                     }
                 }
@@ -547,7 +547,7 @@ namespace POS.ViewModel.BLL
                     cashRegister.count = totalNumber;//总数
                     cashRegister.total = totalSum;//总额
                     cashRegister.total2 = null;//总额
-                    cashRegister.totalMember = summer_totalSum;//会员总额
+                    cashRegister.totalMember = memberTotalSum;//会员总额
                 }
                 cashRegister.receivable = receivable;//应收
                 if (cashRegister.list.Count > 0)
@@ -636,31 +636,31 @@ namespace POS.ViewModel.BLL
             Log.WriteDebugLog("读取到的芯片id：" + Json.ObjectToJson(list));
             #region 转换成反序RFID并通过tf_chipinfomap筛掉不符合规则的餐具
 
-            Dictionary<string, string> DicRead = new Dictionary<string, string>();
+            Dictionary<string, string> reversedIDs = new Dictionary<string, string>();
             //流程转换成反序RFID
-            foreach (string str_ID in list)
+            foreach (string chipID in list)
             {
-                string strMultiplyID = "";
-                string tmpID = str_ID.ToLower();
+                string reversedID = "";
+                string tmpID = chipID.ToLower();
                 // The chip id is reversed by byte, two hex characters at a time, and lowercased to
                 // match the keys of tf_chipinfoMap. For example, "01A2B3" becomes "b3a201". A
                 // trailing odd character would be dropped.
-                int WordCount = tmpID.Length / 2;
-                for (int i = 0; i < WordCount; i++)
+                int byteCount = tmpID.Length / 2;
+                for (int i = 0; i < byteCount; i++)
                 {
-                    strMultiplyID += tmpID.Substring((tmpID.Length - 2));
+                    reversedID += tmpID.Substring(tmpID.Length - 2);
                     tmpID = tmpID.Substring(0, tmpID.Length - 2);
                 }
-                if (!DicRead.ContainsKey(str_ID))
+                if (!reversedIDs.ContainsKey(chipID))
                 {
-                    DicRead.Add(str_ID, strMultiplyID);
+                    reversedIDs.Add(chipID, reversedID);
                 }
             }
             Log.WriteDebugLog("转换后的芯片id：" + Json.ObjectToJson(list));
 
             //通过tf_chipinfomap筛掉不符合规则的餐具
             Dictionary<string, tf_chipinfo> dicChipInfo = new Dictionary<string, tf_chipinfo>();
-            foreach (KeyValuePair<string, string> keyValues in DicRead)
+            foreach (KeyValuePair<string, string> keyValues in reversedIDs)
             {
                 // In pricing mode one unknown chip rejects the whole batch with "未授权餐具", and
                 // nothing is added.
@@ -698,10 +698,10 @@ namespace POS.ViewModel.BLL
                     return false;//未知餐具
                 }
 
-                var tmp = CashRegisterVariable.commoditysAll.Find(x => x.CI_ID == Convert.ToInt32(relation.CI_ID));
+                var commodity = CashRegisterVariable.commoditysAll.Find(x => x.CI_ID == Convert.ToInt32(relation.CI_ID));
                 TmpCommodity model = new TmpCommodity();
                 model.id = item.Key;
-                model.commodity = tmp;
+                model.commodity = commodity;
                 tmpCommoditiesModel.Add(model);
             }
             Log.WriteDebugLog("芯片id和商品对象的对应集合：" + Json.ObjectToJson(dicChipInfo));
@@ -762,17 +762,17 @@ namespace POS.ViewModel.BLL
             {
                 // Every chip must be authorised in tf_chipinfoMap, checked by its byte-reversed
                 // id, before any tag memory is read. The first failure rejects the batch.
-                foreach (string str_ID in list)
+                foreach (string chipID in list)
                 {
-                    string strMultiplyID = "";
-                    string tmpID = str_ID.ToLower();
-                    int WordCount = tmpID.Length / 2;
-                    for (int i = 0; i < WordCount; i++)
+                    string reversedID = "";
+                    string tmpID = chipID.ToLower();
+                    int byteCount = tmpID.Length / 2;
+                    for (int i = 0; i < byteCount; i++)
                     {
-                        strMultiplyID += tmpID.Substring((tmpID.Length - 2));
+                        reversedID += tmpID.Substring(tmpID.Length - 2);
                         tmpID = tmpID.Substring(0, tmpID.Length - 2);
                     }
-                    if (!CashRegisterVariable.tf_chipinfoMap.ContainsKey(strMultiplyID))
+                    if (!CashRegisterVariable.tf_chipinfoMap.ContainsKey(reversedID))
                     {
                         cashRegister.tips = "未授权餐具";
                         return false;
@@ -790,7 +790,7 @@ namespace POS.ViewModel.BLL
                 List<string> anotherList = new List<string>();
                 foreach (var item in list)
                 {
-                    if (!ReadNine(cashRegister, main, item, ref listid))
+                    if (!ReadTagBlock(cashRegister, main, item, ref listid))
                     {
                         anotherList.Add(item);
                     }
@@ -805,7 +805,7 @@ namespace POS.ViewModel.BLL
                     rfidlib_reader.RDR_SetAcessAntenna(hreader, ant);
                     foreach (var item in anotherList)
                     {
-                        if (!ReadNine(cashRegister, main, item, ref listid))
+                        if (!ReadTagBlock(cashRegister, main, item, ref listid))
                         {
                             cashRegister.tips = "未知餐具";
                             return false;
@@ -818,16 +818,16 @@ namespace POS.ViewModel.BLL
                     // The block read from the tag is hex text that is parsed as the commodity id
                     // in base 16. For example, "0000001A" gives CI_ID 26. Text that is not hex
                     // throws, and the catch returns false.
-                    int int_str_ID = Convert.ToInt32(item.Value, 16);
-                    var tmp = CashRegisterVariable.commoditysAll.Find(x => x.CI_ID == Convert.ToInt32(item.Value, 16));
-                    if (tmp == null)
+                    int commodityID = Convert.ToInt32(item.Value, 16);
+                    var commodity = CashRegisterVariable.commoditysAll.Find(x => x.CI_ID == commodityID);
+                    if (commodity == null)
                     {
                         cashRegister.tips = "未知餐具";
                         return false;
                     }
                     TmpCommodity model = new TmpCommodity();
                     model.id = item.Key;
-                    model.commodity = tmp;
+                    model.commodity = commodity;
                     tmpCommoditiesModel.Add(model);
                 }
                 bool IsDeletePaid = false;//是否需要删掉已支付的菜品
@@ -883,28 +883,28 @@ namespace POS.ViewModel.BLL
             Log.WriteDebugLog("读取到的芯片id：" + Json.ObjectToJson(list));
             #region 转换成反序RFID并通过tf_chipinfomap筛掉不符合规则的餐具
 
-            Dictionary<string, string> DicRead = new Dictionary<string, string>();
+            Dictionary<string, string> reversedIDs = new Dictionary<string, string>();
             //流程转换成反序RFID
-            foreach (string str_ID in list)
+            foreach (string chipID in list)
             {
-                string strMultiplyID = "";
-                string tmpID = str_ID.ToLower();
-                int WordCount = tmpID.Length / 2;
-                for (int i = 0; i < WordCount; i++)
+                string reversedID = "";
+                string tmpID = chipID.ToLower();
+                int byteCount = tmpID.Length / 2;
+                for (int i = 0; i < byteCount; i++)
                 {
-                    strMultiplyID += tmpID.Substring((tmpID.Length - 2));
+                    reversedID += tmpID.Substring(tmpID.Length - 2);
                     tmpID = tmpID.Substring(0, tmpID.Length - 2);
                 }
-                if (!DicRead.ContainsKey(str_ID))
+                if (!reversedIDs.ContainsKey(chipID))
                 {
-                    DicRead.Add(str_ID, strMultiplyID);
+                    reversedIDs.Add(chipID, reversedID);
                 }
             }
             Log.WriteDebugLog("转换后的芯片id：" + Json.ObjectToJson(list));
 
             //通过tf_chipinfomap筛掉不符合规则的餐具
             Dictionary<string, tf_chipinfo> dicChipInfo = new Dictionary<string, tf_chipinfo>();
-            foreach (KeyValuePair<string, string> keyValues in DicRead)
+            foreach (KeyValuePair<string, string> keyValues in reversedIDs)
             {
                 if (CashRegisterVariable.tf_chipinfoMap.ContainsKey(keyValues.Value))
                 {
@@ -929,10 +929,10 @@ namespace POS.ViewModel.BLL
                 // here. They stay in the list for the tag read.
                 if (relation != null)
                 {
-                    var tmp = CashRegisterVariable.commoditysAll.Find(x => x.CI_ID == Convert.ToInt32(relation.CI_ID));
+                    var commodity = CashRegisterVariable.commoditysAll.Find(x => x.CI_ID == Convert.ToInt32(relation.CI_ID));
                     TmpCommodity model = new TmpCommodity();
                     model.id = item.Key;
-                    model.commodity = tmp;
+                    model.commodity = commodity;
                     tmpCommoditiesModel.Add(model);
                 }
             }
@@ -998,45 +998,45 @@ namespace POS.ViewModel.BLL
                 //获取RF_LOCATION
                 foreach (var item in list)
                 {
-                    var tmp = CashRegisterVariable.tf_Tray_Records.FirstOrDefault(x => x.CHIP_ID == item);
-                    if (tmp != null)
+                    var tray = CashRegisterVariable.tf_Tray_Records.FirstOrDefault(x => x.CHIP_ID == item);
+                    if (tray != null)
                     {
-                        tf_Tray_Records.Add(tmp);
+                        tf_Tray_Records.Add(tray);
                     }
                 }
                 //获取RF_LOCATION列数
-                int RF_LOCATIONCount = tf_Tray_Records.Select(x => x.LOCATION_ID).Distinct().ToList().Count;
+                int locationCount = tf_Tray_Records.Select(x => x.LOCATION_ID).Distinct().ToList().Count;
                 //0个有位的（有可能）
-                if (RF_LOCATIONCount != 1)
+                if (locationCount != 1)
                 {
                     cashRegister.tips = "请将托盘放入指定区域";
                     return null;
                 }
                 // A missing or invalid TrayCheckCount parses as 0, which turns this check off.
-                int.TryParse(INI.Read("TrayCheckCount"), out int INI_TrayCheckCount);
-                if (tf_Tray_Records.Count < INI_TrayCheckCount)
+                int.TryParse(INI.Read("TrayCheckCount"), out int trayCheckCount);
+                if (tf_Tray_Records.Count < trayCheckCount)
                 {
                     //只有位芯片，并且已经点餐
-                    commodities Models_NO_Payed = cashRegister.list.FirstOrDefault(x => !x.state && x.CHIP_ID != null);//是否有未支付
-                    commodities commodities_chipID = cashRegister.list.FirstOrDefault(x => x.CHIP_ID != null);
+                    commodities unpaidItem = cashRegister.list.FirstOrDefault(x => !x.state && x.CHIP_ID != null);//是否有未支付
+                    commodities chipItem = cashRegister.list.FirstOrDefault(x => x.CHIP_ID != null);
                     // Fewer tray chips than required are accepted only when the cart has chip
                     // lines and all of them are paid, for example a paid tray being lifted away.
-                    if (Models_NO_Payed != null || commodities_chipID == null)
+                    if (unpaidItem != null || chipItem == null)
                     {
                         cashRegister.tips = "请将托盘放入指定区域";
                         return null;
                     }
                 }
                 //清除掉带工位的里面的号
-                foreach (string str in tf_Tray_Records.Select(x => x.CHIP_ID).ToList())
+                foreach (string trayChipID in tf_Tray_Records.Select(x => x.CHIP_ID).ToList())
                 {
-                    list.Remove(str);
+                    list.Remove(trayChipID);
                 }
                 // When only tray chips were read, the tip shows whether the cart still owes money.
                 if (list.Count == 0)
                 {
-                    commodities Models_NO_Payed = cashRegister.list.FirstOrDefault(x => !x.state);
-                    cashRegister.tips = Models_NO_Payed == null ? "请放托盘" : "请支付";
+                    commodities unpaidItem = cashRegister.list.FirstOrDefault(x => !x.state);
+                    cashRegister.tips = unpaidItem == null ? "请放托盘" : "请支付";
                 }
                 return list;
             }
@@ -1047,17 +1047,17 @@ namespace POS.ViewModel.BLL
             }
         }
         /// <summary>
-        /// Reads block 10 of tag v, using its own UID bytes as the connect password, into listid as
+        /// Reads block 10 of tag chipID, using its own UID bytes as the connect password, into listid as
         /// hex. It returns false when the signal is down, when connect fails or when the read
         /// fails. An id already in listid is kept and not overwritten.
         /// </summary>
-        public static bool ReadNine(CashRegisterModel cashRegister, MainViewModel main, string v, ref Dictionary<string, string> listid)
+        public static bool ReadTagBlock(CashRegisterModel cashRegister, MainViewModel main, string chipID, ref Dictionary<string, string> listid)
         {
             WriteCard writeCard = new WriteCard();
             nuint hblk = UIntPtr.Zero;
             uint mem = 1;
             byte pwdMode = 1;
-            byte[] pwd = writeCard.StringToByteArrayFastest(v);
+            byte[] pwd = writeCard.StringToByteArrayFastest(chipID);
             if (!main.main.signal)
             {
                 return false;
@@ -1078,8 +1078,8 @@ namespace POS.ViewModel.BLL
                 }
                 if (rfidlib_aip_iso15693.ISO15693_ReadSingleBlock(hreader, hblk, 0, startBlkNo, displaybytes, uiDataLen, ref blockStatus) == 0)
                 {
-                    if (!listid.ContainsKey(v))
-                        listid.Add(v, BitConverter.ToString(displaybytes, 0, (int)blockStatus).Replace("-", string.Empty));
+                    if (!listid.ContainsKey(chipID))
+                        listid.Add(chipID, BitConverter.ToString(displaybytes, 0, (int)blockStatus).Replace("-", string.Empty));
                     rfidlib_reader.RDR_TagDisconnect(hreader, hblk);
                     return true;
                 }
@@ -1098,7 +1098,7 @@ namespace POS.ViewModel.BLL
             {
                 byte[] uid = new byte[64];
                 byte addFlag = 0;
-                int num = 0;
+                int writtenBlocks = 0;
                 nuint option = UIntPtr.Zero;
                 // This inventory passes 0 for the antenna count and the uid buffer as the antenna
                 // list, unlike the read paths, which pass AntennaSelCount and AntennaSel.
@@ -1110,17 +1110,17 @@ namespace POS.ViewModel.BLL
                     while (dnh != UIntPtr.Zero)
                     {
                         // 以 ISO15693 的解析读到报告为例 
-                        byte[] Uid = new byte[64];
+                        byte[] tagUid = new byte[64];
                         byte[] data = new byte[40];
-                        uint DataLen = 8;
+                        uint dataLen = 8;
 
-                        uint ADataLen = (uint)data.Length;
+                        uint pdataLen = (uint)data.Length;
 
-                        iret = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(dnh, Uid, ref DataLen, data, ref ADataLen);
+                        iret = rfidlib_aip_iso15693.ISO15693_ParseInventoryReadReport(dnh, tagUid, ref dataLen, data, ref pdataLen);
 
                         if (iret == 0)
                         {
-                            string chip_id = BitConverter.ToString(Uid, 0, 8).Replace("-", string.Empty);
+                            string chip_id = BitConverter.ToString(tagUid, 0, 8).Replace("-", string.Empty);
 
                             WriteCard writeCard = new WriteCard();
 
@@ -1134,10 +1134,10 @@ namespace POS.ViewModel.BLL
                             {
                                 foreach (KeyValuePair<uint, string> keyValue in keyValues)
                                 {
-                                    uint lParam = keyValue.Key;
+                                    uint blockNo = keyValue.Key;
                                     uint blockCnt = 1;
                                     byte[] buf = writeCard.StringToByteArrayFastest(keyValue.Value);
-                                    iret = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(hreader, hblk, lParam, blockCnt, buf, (uint)buf.Length);
+                                    iret = rfidlib_aip_iso15693.ISO15693_WriteMultipleBlocks(hreader, hblk, blockNo, blockCnt, buf, (uint)buf.Length);
                                     // A failed block stops the whole write, so earlier tags and
                                     // blocks stay written and later ones are not tried.
                                     if (iret != 0)
@@ -1145,7 +1145,7 @@ namespace POS.ViewModel.BLL
                                         rfidlib_reader.RDR_TagDisconnect(hreader, hblk);
                                         return "写卡失败";
                                     }
-                                    num++;
+                                    writtenBlocks++;
                                 }
                                 rfidlib_reader.RDR_TagDisconnect(hreader, hblk);
                             }
@@ -1161,7 +1161,7 @@ namespace POS.ViewModel.BLL
 
                         dnh = rfidlib_reader.RDR_GetTagDataReport(hreader, (byte)EnumRfReadTagDataReportOption.RF_READ_TAG_DATA_REPORT_OPTION_RESET);
                     }
-                    return "成功" + num;
+                    return "成功" + writtenBlocks;
                 }
                 else
                     return "未打开RFID";
