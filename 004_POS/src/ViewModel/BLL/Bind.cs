@@ -188,8 +188,8 @@ namespace POS.ViewModel.BLL
         {
             // The epoch here is 1970-01-01 08:00, so the value is Unix seconds minus 28800. The
             // same offset is used in timestamp() below.
-            TimeSpan ts1 = DateTime.UtcNow - new DateTime(1970, 1, 1, 8, 0, 0, 0);
-            string requestUrl = $"{INI.Read("k-occ")}/k-occ/sync/syncTableRecord?timestamp={System.Convert.ToInt64(ts1.TotalSeconds).ToString()}&client_code={tf_Meter_Record.CLIENT_CODE}&store_code={tf_Meter_Record.STORE_CODE}";
+            TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 8, 0, 0, 0);
+            string requestUrl = $"{INI.Read("k-occ")}/k-occ/sync/syncTableRecord?timestamp={System.Convert.ToInt64(ts.TotalSeconds).ToString()}&client_code={tf_Meter_Record.CLIENT_CODE}&store_code={tf_Meter_Record.STORE_CODE}";
             Dictionary<string, string> parameter = new Dictionary<string, string>();
             parameter.Add("token", "123");
             HttpHelper httpHelper = new HttpHelper();
@@ -267,7 +267,7 @@ namespace POS.ViewModel.BLL
                 string sql = SqlBuilderHelper.BulkInsertSql(inserts, "sync_table_record");
                 if (SqlDbHelper.ExecuteNonQuery(sql) > 0)
                 {
-                    tabelTask(inserts, main);//获取同步表数据任务
+                    tableTask(inserts, main);//获取同步表数据任务
                 }
                 else
                 {
@@ -278,7 +278,7 @@ namespace POS.ViewModel.BLL
                 // already exists are skipped.
                 if (INI.Read("configModel") == "1") {
 
-                    requestUrl = $"{INI.Read("k-occ")}/k-occ/sync/meter/config?timestamp={timestamp()}&client_code={tf_Meter_Record.CLIENT_CODE}&store_code={tf_Meter_Record.STORE_CODE}&api={1}&machineNo={tf_Meter_Record.MACHINE_NO}&pageNo={0}&updatetime={"1970-01-01 08:00:00"}";
+                    requestUrl = $"{INI.Read("k-occ")}/k-occ/sync/meter/config?timestamp={timestamp()}&client_code={tf_Meter_Record.CLIENT_CODE}&store_code={tf_Meter_Record.STORE_CODE}&api=1&machineNo={tf_Meter_Record.MACHINE_NO}&pageNo=0&updatetime=1970-01-01 08:00:00";
                     strJson = httpHelper.PostUrl(requestUrl, parameter);
 
                     if (string.IsNullOrEmpty(strJson))
@@ -325,7 +325,7 @@ namespace POS.ViewModel.BLL
         }
 
 
-        public void tabelTask(List<sync_table_record> tables, MainViewModel main)
+        public void tableTask(List<sync_table_record> tables, MainViewModel main)
         {
             try
             {
@@ -333,16 +333,16 @@ namespace POS.ViewModel.BLL
                 // If reading or parsing fails, the exception is only logged and every table is
                 // synced unfiltered.
                 int count = Convert.ToInt32(INI.Read("TableCount", AppDomain.CurrentDomain.BaseDirectory + "UseTableConfig.ini"));
-                string[] strings = new string[count];
+                string[] tableNames = new string[count];
                 for (int i = 0; i < count; i++)
                 {
-                    strings[i] = INI.Read($"Table{i + 1}", AppDomain.CurrentDomain.BaseDirectory + "UseTableConfig.ini");
+                    tableNames[i] = INI.Read($"Table{i + 1}", AppDomain.CurrentDomain.BaseDirectory + "UseTableConfig.ini");
                 }
                 // Decrementing i after Remove keeps the index on the element that moved into the
                 // freed slot. Without it, the next table would be skipped.
                 for (int i = 0; i < tables.Count; i++)
                 {
-                    if (!strings.Contains(tables[i].TABLENAME))
+                    if (!tableNames.Contains(tables[i].TABLENAME))
                     {
                         tables.Remove(tables[i]);
                         i--;
@@ -373,11 +373,11 @@ namespace POS.ViewModel.BLL
                         // Machine tasks use the machine-scoped endpoint. The machine number is
                         // read from the local meter record on every page.
                         tf_meter_record meter_Record = SqlDbHelper.GetData<tf_meter_record>("select * from tf_meter_record;");
-                        table_requestUrl = $"{requestUrl}/k-occ/sync/table/machineNo?timestamp={timestamp()}&client_code={item.CLIENT_CODE}&store_code={item.STORE_CODE}&api={1}&machineNo={meter_Record.MACHINE_NO}&tableName={item.TABLENAME}&pageNo={pagecount}&updatetime={update}";
+                        table_requestUrl = $"{requestUrl}/k-occ/sync/table/machineNo?timestamp={timestamp()}&client_code={item.CLIENT_CODE}&store_code={item.STORE_CODE}&api=1&machineNo={meter_Record.MACHINE_NO}&tableName={item.TABLENAME}&pageNo={pagecount}&updatetime={update}";
                     }
                     else
                     {
-                        table_requestUrl = $"{requestUrl}/k-occ/sync/table?timestamp={timestamp()}&client_code={item.CLIENT_CODE}&store_code={item.STORE_CODE}&api={1}&tableName={item.TABLENAME}&pageNo={pagecount}&updatetime={update}";
+                        table_requestUrl = $"{requestUrl}/k-occ/sync/table?timestamp={timestamp()}&client_code={item.CLIENT_CODE}&store_code={item.STORE_CODE}&api=1&tableName={item.TABLENAME}&pageNo={pagecount}&updatetime={update}";
                     }
 
                     Dictionary<string, string> parameter = new Dictionary<string, string>();
@@ -407,15 +407,15 @@ namespace POS.ViewModel.BLL
                             }
                             var data = GetTime(tableResp.data);
                             sql = "";
-                            foreach (var i in data)
+                            foreach (var row in data)
                             {
-                                foreach (var j in i)
+                                foreach (var column in row)
                                 {
                                     // Only the configured primary-key column is checked. The whole
                                     // row is queued for insert only when that key is not yet
                                     // stored locally, so pages that are fetched again do not
                                     // duplicate rows.
-                                    if (j.Key == item.PRIMARYKEY)
+                                    if (column.Key == item.PRIMARYKEY)
                                     {
                                         // Meter config rows are stored only in configModel 1.
                                         // Otherwise they are skipped, and the page still counts as
@@ -423,7 +423,7 @@ namespace POS.ViewModel.BLL
                                         if (INI.Read("configModel") != "1" && item.TABLENAME == "tf_meter_config_record") {
                                             continue;
                                         }
-                                        string selectsql = $"select count(*) from {QuoteIdentifier(item.TABLENAME)} where {QuoteIdentifier(item.PRIMARYKEY)}='{SqlEscape(j.Value)}';";
+                                        string selectsql = $"select count(*) from {QuoteIdentifier(item.TABLENAME)} where {QuoteIdentifier(item.PRIMARYKEY)}='{SqlEscape(column.Value)}';";
                                         int count = 0;
                                         // A negative count is treated as a query failure, the same
                                         // as in Initialization, and the query is repeated until it
@@ -435,7 +435,7 @@ namespace POS.ViewModel.BLL
 
                                         if (count == 0)
                                         {
-                                           sql += SqlBuilderHelper.InsertSql(i, item.TABLENAME);
+                                           sql += SqlBuilderHelper.InsertSql(row, item.TABLENAME);
                                             
                                         }
                                     }
@@ -493,29 +493,29 @@ namespace POS.ViewModel.BLL
             typeConversion typeConversion = new typeConversion();
             for (int i = 0; i < map.Count; i++)
             {
-                Dictionary<string, string> d = new Dictionary<string, string>();
+                Dictionary<string, string> row = new Dictionary<string, string>();
                 foreach (var item in map[i])
                 {
                     // Only these keys are converted from epoch seconds. A value in them that is
                     // not numeric makes Convert.ToInt64 throw, and that aborts the whole page.
                     if (item.Key == "UPDATETIME" || item.Key == "CREATETIME" || item.Key == "MI_BIRTH" || item.Key == "CCR_UPLOAD_TIME" || item.Key == "CCR_DATABASE_TIME" || item.Key == "LAST_REFUND_TIME" || item.Key == "VAILD_TIME")
                     {
-                        d.Add(item.Key, typeConversion.timestampToDateTime(Convert.ToInt64(item.Value)));
+                        row.Add(item.Key, typeConversion.timestampToDateTime(Convert.ToInt64(item.Value)));
                     }
                     else
                     {
-                        d.Add(item.Key, item.Value);
+                        row.Add(item.Key, item.Value);
                     }
                 }
-                data.Add(d);
+                data.Add(row);
             }
             return data;
         }
 
         public string timestamp()
         {
-            TimeSpan ts1 = DateTime.UtcNow - new DateTime(1970, 1, 1, 8, 0, 0, 0);
-            return System.Convert.ToInt64(ts1.TotalSeconds).ToString();
+            TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 8, 0, 0, 0);
+            return System.Convert.ToInt64(ts.TotalSeconds).ToString();
         }
 
         public void Initialization(MainViewModel main)//配置加载
@@ -540,7 +540,7 @@ namespace POS.ViewModel.BLL
                 {
                     main.main.progressTips = "数据库异常";
                     System.Threading.Thread.Sleep(1500);
-                    return; ;
+                    return;
                 }
                 sql = "select * from tf_meter_record";
                 CashRegisterVariable.tf_Meter_Record = SqlDbHelper.GetData<tf_meter_record>(sql);
@@ -608,17 +608,17 @@ namespace POS.ViewModel.BLL
                     CashRegisterVariable.tf_Tray_Records = SqlDbHelper.GetList<tf_tray_record>(sql);
                     foreach (var item in CashRegisterVariable.tf_Tray_Records)
                     {
-                        string s = "";
+                        string reversedID = "";
                         string chipid = item.CHIP_ID.ToUpper();
                         // Reverses the byte order of the hex chip id two characters at a time, so
                         // "a1b2c3" becomes "C3B2A1". With an odd length the first character is
                         // dropped: "abc" becomes "BC".
                         for (int i = chipid.Length / 2; i > 0; i--)
                         {
-                            s += chipid.Substring(chipid.Length - 2);
+                            reversedID += chipid.Substring(chipid.Length - 2);
                             chipid = chipid.Substring(0, chipid.Length - 2);
                         }
-                        item.CHIP_ID = s;
+                        item.CHIP_ID = reversedID;
                     }
                 }
                 main.main.progressValue = 0.5;
@@ -652,7 +652,7 @@ namespace POS.ViewModel.BLL
                 }
                 if (count < 0)
                 {
-                    return; ;
+                    return;
                 }
                 // The current time of day is compared as an "HH:mm:ss" string against STARTTIME
                 // and ENDTIME.
@@ -703,14 +703,14 @@ namespace POS.ViewModel.BLL
                     CashRegisterVariable.tf_Tray_Records = SqlDbHelper.GetList<tf_tray_record>(sql);
                     foreach (var item in CashRegisterVariable.tf_Tray_Records)
                     {
-                        string s = "";
+                        string reversedID = "";
                         string chipid = item.CHIP_ID.ToUpper();
                         for (int i = chipid.Length / 2; i > 0; i--)
                         {
-                            s += chipid.Substring(chipid.Length - 2);
+                            reversedID += chipid.Substring(chipid.Length - 2);
                             chipid = chipid.Substring(0, chipid.Length - 2);
                         }
-                        item.CHIP_ID = s;
+                        item.CHIP_ID = reversedID;
                     }
                 }
             }
