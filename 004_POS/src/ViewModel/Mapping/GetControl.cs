@@ -13,17 +13,14 @@ namespace POS.ViewModel.Mapping
         {
             DependencyObject child = null;
             T grandChild = null;
-            T find = default(T);
             for (int i = 0; i <= VisualTreeHelper.GetChildrenCount(obj) - 1; i++)
             {
                 child = VisualTreeHelper.GetChild(obj, i);
-                T temp = default(T);
-                if (child is T)
+                if (child is T match)
                 {
-                    temp = (T)child;
-                    if (temp.Name == name || string.IsNullOrEmpty(name))
+                    if (match.Name == name || string.IsNullOrEmpty(name))
                     {
-                        return temp;
+                        return match;
                     }
                 }
                 grandChild = this.GetChildObject<T>(child, name);
@@ -32,7 +29,7 @@ namespace POS.ViewModel.Mapping
                     return grandChild;
                 }
             }
-            return find;
+            return null;
         }
         /// <summary>
         /// 根据控件的类型和条件 来查找第一个符合条件的控件
@@ -59,7 +56,7 @@ namespace POS.ViewModel.Mapping
                 }
             }
 
-            return default(T);
+            return null;
         }
     }
 }

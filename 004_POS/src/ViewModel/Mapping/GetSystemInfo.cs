@@ -27,17 +27,17 @@ namespace POS.ViewModel.Mapping
         {
             try
             {
-                string str = string.Empty;
-                System.Management.ManagementClass mc = new System.Management.ManagementClass("Win32_NetworkAdapterConfiguration");
-                System.Management.ManagementObjectCollection moc = mc.GetInstances();
-                foreach (System.Management.ManagementObject mo in moc)
+                string macAddress = string.Empty;
+                ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
+                ManagementObjectCollection moc = mc.GetInstances();
+                foreach (ManagementObject mo in moc)
                 {
-                    if ((bool)mo["IPEnabled"] == true)
+                    if ((bool)mo["IPEnabled"])
                     {
-                        str = mo["MacAddress"].ToString();
+                        macAddress = mo["MacAddress"].ToString();
                     }
                 }
-                return str;
+                return macAddress;
             }
             catch
             {
@@ -55,25 +55,25 @@ namespace POS.ViewModel.Mapping
 
             try
             {
-                ManagementClass MC = new ManagementClass("Win32_NetworkAdapterConfiguration");
+                ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
 
-                ManagementObjectCollection MOC = MC.GetInstances();
+                ManagementObjectCollection moc = mc.GetInstances();
 
-                foreach (ManagementObject MO in MOC)
+                foreach (ManagementObject mo in moc)
                 {
-                    if (Convert.ToBoolean(MO["IPEnabled"]) == true)
+                    if (Convert.ToBoolean(mo["IPEnabled"]))
                     {
-                        macAddress = MO["MacAddress"].ToString();
+                        macAddress = mo["MacAddress"].ToString();
 
                         macAddress = macAddress.Replace(':', '-');
 
                     }
-                    MO.Dispose();
+                    mo.Dispose();
                 }
 
                 return macAddress ?? "unknown";
             }
-            catch (Exception ex)
+            catch
             {
 
                 return "unknown";
@@ -88,17 +88,17 @@ namespace POS.ViewModel.Mapping
         {
             try
             {
-                IPHostEntry IpEntry = Dns.GetHostEntry(Dns.GetHostName());
-                for (int i = 0; i != IpEntry.AddressList.Length; ++i)
+                IPHostEntry ipEntry = Dns.GetHostEntry(Dns.GetHostName());
+                for (int i = 0; i != ipEntry.AddressList.Length; ++i)
                 {
-                    if (IpEntry.AddressList[i].AddressFamily == AddressFamily.InterNetworkV6)
+                    if (ipEntry.AddressList[i].AddressFamily == AddressFamily.InterNetworkV6)
                     {
-                        return IpEntry.AddressList[i].ToString();
+                        return ipEntry.AddressList[i].ToString();
                     }
                 }
                 return "";
             }
-            catch (Exception e)
+            catch
             {
                 return "unknown";
             }
@@ -112,17 +112,17 @@ namespace POS.ViewModel.Mapping
         {
             try
             {
-                IPHostEntry IpEntry = Dns.GetHostEntry(Dns.GetHostName());
-                for (int i = 0; i != IpEntry.AddressList.Length; ++i)
+                IPHostEntry ipEntry = Dns.GetHostEntry(Dns.GetHostName());
+                for (int i = 0; i != ipEntry.AddressList.Length; ++i)
                 {
-                    if (IpEntry.AddressList[i].AddressFamily == AddressFamily.InterNetwork)
+                    if (ipEntry.AddressList[i].AddressFamily == AddressFamily.InterNetwork)
                     {
-                        return IpEntry.AddressList[i].ToString();
+                        return ipEntry.AddressList[i].ToString();
                     }
                 }
                 return "";
             }
-            catch (Exception e)
+            catch
             {
                 return "unknown";
             }
@@ -138,8 +138,8 @@ namespace POS.ViewModel.Mapping
             List<string> ipList = new List<string>();
             try
             {
-                System.Net.IPHostEntry IpHost = System.Net.Dns.Resolve(System.Net.Dns.GetHostName());
-                System.Net.IPAddress[] addr = IpHost.AddressList;
+                IPHostEntry ipHost = Dns.Resolve(Dns.GetHostName());
+                IPAddress[] addr = ipHost.AddressList;
                 for (int i = 0; i != addr.Length; ++i)
                 {
                     if (!ipList.Contains(addr[i].ToString()))
@@ -163,9 +163,9 @@ namespace POS.ViewModel.Mapping
             try
             {
                 double totalPhysicalMemory = 0;
-                System.Management.ManagementClass mc = new System.Management.ManagementClass("Win32_ComputerSystem");
-                System.Management.ManagementObjectCollection moc = mc.GetInstances();
-                foreach (System.Management.ManagementObject mo in moc)
+                ManagementClass mc = new ManagementClass("Win32_ComputerSystem");
+                ManagementObjectCollection moc = mc.GetInstances();
+                foreach (ManagementObject mo in moc)
                 {
                     totalPhysicalMemory = Convert.ToInt64(mo["TotalPhysicalMemory"]) / 1024 / 1024;
                 }
@@ -248,7 +248,7 @@ namespace POS.ViewModel.Mapping
             
             
         }
-        public bool RFIDCOM(string COM)
+        public bool RFIDCOM(string portName)
         {
             try
             {
@@ -256,9 +256,9 @@ namespace POS.ViewModel.Mapping
                 {
                     return false;
                 }
-                string strConnParams = "RDType=" + INI.Read("DriverName") + ";CommType=COM;COMName=" + COM + ";BaudRate=38400;Frame=8E1;BusAddr=255";
+                string strConnParams = "RDType=" + INI.Read("DriverName") + ";CommType=COM;COMName=" + portName + ";BaudRate=38400;Frame=8E1;BusAddr=255";
 
-                Int32 iRet = rfidlib_reader.RDR_Open(strConnParams, ref BLL.RFID.hreader);
+                int iRet = rfidlib_reader.RDR_Open(strConnParams, ref BLL.RFID.hreader);
 
                 if (iRet != 0 && iRet != -19)
                 {
@@ -269,7 +269,7 @@ namespace POS.ViewModel.Mapping
                     BLL.RFID.RFIDState = false;
                     return false;
                 }
-                INI.Write("RFID_COM", COM);
+                INI.Write("RFID_COM", portName);
                 BLL.RFID.m_hInvenParamSpecList = rfidlib_reader.RDR_CreateInvenParamSpecList();
                 if (UIntPtr.Zero == BLL.RFID.m_hInvenParamSpecList)
                 {

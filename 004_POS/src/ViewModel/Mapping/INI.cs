@@ -49,7 +49,7 @@ namespace POS.ViewModel.Mapping
         /// <summary>
         /// 默认Section
         /// </summary>
-        private static string set = "Data";
+        private static string defaultSection = "Data";
 
         private readonly static object locker = new object();
 
@@ -65,7 +65,7 @@ namespace POS.ViewModel.Mapping
                     FileStream fileStream = new FileStream(path, FileMode.Create);
                     fileStream.Close();
                 }
-                return ReadIniData(set, Key, path);
+                return ReadIniData(defaultSection, Key, path);
             }
         }
         public static bool Write(string Key, string Value, string Configpath = null)
@@ -79,7 +79,7 @@ namespace POS.ViewModel.Mapping
                     FileStream fileStream = new FileStream(path, FileMode.Create);
                     fileStream.Close();
                 }
-                return WriteIniData(set, Key, Value, path);
+                return WriteIniData(defaultSection, Key, Value, path);
             }
         }
 

@@ -13,18 +13,18 @@ namespace POS.ViewModel.Mapping
         private static extern bool InternetGetConnectedState(ref int dwFlag, int dwReserved);
         public static string CheckServeStatus()
         {
-            string urls;
+            string host;
             if (Model.Models.CashRegisterVariable.tf_Meter_Config_Record != null)
-                urls = Model.Models.CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP.Replace("http://", "").Split(':')[0];
+                host = Model.Models.CashRegisterVariable.tf_Meter_Config_Record.SERVER_IP.Replace("http://", "").Split(':')[0];
             else
             {
-                urls = INI.Read("k-occ").Replace("http://", "");
+                host = INI.Read("k-occ").Replace("http://", "");
 
-                urls = urls.Contains(":") ? urls.Split(':')[0] : urls;
+                host = host.Contains(":") ? host.Split(':')[0] : host;
             }
             if (!LocalConnectionStatus())
                 return "网络异常~无连接";
-            if (!MyPing(urls))
+            if (!MyPing(host))
                 return "网络不稳定";
             return "success";
         }
@@ -35,45 +35,45 @@ namespace POS.ViewModel.Mapping
         /// <returns></returns>
         private static bool LocalConnectionStatus()
         {
-            int I = 0;
-            if (!InternetGetConnectedState(ref I, 0)) //If InternetGetConnectedState Return false，we can judge that there is No Connection!
+            int connectionFlags = 0;
+            if (!InternetGetConnectedState(ref connectionFlags, 0)) //If InternetGetConnectedState Return false，we can judge that there is No Connection!
             {
                 return false;
             }
-            if ((I & INTERNET_CONNECTION_MODEM) != 0) //Judge the Connection is use the ModemConnecion 
+            if ((connectionFlags & INTERNET_CONNECTION_MODEM) != 0) //Judge the Connection is use the ModemConnecion 
             {
                 return true;
             }
-            if ((I & INTERNET_CONNECTION_LAN) != 0)  //Judge the Connection is use the LanConnecion 
+            if ((connectionFlags & INTERNET_CONNECTION_LAN) != 0)  //Judge the Connection is use the LanConnecion 
             {
                 return true;
             }
             return false;
         }
-        public static bool MyPing(string urls)
+        public static bool MyPing(string host)
         {
-            if (string.IsNullOrEmpty(urls))
+            if (string.IsNullOrEmpty(host))
                 return false;
-            bool flag = true;
+            bool reachable = true;
             Ping pingSender = new Ping();
             try
             {
-                PingReply reply = pingSender.Send(urls);
+                PingReply reply = pingSender.Send(host);
                 if (reply.Status != IPStatus.Success)
                 {
-                    flag = false;
+                    reachable = false;
                 }
             }
             catch (Exception ex)
             {
                 Log.WriteErrorLog(ex.Message, ex);
-                flag = false;
+                reachable = false;
             }
             finally
             {
                 pingSender.Dispose();
             }
-            return flag;
+            return reachable;
         }
     }
 }

@@ -16,10 +16,10 @@ namespace POS.ViewModel.Mapping
         /// <returns></returns>
         public static string ObjectToJson(object obj)
         {
-            JsonSerializerSettings jsetting = new JsonSerializerSettings();
-            jsetting.NullValueHandling = NullValueHandling.Ignore;
-            jsetting.DateFormatString = "yyyy-MM-dd HH:mm:ss";
-            return JsonConvert.SerializeObject(obj, Newtonsoft.Json.Formatting.Indented, jsetting);
+            JsonSerializerSettings settings = new JsonSerializerSettings();
+            settings.NullValueHandling = NullValueHandling.Ignore;
+            settings.DateFormatString = "yyyy-MM-dd HH:mm:ss";
+            return JsonConvert.SerializeObject(obj, Newtonsoft.Json.Formatting.Indented, settings);
         }
 
         /// <summary>
@@ -37,9 +37,9 @@ namespace POS.ViewModel.Mapping
                     Log.WriteErrorLog("JSON不能为空");
                     return default(T);
                 }
-                JsonSerializerSettings jsetting = new JsonSerializerSettings();
-                jsetting.NullValueHandling = NullValueHandling.Ignore;
-                return JsonConvert.DeserializeObject<T>(json, jsetting);
+                JsonSerializerSettings settings = new JsonSerializerSettings();
+                settings.NullValueHandling = NullValueHandling.Ignore;
+                return JsonConvert.DeserializeObject<T>(json, settings);
             }
             catch (Exception ex)
             {

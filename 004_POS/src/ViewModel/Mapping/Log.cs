@@ -44,7 +44,7 @@ namespace POS.ViewModel.Mapping
         /// </summary>
         public static void WriteLogState(string info)
         {
-            if (POS.ViewModel.Mapping.INI.Read("LogInfoState") == "1")
+            if (INI.Read("LogInfoState") == "1")
                 if (loginfo.IsInfoEnabled)
                 {
                     loginfo.Info(info);
@@ -75,10 +75,10 @@ namespace POS.ViewModel.Mapping
         /// </summary>
         public static void WriteDebugLog(string msg)
         {
-            StackTrace st = new StackTrace();
-            Type t = st.GetFrame(1).GetMethod().DeclaringType;
-            string name = st.GetFrame(1).GetMethod().Name;
-            if (POS.ViewModel.Mapping.INI.Read("LogDebugClassName") == t.Name && POS.ViewModel.Mapping.INI.Read("LogDebugActionName") == name)
+            StackTrace stackTrace = new StackTrace();
+            Type callerType = stackTrace.GetFrame(1).GetMethod().DeclaringType;
+            string name = stackTrace.GetFrame(1).GetMethod().Name;
+            if (INI.Read("LogDebugClassName") == callerType.Name && INI.Read("LogDebugActionName") == name)
                 if (logdebug.IsDebugEnabled)
                 {
                     logdebug.Debug(msg);
