@@ -39,19 +39,19 @@ namespace POS.ViewModel.InterfaceRequest
                 try
                 {
                     client = listener.AcceptTcpClient();
-                    byte[] bReadBuffer = new byte[client.ReceiveBufferSize];
+                    byte[] buffer = new byte[client.ReceiveBufferSize];
                     NetworkStream ns = client.GetStream();
-                    ns.Read(bReadBuffer, 0, bReadBuffer.Length);//读取客户端传入的信息
-                    String s = Encoding.Default.GetString(bReadBuffer);
-                    s = s.Replace("\0", "");
-                    Log.WriteLogState("FaceDataReceive：" + s);
+                    ns.Read(buffer, 0, buffer.Length);//读取客户端传入的信息
+                    string message = Encoding.Default.GetString(buffer);
+                    message = message.Replace("\0", "");
+                    Log.WriteLogState("FaceDataReceive：" + message);
 
                     ns.Close();
                     client.Close();
 
                     if (cashRegister.cashRegister.tips == "请支付")
                     {
-                        MobileFacePayResp resp = POS.ViewModel.Mapping.Json.JsonToObject<MobileFacePayResp>(s); //反序列化
+                        MobileFacePayResp resp = POS.ViewModel.Mapping.Json.JsonToObject<MobileFacePayResp>(message); //反序列化
                         if (resp == null)
                         {
                             cashRegister.cashRegister.tips = "json有误";
@@ -64,17 +64,16 @@ namespace POS.ViewModel.InterfaceRequest
 
                         var cardCode = resp.card_id;
                         //判断是否允许刷脸在线会员
-                        MainViewModel dataContext = ServiceLocator.Current.GetInstance<MainViewModel>();
+                        MainViewModel mainViewModel = ServiceLocator.Current.GetInstance<MainViewModel>();
                         var faceConsumeFlag = SqlDbHelper.ExecuteScalarDefault($"SELECT t1.FACE_CONSUME_FLAG from member_consume_config_record t1,tf_cardinfo t2 WHERE t2.IC_ID = '{MySqlHelper.EscapeString(cardCode)}' and t1.MI_ID = t2.MI_ID;")?.ToString() ?? "-1";
                         if (faceConsumeFlag == "0") //被禁用
                         {
-                            TCPHelper tCPHelper = new TCPHelper();
-                            tCPHelper.SendPayFail("该会员人脸被禁用");
+                            new TCPHelper().SendPayFail("该会员人脸被禁用");
                             cashRegister.cashRegister.tips = "该会员人脸被禁用";
                         }
                         else
                         {
-                            if (dataContext.main.networkState)
+                            if (mainViewModel.main.networkState)
                             {
                                 cashRegister.OnlineMembershipCardPayment(cardCode); //执行会员卡支付
                             }
@@ -106,13 +105,13 @@ namespace POS.ViewModel.InterfaceRequest
                 try
                 {
                     client = listener.AcceptTcpClient();
-                    byte[] bReadBuffer = new byte[client.ReceiveBufferSize];
+                    byte[] buffer = new byte[client.ReceiveBufferSize];
                     NetworkStream ns = client.GetStream();
-                    ns.Read(bReadBuffer, 0, bReadBuffer.Length);//读取客户端传入的信息
+                    ns.Read(buffer, 0, buffer.Length);//读取客户端传入的信息
 
-                    String s = Encoding.UTF8.GetString(bReadBuffer);
-                    s = s.Replace("\0", "");
-                    var resp = POS.ViewModel.Mapping.Json.JsonToObject<POSHeartbeatrReq>(s);
+                    string message = Encoding.UTF8.GetString(buffer);
+                    message = message.Replace("\0", "");
+                    var resp = POS.ViewModel.Mapping.Json.JsonToObject<POSHeartbeatrReq>(message);
 
                     if (resp != null)
                     {
@@ -134,7 +133,7 @@ namespace POS.ViewModel.InterfaceRequest
             }
         }
 
-        public void SendHeartbeat(String ip, int port)
+        public void SendHeartbeat(string ip, int port)
         {
             while (true)
             {
@@ -152,16 +151,16 @@ namespace POS.ViewModel.InterfaceRequest
                     client.Client.Shutdown(SocketShutdown.Send);
                     Log.WriteLogState("客户端发送人脸心跳:" + jsonOut);
 
-                    byte[] bReadBuffer = new byte[client.ReceiveBufferSize];
+                    byte[] buffer = new byte[client.ReceiveBufferSize];
 
-                    ns.Read(bReadBuffer, 0, bReadBuffer.Length);
+                    ns.Read(buffer, 0, buffer.Length);
                     ns.Close();
                     client.Close();
 
-                    String s = Encoding.UTF8.GetString(bReadBuffer);
-                    s = s.Replace("\0", "");
+                    string message = Encoding.UTF8.GetString(buffer);
+                    message = message.Replace("\0", "");
 
-                    Log.WriteLogState("客户端接收到的人脸心跳信息：" + s);
+                    Log.WriteLogState("客户端接收到的人脸心跳信息：" + message);
                 }
                 catch (Exception ex)
                 {
@@ -172,7 +171,7 @@ namespace POS.ViewModel.InterfaceRequest
             }
         }
 
-        public String SendMsg(String ip, int port, string json)
+        public string SendMsg(string ip, int port, string json)
         {
             TcpClient client = null;
             try
@@ -187,18 +186,18 @@ namespace POS.ViewModel.InterfaceRequest
                 ns.Write(toSendBytes, 0, toSendBytes.Length);
                 client.Client.Shutdown(SocketShutdown.Send);
 
-                byte[] bReadBuffer = new byte[client.ReceiveBufferSize];
+                byte[] buffer = new byte[client.ReceiveBufferSize];
                 ns.ReadTimeout = 10000;
 
-                ns.Read(bReadBuffer, 0, bReadBuffer.Length);//返回数据
+                ns.Read(buffer, 0, buffer.Length);//返回数据
                 ns.Close();
                 client.Close();
 
-                String s = Encoding.UTF8.GetString(bReadBuffer);
-                s = s.Replace("\0", "");
-                Log.WriteLogState(s);
-                Log.WriteDebugLog(s);
-                return s;
+                string message = Encoding.UTF8.GetString(buffer);
+                message = message.Replace("\0", "");
+                Log.WriteLogState(message);
+                Log.WriteDebugLog(message);
+                return message;
             }
             catch (Exception ex)
             {
@@ -208,7 +207,7 @@ namespace POS.ViewModel.InterfaceRequest
             }
         }
 
-        public void SendPayFail(String msg)
+        public void SendPayFail(string msg)
         {
             if (CashRegisterVariable.openFace == "1")
             {
@@ -218,7 +217,7 @@ namespace POS.ViewModel.InterfaceRequest
                 mobileFacePayResultReq.method = "pay/result";
                 MobileFacePayResultData mobileFacePayResultData = new MobileFacePayResultData();
                 mobileFacePayResultData.type = "1";
-                mobileFacePayResultData.amount = Convert.ToInt32(0.00M);
+                mobileFacePayResultData.amount = 0;
                 mobileFacePayResultReq.data = mobileFacePayResultData;
                 var ip = INI.Read("FaceIP");
                 var port = Convert.ToInt32(INI.Read("FaceDataPort"));
