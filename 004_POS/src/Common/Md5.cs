@@ -22,9 +22,9 @@ namespace POS.Common
             // differently here than in Encrypt32 or on another machine. Bytes 4 to 11 of the
             // 16-byte digest give 8 bytes, which become 16 uppercase hex digits once the dashes
             // are removed.
-            string t2 = BitConverter.ToString(md5.ComputeHash(Encoding.Default.GetBytes(ConvertString)), 4, 8);
-            t2 = t2.Replace("-", "");
-            return t2;
+            string hash = BitConverter.ToString(md5.ComputeHash(Encoding.Default.GetBytes(ConvertString)), 4, 8);
+            hash = hash.Replace("-", "");
+            return hash;
         }
 
         /// <summary>
@@ -61,14 +61,14 @@ namespace POS.Common
             {
                 FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 MD5 md5 = new MD5CryptoServiceProvider();
-                byte[] MD5HashByte = md5.ComputeHash(fs);
+                byte[] hashBytes = md5.ComputeHash(fs);
                 fs.Close();
 
                 //转换成字符串
                 StringBuilder sb = new StringBuilder();
-                for (int i = 0; i < MD5HashByte.Length; i++)
+                for (int i = 0; i < hashBytes.Length; i++)
                 {
-                    sb.Append(MD5HashByte[i].ToString("x2"));
+                    sb.Append(hashBytes[i].ToString("x2"));
                 }
                 return sb.ToString();
             }

@@ -30,7 +30,7 @@ namespace POS.ViewModel.BLL
             {
                 // Characters 2i and 2i+1 form byte i, high nibble first: "1F" gives (1 << 4) + 15
                 // = 31.
-                buffer[i] = (byte)((GetHexVal(hex[i << 1]) << 4) + (GetHexVal(hex[(i << 1) + 1])));
+                buffer[i] = (byte)((GetHexVal(hex[i << 1]) << 4) + GetHexVal(hex[(i << 1) + 1]));
 
             }
 
@@ -44,7 +44,7 @@ namespace POS.ViewModel.BLL
         /// <returns></returns>
         public int GetHexVal(char hex)
         {
-            int val = (int)hex;
+            int val = hex;
             // Digits subtract 48, 'A'-'F' subtract 55 and 'a'-'f' subtract 87, so 'B' and 'b' both
             // give 11. Any other character is not rejected and yields an out-of-range value that
             // the byte cast then truncates.

@@ -28,8 +28,7 @@ namespace POS.ViewModel.Extend
 
         public static bool GetIsFocused(T p)
         {
-            var isFucasd = p.GetValue(IsFocusedProperty) as bool? ?? false;
-            return isFucasd;
+            return p.GetValue(IsFocusedProperty) as bool? ?? false;
         }
 
         public static void SetIsFocused(T p, bool value)

@@ -6,16 +6,16 @@ namespace POS.ViewModel.Extend
 {
     public class ThreadSafeCollection<T> : ObservableCollection<T>
     {
-        private static object __threadsafelock = new object();
+        private static object syncLock = new object();
 
         public ThreadSafeCollection() : base()
         {
-            BindingOperations.EnableCollectionSynchronization(this, __threadsafelock);
+            BindingOperations.EnableCollectionSynchronization(this, syncLock);
         }
 
         public ThreadSafeCollection(IEnumerable<T> list) : base(list)
         {
-            BindingOperations.EnableCollectionSynchronization(this, __threadsafelock);
+            BindingOperations.EnableCollectionSynchronization(this, syncLock);
         }
     }
 }

@@ -11,48 +11,48 @@ namespace POS.ViewModel.ValueConverter
             {
                 return null;
             }
-            string EnameTemp = value.ToString();
-            if (EnameTemp.Contains("main.xaml"))
+            string path = value.ToString();
+            if (path.Contains("main.xaml"))
             {
                 return "主界面";
             }
-            else if (EnameTemp.Contains("Login.xaml"))
+            else if (path.Contains("Login.xaml"))
             {
                 return "登录";
             }
-            else if (EnameTemp.Contains("CashRegister.xaml"))
+            else if (path.Contains("CashRegister.xaml"))
             {
                 return "收银";
             }
-            else if (EnameTemp.Contains("Statistics.xaml"))
+            else if (path.Contains("Statistics.xaml"))
             {
                 return "统计";
             }
-            else if (EnameTemp.Contains("Set.xaml"))
+            else if (path.Contains("Set.xaml"))
             {
                 return "设置";
             }
-            else if (EnameTemp.Contains("DishesProduced.xaml"))
+            else if (path.Contains("DishesProduced.xaml"))
             {
                 return "多出品";
             }
-            else if (EnameTemp.Contains("ProductionCard.xaml"))
+            else if (path.Contains("ProductionCard.xaml"))
             {
                 return "出品机卡";
             }
-            else if (EnameTemp.Contains("DishCard.xaml"))
+            else if (path.Contains("DishCard.xaml"))
             {
                 return "菜品卡";
             }
-            else if (EnameTemp.Contains("ServerCard.xaml"))
+            else if (path.Contains("ServerCard.xaml"))
             {
                 return "Server卡";
             }
-            else if (EnameTemp.Contains("FlipCard.xaml"))
+            else if (path.Contains("FlipCard.xaml"))
             {
                 return "翻页卡";
             }
-            else if (EnameTemp.Contains("Help.xaml"))
+            else if (path.Contains("Help.xaml"))
             {
                 return "帮助";
             }
