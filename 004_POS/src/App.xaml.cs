@@ -29,17 +29,17 @@ namespace POS
             //线程安全处理抛未捕处异常 
             TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
             //启动
-            this.Startup += new StartupEventHandler(App_Startup);
+            this.Startup += App_Startup;
         }
 
         // Startup 事件处理程序
         void App_Startup(object sender, StartupEventArgs e)
         {
-            bool ret;
-            // Owned at creation. ret is false when another process already holds this name, so a
+            bool createdNew;
+            // Owned at creation. createdNew is false when another process already holds this name, so a
             // second launch shows a notice and exits with code 0.
-            mutex = new Mutex(true, "WpfMuerterrrterterttex", out ret);
-            if (!ret)
+            mutex = new Mutex(true, "WpfMuerterrrterterttex", out createdNew);
+            if (!createdNew)
             {
                 MessageBox.Show("程序已启动！");
                 System.Environment.Exit(0);

@@ -34,7 +34,7 @@ namespace POS.View.Pages
             // and orderJson but epoch milliseconds in the account entries. CCR_MONEY is a quoted
             // string while the other money fields are bare numbers. The model types must accept
             // each shape.
-            string code = "{" +
+            string sampleJson = "{" +
     "\"cardJson\": {" +
         "\"CASH_ACCOUNT_ID\": \"16623619818221021819\"," +
         "\"CASH_BEFOREAMOUNT\": 110.10," +
@@ -153,13 +153,13 @@ namespace POS.View.Pages
     "\"status\": 200," +
     "\"type\": 0" +
 "}";
-            if (!string.IsNullOrEmpty(code))
+            if (!string.IsNullOrEmpty(sampleJson))
             {
                 try
                 {
                     // Any deserialization failure, such as a type mismatch on those mixed fields,
                     // is caught below. The page keeps running.
-                    outsourceResp model = Json.JsonToObject<outsourceResp>(code);
+                    Json.JsonToObject<outsourceResp>(sampleJson);
                 }
                 catch (Exception ex)
                 {

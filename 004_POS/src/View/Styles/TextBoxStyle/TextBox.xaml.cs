@@ -15,24 +15,24 @@ namespace POS.View.Styles.TextBoxStyle
         {
             if (CashRegisterVariable.numberState)
             {
-                DependencyObject dependencyObject = VisualTreeHelper.GetParent(sender as Button);
-                if (dependencyObject != null)
+                DependencyObject panel = VisualTreeHelper.GetParent(sender as Button);
+                if (panel != null)
                 {
                     // The parent's parent is the TextBox itself: Button, then StackPanel, then
                     // TextBox, as laid out in TextBox.xaml. Changing that nesting breaks this
                     // cast.
-                    DependencyObject dependencyObjects = VisualTreeHelper.GetParent(dependencyObject);
-                    if (dependencyObjects != null)
+                    DependencyObject textBoxObject = VisualTreeHelper.GetParent(panel);
+                    if (textBoxObject != null)
                     {
-                        TextBox tb = (TextBox)dependencyObjects;
-                        int i = 0;
+                        TextBox tb = (TextBox)textBoxObject;
+                        int number = 0;
                         // Empty text counts as 0, so + on an empty box gives 1.
                         if (tb.Text != "")
                         {
-                            i = int.Parse(tb.Text);
+                            number = int.Parse(tb.Text);
                         }
-                        i++;
-                        tb.Text = i.ToString();
+                        number++;
+                        tb.Text = number.ToString();
                     }
                 }
             }
@@ -42,21 +42,21 @@ namespace POS.View.Styles.TextBoxStyle
         {
             if (CashRegisterVariable.numberState)
             {
-                DependencyObject dependencyObject = VisualTreeHelper.GetParent(sender as Button);
-                if (dependencyObject != null)
+                DependencyObject panel = VisualTreeHelper.GetParent(sender as Button);
+                if (panel != null)
                 {
-                    DependencyObject dependencyObjects = VisualTreeHelper.GetParent(dependencyObject);
-                    if (dependencyObjects != null)
+                    DependencyObject textBoxObject = VisualTreeHelper.GetParent(panel);
+                    if (textBoxObject != null)
                     {
-                        TextBox tb = (TextBox)dependencyObjects;
-                        int i = 0;
+                        TextBox tb = (TextBox)textBoxObject;
+                        int number = 0;
                         if (tb.Text != "")
                         {
-                            i = int.Parse(tb.Text);
+                            number = int.Parse(tb.Text);
                         }
                         // From 1 or less (an empty box counts as 0), minus asks before removing the
                         // item. OK sets "0" and Cancel leaves the number as it was.
-                        if(i <= 1)
+                        if(number <= 1)
                         {
                             if (MessageBox.Show("是否移除此商品？", "提示", MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK)
                             {
@@ -64,8 +64,8 @@ namespace POS.View.Styles.TextBoxStyle
                             }
                             return;
                         }
-                        i--;
-                        tb.Text = i.ToString();
+                        number--;
+                        tb.Text = number.ToString();
                     }
                 }
             }
