@@ -955,7 +955,7 @@ namespace POS.ViewModel
             {
                 cashRegister.receivable = Convert.ToDouble(totalPrice);
                 cashRegister.money = "";
-                CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
+                CashRegisterVariable.photoName = tf_Consume_Card_Record.COR_ID;
                 cashRegister.tips = "支付成功";
                 if (cashRegister.giveChange == 0)
                 {
@@ -1848,7 +1848,7 @@ namespace POS.ViewModel
             if (SqlDbHelper.ExecuteNonQuery(sql) > 0)
             {
                 cashRegister.money = "";
-                CashRegisterVariable.phoneName = lineCardResp.tf_Consume_Card_Record.COR_ID;
+                CashRegisterVariable.photoName = lineCardResp.tf_Consume_Card_Record.COR_ID;
                 cashRegister.tips = "支付成功";
                 cashRegister.number = lineCardResp.tf_Memberinfo.MI_PHONE;
                 cashRegister.balance = Convert.ToDouble(lineCardResp.tf_Consume_Card_Record.CCR_ORIGINALAMOUNT);
@@ -1943,7 +1943,7 @@ namespace POS.ViewModel
                 {
                 }
                 cashRegister.money = "";
-                CashRegisterVariable.phoneName = lineCardResp.tf_Consume_Card_Record.COR_ID;
+                CashRegisterVariable.photoName = lineCardResp.tf_Consume_Card_Record.COR_ID;
                 if (onlineResp.operateFilg)
                 {
                     cashRegister.tips = "余额不足，透支支付成功，请及时充值";
@@ -2153,7 +2153,7 @@ namespace POS.ViewModel
                     while (SqlDbHelper.ExecuteNonQuery(sql) == 0)
                     {
                     }
-                    CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
+                    CashRegisterVariable.photoName = tf_Consume_Card_Record.COR_ID;
                     cashRegister.tips = "支付成功";
                     cashRegister.total2 = Convert.ToDouble(tf_Consume_Card_Record.CCR_MONEY);
                     cashRegister.netReceipts = cashRegister.receivable;
@@ -2334,7 +2334,7 @@ namespace POS.ViewModel
                     while (SqlDbHelper.ExecuteNonQuery(sql) == 0)
                     {
                     }
-                    CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
+                    CashRegisterVariable.photoName = tf_Consume_Card_Record.COR_ID;
                     cashRegister.tips = "支付成功";
                     cashRegister.name = trainResp.data.MI_NAME;
                     cashRegister.balance = totalPrice;
@@ -2643,7 +2643,7 @@ namespace POS.ViewModel
             if (SqlDbHelper.ExecuteNonQuery(sql) > 0)
             {
                 cashRegister.money = "";
-                CashRegisterVariable.phoneName = lineCardResp.tf_Consume_Card_Record.COR_ID;
+                CashRegisterVariable.photoName = lineCardResp.tf_Consume_Card_Record.COR_ID;
                 cashRegister.tips = "支付成功";
                 cashRegister.number = lineCardResp.tf_Memberinfo.MI_PHONE;
                 cashRegister.balance = Convert.ToDouble(lineCardResp.tf_Consume_Card_Record.CCR_ORIGINALAMOUNT);
@@ -2889,7 +2889,7 @@ namespace POS.ViewModel
                     sql = String.Format(sql, account.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account.ACCOUNT_ID, account.ACCOUNT_TYPE);
                     sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", account1.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account1.ACCOUNT_ID, account1.ACCOUNT_TYPE);
                     SqlDbHelper.ExecuteNonQuery(sql);
-                    CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
+                    CashRegisterVariable.photoName = tf_Consume_Card_Record.COR_ID;
 
                     cashRegister.tips = "支付成功";
                     cashRegister.number = trainResp.data.account[0].MI_NO;
@@ -3087,7 +3087,7 @@ namespace POS.ViewModel
                     while (SqlDbHelper.ExecuteNonQuery(sql) == 0)
                     {
                     }
-                    CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
+                    CashRegisterVariable.photoName = tf_Consume_Card_Record.COR_ID;
 
                     outAccount account = trainResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "0");
                     outAccount account1 = trainResp.data.account.FirstOrDefault(x => x.ACCOUNT_TYPE == "1");
@@ -3102,7 +3102,7 @@ namespace POS.ViewModel
                     sql += string.Format("update tf_member_account_record set BALANCE='{0}',UPDATETIME='{1}',U_ID='{2}' where ACCOUNT_ID='{3}' and ACCOUNT_TYPE='{4}';", account1.BALANCE, DateTime.Now.ToString(), CashRegisterVariable.tf_Userinfo.U_ID, account1.ACCOUNT_ID, account1.ACCOUNT_TYPE);
 
                     SqlDbHelper.ExecuteNonQuery(sql);
-                    CashRegisterVariable.phoneName = tf_Consume_Card_Record.COR_ID;
+                    CashRegisterVariable.photoName = tf_Consume_Card_Record.COR_ID;
                     cashRegister.tips = "支付成功";
                     cashRegister.number = trainResp.data.account[0].MI_NO;
                     cashRegister.name = trainResp.data.account[0].MI_NAME;
@@ -3219,7 +3219,7 @@ namespace POS.ViewModel
             //在支付完成之后拍照
             if (videoSourcePlayer.IsRunning)
             {
-                if (CashRegisterVariable.phoneName == null)
+                if (CashRegisterVariable.photoName == null)
                 {
                     return null;
                 }
@@ -3235,7 +3235,7 @@ namespace POS.ViewModel
                 {
                     Directory.CreateDirectory(path);
                 }
-                path = path + "\\" + CashRegisterVariable.phoneName + ".jpg";
+                path = path + "\\" + CashRegisterVariable.photoName + ".jpg";
                 currentImage.Save(path);
                 currentImage.Dispose();
                 Log.WriteErrorLog("2." + path);
@@ -3333,8 +3333,8 @@ namespace POS.ViewModel
                 MainViewModel mainVM = ServiceLocator.Current.GetInstance<MainViewModel>();
                 try
                 {
-                    mainVM.main.D8 = CashRegisterVariable.port <= 10;
-                    if (CashRegisterVariable.port > 10)
+                    mainVM.main.D8 = CashRegisterVariable.d8UnansweredPolls <= 10;
+                    if (CashRegisterVariable.d8UnansweredPolls > 10)
                     {
                         serial.Close();
                         GetSystemInfo getSystemInfo = new GetSystemInfo();
@@ -3343,7 +3343,7 @@ namespace POS.ViewModel
                     // 下层处理完数据会重置点                    
                     if (serial.IsOpen)
                     {
-                        CashRegisterVariable.port++;
+                        CashRegisterVariable.d8UnansweredPolls++;
                         SendData("5503D000D3");
                     }
                     else
@@ -3398,28 +3398,28 @@ namespace POS.ViewModel
             string sqlText = @"select count(*) from tf_consume_card_record where ISM_STATUS='0' and CCR_STATUS='1';";
             mainVM.main.upload = SqlDbHelper.ExecuteScalar(sqlText) <= 0;
 
-            CashRegisterVariable.Minute = cashRegister.list.FirstOrDefault(x => x.state) != null ? ++CashRegisterVariable.Minute : 0;
-            if (CashRegisterVariable.Minute == 60) RFID.DeletePaid(cashRegister);
+            CashRegisterVariable.paidSeconds = cashRegister.list.FirstOrDefault(x => x.state) != null ? ++CashRegisterVariable.paidSeconds : 0;
+            if (CashRegisterVariable.paidSeconds == 60) RFID.DeletePaid(cashRegister);
             if (cashRegister.tips == "支付成功" && CashRegisterVariable.fixedPriceState == false)
             {
 
-                if (CashRegisterVariable.second_03 > 60)
+                if (CashRegisterVariable.refreshSeconds > 60)
                 {
                     ExcuteRefresh();
                 }
-                CashRegisterVariable.second_03++;
+                CashRegisterVariable.refreshSeconds++;
             }
             else if (cashRegister.tabIndex != 2)
             {
-                if (CashRegisterVariable.second_03 > 60)
+                if (CashRegisterVariable.refreshSeconds > 60)
                 {
                     ExcuteRefresh();
                 }
-                CashRegisterVariable.second_03++;
+                CashRegisterVariable.refreshSeconds++;
             }
             else
             {
-                CashRegisterVariable.second_03 = 0;
+                CashRegisterVariable.refreshSeconds = 0;
             }
         }
 
@@ -3430,8 +3430,8 @@ namespace POS.ViewModel
         /// <param name="e"></param>
         private void port_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            //每当进入到这里 让port=0
-            CashRegisterVariable.port = 0;
+            //每当进入到这里 让d8UnansweredPolls=0
+            CashRegisterVariable.d8UnansweredPolls = 0;
             string ReadData = ReadSerial();
             if (ReadData == "AAFF010001")
             {

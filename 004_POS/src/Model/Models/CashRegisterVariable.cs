@@ -114,9 +114,9 @@ namespace POS.Model.Models
         public static bool fixedPriceState { get; set; }
 
         /// <summary>
-        /// 手机端关联
+        /// 支付后拍照的文件名（单号）
         /// </summary>
-        public static string phoneName { get; set; }
+        public static string photoName { get; set; }
 
         /// <summary>
         /// 定价出售
@@ -153,10 +153,10 @@ namespace POS.Model.Models
         /// </summary>
         public static int pagesize = 10;//每页总条数
 
-        public static int second_03 = 0;//第3个包多少秒
+        public static int refreshSeconds = 0;//结账后或离开收银页后经过的秒数，超过60秒刷新
 
-        public static int Minute = 0;
+        public static int paidSeconds = 0;//已支付商品留在列表中的秒数，满60秒删除
 
-        public static int port = 0;//面罩端口
+        public static int d8UnansweredPolls = 0;//D8读卡器未应答的查询次数
     }
 }
