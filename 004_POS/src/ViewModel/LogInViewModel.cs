@@ -68,7 +68,7 @@ namespace POS.ViewModel
         {
             _login = new Model.Models.LoginModel();
             //版本号
-            login.Virsions = INI.Read("VERSION_NO_CLIENT");
+            login.Version = INI.Read("VERSION_NO_CLIENT");
             //遮罩层透明度
             login.borderOpacity = 0;
             //获取上次登录的用户名密码

@@ -63,11 +63,11 @@ namespace POS.Model.Models
         /// A plain auto-property with no notification, so bindings do not see changes to it.
         /// </summary>
         public bool loginState { get; set; }
-        private string _virsions;
-        public string Virsions
+        private string _version;
+        public string Version
         {
-            get { return _virsions; }
-            set { _virsions = value; RaisePropertyChanged(() => Virsions); }
+            get { return _version; }
+            set { _version = value; RaisePropertyChanged(() => Version); }
         }
     }
 }
