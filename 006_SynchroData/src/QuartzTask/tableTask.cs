@@ -35,15 +35,14 @@ namespace SynchroData.QuartzTask
             try
             {
                 string sql = $"select * from sync_table_record;";
-                List<sync_table_record> lt_stp0000201 = SqlDbHelper.GetList<sync_table_record>(sql);
+                List<sync_table_record> syncTables = SqlDbHelper.GetList<sync_table_record>(sql);
 
-                HttpHelper HTP = new HttpHelper();
+                HttpHelper http = new HttpHelper();
                 string url = INI.Read("k-occ");
 
-                List<string> list_sql = new List<string>();
-                typeConversion TC = new typeConversion();
+                typeConversion conversion = new typeConversion();
 
-                foreach (sync_table_record item in lt_stp0000201)
+                foreach (sync_table_record item in syncTables)
                 {
                     int pageNo = 0;
                     sql = $"SELECT MAX(UPDATETIME) FROM {item.TABLENAME};";
@@ -63,17 +62,17 @@ namespace SynchroData.QuartzTask
                         string posturl = string.Empty;
                         if(item.TABLENAME=="tf_machine_task")
                         {
-                            tf_meter_record ts = SqlDbHelper.GetData<tf_meter_record>($"select * from tf_meter_record;");
-                            posturl = $"{url}/k-occ/sync/table/machineNo?timestamp={TC.timestamp()}&client_code={item.CLIENT_CODE}&store_code={item.STORE_CODE}&api=1&machineNo={ts.MACHINE_NO}&tableName={item.TABLENAME}&pageNo={pageNo}&updatetime={updatetime}";
+                            tf_meter_record meter = SqlDbHelper.GetData<tf_meter_record>($"select * from tf_meter_record;");
+                            posturl = $"{url}/k-occ/sync/table/machineNo?timestamp={conversion.timestamp()}&client_code={item.CLIENT_CODE}&store_code={item.STORE_CODE}&api=1&machineNo={meter.MACHINE_NO}&tableName={item.TABLENAME}&pageNo={pageNo}&updatetime={updatetime}";
                         }else{
-                            posturl = $"{url}/k-occ/sync/table?timestamp={TC.timestamp()}&client_code={item.CLIENT_CODE}&store_code={item.STORE_CODE}&api=1&tableName={item.TABLENAME}&pageNo={pageNo}&updatetime={updatetime}";   
+                            posturl = $"{url}/k-occ/sync/table?timestamp={conversion.timestamp()}&client_code={item.CLIENT_CODE}&store_code={item.STORE_CODE}&api=1&tableName={item.TABLENAME}&pageNo={pageNo}&updatetime={updatetime}";   
                         }
 
 
-                        Dictionary<string, string> PostHeader = new Dictionary<string, string>();
-                        PostHeader.Add("token", "123");
+                        Dictionary<string, string> headers = new Dictionary<string, string>();
+                        headers.Add("token", "123");
 
-                        string json = HTP.PostUrl(posturl, PostHeader);
+                        string json = http.PostUrl(posturl, headers);
                         if (string.IsNullOrEmpty(json))
                         {
                             return;
@@ -94,24 +93,24 @@ namespace SynchroData.QuartzTask
                                 break;
                             }
                             #region 数据接收
-                            List<Dictionary<string, string>> lstMap = TC.GetTime(resp.data);
+                            List<Dictionary<string, string>> rows = conversion.GetTime(resp.data);
 
                             sql = "";
-                            foreach (Dictionary<string, string> lst in lstMap)
+                            foreach (Dictionary<string, string> row in rows)
                             {
-                                foreach (KeyValuePair<string, string> Itme in lst)
+                                foreach (KeyValuePair<string, string> column in row)
                                 {
 
-                                    if (Itme.Key == item.PRIMARYKEY)
+                                    if (column.Key == item.PRIMARYKEY)
                                     {
-                                        string strCount = $"select count(*) from {item.TABLENAME} where {item.PRIMARYKEY}='{MySqlHelper.EscapeString(Itme.Value ?? "")}';";
-                                        if (SqlDbHelper.ExecuteScalar(strCount) == 0)
+                                        string countSql = $"select count(*) from {item.TABLENAME} where {item.PRIMARYKEY}='{MySqlHelper.EscapeString(column.Value ?? "")}';";
+                                        if (SqlDbHelper.ExecuteScalar(countSql) == 0)
                                         {
-                                            sql += SqlBuilderHelper.InsertSql(lst, item.TABLENAME);
+                                            sql += SqlBuilderHelper.InsertSql(row, item.TABLENAME);
                                         }
                                         else
                                         {
-                                            sql += SqlBuilderHelper.UpdateSql(lst, item.TABLENAME, item.PRIMARYKEY, Itme.Value);
+                                            sql += SqlBuilderHelper.UpdateSql(row, item.TABLENAME, item.PRIMARYKEY, column.Value);
 
                                         }
                                     }
