@@ -29,7 +29,7 @@ namespace SynchroData.QuartzTask
                 try
                 {
 
-                    typeConversion type = new typeConversion();
+                    typeConversion conversion = new typeConversion();
                     string url = null;
                     string sql = "select * from tf_meter_config_record;";
                     tf_meter_config_record config = SqlDbHelper.GetData<tf_meter_config_record>(sql);
@@ -42,17 +42,17 @@ namespace SynchroData.QuartzTask
                         tf_meter_record meter = SqlDbHelper.GetData<tf_meter_record>(sql);
                         if (meter == null)
                             return;
-                        url = $"{INI.Read("k-occ")}/k-occ/sync/meter/config?timestamp={ type.timestamp()}&client_code={meter.CLIENT_CODE}&store_code={meter.STORE_CODE}&api={1}&machineNo={meter.MACHINE_NO}&pageNo={0}&updatetime={time}";
+                        url = $"{INI.Read("k-occ")}/k-occ/sync/meter/config?timestamp={conversion.timestamp()}&client_code={meter.CLIENT_CODE}&store_code={meter.STORE_CODE}&api=1&machineNo={meter.MACHINE_NO}&pageNo=0&updatetime={time}";
                     }
                     else
                     {
-                        url = $"{INI.Read("k-occ")}/k-occ/sync/meter/config?timestamp={type.timestamp()}&client_code={config.CLIENT_CODE}&store_code={config.STORE_CODE}&api={1}&machineNo={config.MACHINE_NO}&pageNo={0}&updatetime={config.UPDATETIME}";
+                        url = $"{INI.Read("k-occ")}/k-occ/sync/meter/config?timestamp={conversion.timestamp()}&client_code={config.CLIENT_CODE}&store_code={config.STORE_CODE}&api=1&machineNo={config.MACHINE_NO}&pageNo=0&updatetime={config.UPDATETIME}";
 
                     }
                     HttpHelper http = new HttpHelper();
-                    Dictionary<string, string> heards = new Dictionary<string, string>();
-                    heards.Add("token", "123");
-                    string result = http.PostUrl(url, heards);
+                    Dictionary<string, string> headers = new Dictionary<string, string>();
+                    headers.Add("token", "123");
+                    string result = http.PostUrl(url, headers);
                     if (string.IsNullOrEmpty(result))
                         return;
                     tableResp resp = Json.JsonToObject<tableResp>(result);
@@ -60,14 +60,14 @@ namespace SynchroData.QuartzTask
                     if (resp.code == "0000")
                     {
                         //配置写入数据库
-                        List<Dictionary<string, string>> list = type.GetTime(resp.data);
+                        List<Dictionary<string, string>> rows = conversion.GetTime(resp.data);
                         sql = "";
-                        foreach (Dictionary<string, string> dir in list)
+                        foreach (Dictionary<string, string> row in rows)
                         {
                             if (config != null)
-                                sql += SqlBuilderHelper.UpdateSql(dir, "tf_meter_config_record", "SEQNO", config.SEQNO);
+                                sql += SqlBuilderHelper.UpdateSql(row, "tf_meter_config_record", "SEQNO", config.SEQNO);
                             else
-                                sql += SqlBuilderHelper.InsertSql(dir, "tf_meter_config_record");
+                                sql += SqlBuilderHelper.InsertSql(row, "tf_meter_config_record");
                         }
                         if (sql != "")
                         {
