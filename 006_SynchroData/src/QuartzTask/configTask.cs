@@ -37,12 +37,12 @@ namespace SynchroData.QuartzTask
                     if (config == null)
                     {
                         //用机器号同步；
-                        string time = "1970-01-01 08:00:00";
+                        string updatetime = "1970-01-01 08:00:00";
                         sql = "select * from tf_meter_record;";
                         tf_meter_record meter = SqlDbHelper.GetData<tf_meter_record>(sql);
                         if (meter == null)
                             return;
-                        url = $"{INI.Read("k-occ")}/k-occ/sync/meter/config?timestamp={conversion.timestamp()}&client_code={meter.CLIENT_CODE}&store_code={meter.STORE_CODE}&api=1&machineNo={meter.MACHINE_NO}&pageNo=0&updatetime={time}";
+                        url = $"{INI.Read("k-occ")}/k-occ/sync/meter/config?timestamp={conversion.timestamp()}&client_code={meter.CLIENT_CODE}&store_code={meter.STORE_CODE}&api=1&machineNo={meter.MACHINE_NO}&pageNo=0&updatetime={updatetime}";
                     }
                     else
                     {
