@@ -30,7 +30,7 @@ namespace SynchroData.QuartzTask
             {
                 //查询时间
                 string startTime = INI.Read("SyncStartTime");
-                string time = string.Empty;
+                string endTime = string.Empty;
                 if (string.IsNullOrEmpty(startTime))
                 {
                     tf_consume_card_record card = SqlDbHelper.GetData<tf_consume_card_record>("select MIN(CREATETIME) as CREATETIME  from tf_consume_card_record where ISM_STATUS=0 and CCR_STATUS=1;");
@@ -49,8 +49,8 @@ namespace SynchroData.QuartzTask
                         break;
                 }
                 startTime = startTime + " 00:00:00";
-                time = DateTime.Now.ToString("yyyy-MM-dd") + " 23:59:59";
-                string sql = string.Format("select CCR_ID,CCR_MONEY,CCR_PAY_TYPE,CCR_STATUS,CLIENT_CODE,COR_ID,CREATETIME,IC_ID,ISM_STATUS,MACHINE_NO,MI_ID,MT_ID,PAY_REMARK,STORE_CODE,U_ID,PAY_REMARK from tf_consume_card_record where CREATETIME between '{0}' and '{1}' and ISM_STATUS='0' and CCR_STATUS='1';", startTime, time);
+                endTime = DateTime.Now.ToString("yyyy-MM-dd") + " 23:59:59";
+                string sql = string.Format("select CCR_ID,CCR_MONEY,CCR_PAY_TYPE,CCR_STATUS,CLIENT_CODE,COR_ID,CREATETIME,IC_ID,ISM_STATUS,MACHINE_NO,MI_ID,MT_ID,PAY_REMARK,STORE_CODE,U_ID,PAY_REMARK from tf_consume_card_record where CREATETIME between '{0}' and '{1}' and ISM_STATUS='0' and CCR_STATUS='1';", startTime, endTime);
                 List<tf_consume_card_record> list = SqlDbHelper.GetList<tf_consume_card_record>(sql);
                 if (list.Count == 0)
                     return;
@@ -61,16 +61,16 @@ namespace SynchroData.QuartzTask
                 else
                     pageCount = list.Count / 10 + 1;
                 //分成报文
-                List<List<tf_consume_card_record>> reqList = new List<List<tf_consume_card_record>>();
+                List<List<tf_consume_card_record>> pages = new List<List<tf_consume_card_record>>();
                 for (int i = 0; i < pageCount; i++)
                 {
-                    reqList.Add(list.Skip(i * 10).Take(10).ToList());
+                    pages.Add(list.Skip(i * 10).Take(10).ToList());
                 }
                 //发送报文，接收响应
-                foreach (List<tf_consume_card_record> req in reqList)
+                foreach (List<tf_consume_card_record> page in pages)
                 {
                     inlineReq inline = new inlineReq();
-                    foreach (tf_consume_card_record card in req)
+                    foreach (tf_consume_card_record card in page)
                     {
                         tf_consume_order_record order = SqlDbHelper.GetData<tf_consume_order_record>(string.Format("select ADDR_ID,CLIENT_CODE,COR_AMOUNT,COR_ID,COR_MONERY,COR_TYPE,CREATETIME,ISM_STATUS,MACHINE_NO,STORE_CODE,UPDATETIME from tf_consume_order_record where COR_ID='{0}';", card.COR_ID));
                         if (order != null)
@@ -113,45 +113,45 @@ namespace SynchroData.QuartzTask
                 Log.WriteErrorLog(ex.Message, ex);
             }
         }
-        public cardData tf_consume_card_recordTocardData(tf_consume_card_record tf_Consume_Card_Record)
+        public cardData tf_consume_card_recordTocardData(tf_consume_card_record record)
         {
-            typeConversion type = new typeConversion();
+            typeConversion conversion = new typeConversion();
             cardData cardData = new cardData()
             {
-                CCR_ID = tf_Consume_Card_Record.CCR_ID,
-                IC_ID = tf_Consume_Card_Record.IC_ID,
-                CCR_ORIGINALAMOUNT = tf_Consume_Card_Record.CCR_ORIGINALAMOUNT,
-                CCR_MONEY = tf_Consume_Card_Record.CCR_MONEY,
-                CREATETIME = type.DateTimeToTimestamp(Convert.ToDateTime(tf_Consume_Card_Record.CREATETIME)),
-                U_ID = tf_Consume_Card_Record.U_ID,
-                COR_ID = tf_Consume_Card_Record.COR_ID,
-                MACHINE_NO = tf_Consume_Card_Record.MACHINE_NO,
-                CCR_STATUS = tf_Consume_Card_Record.CCR_STATUS,
-                CCR_UPLOAD_STATUS = tf_Consume_Card_Record.CCR_UPLOAD_STATUS,
-                CCR_UPLOAD_TIME = tf_Consume_Card_Record.CCR_UPLOAD_TIME,
-                CCR_DATABASE_STATUS = tf_Consume_Card_Record.CCR_DATABASE_STATUS,
-                IC_SERIAL_NUMBER = tf_Consume_Card_Record.IC_SERIAL_NUMBER,
-                MT_ID = tf_Consume_Card_Record.MT_ID,
-                CCR_PAY_TYPE = tf_Consume_Card_Record.CCR_PAY_TYPE,
-                MI_ID = tf_Consume_Card_Record.MI_ID,
-                ISM_STATUS = tf_Consume_Card_Record.ISM_STATUS,
-                CCR_DATABASE_TIME = type.DateTimeToTimestamp(Convert.ToDateTime(tf_Consume_Card_Record.CCR_DATABASE_TIME)),
-                STORE_CODE = tf_Consume_Card_Record.STORE_CODE,
-                CLIENT_CODE = tf_Consume_Card_Record.CLIENT_CODE,
-                DISCOUNT_MONEY = tf_Consume_Card_Record.DISCOUNT_MONEY,
-                DISCOUNT_REMARK = tf_Consume_Card_Record.DISCOUNT_REMARK,
-                PAY_REMARK = tf_Consume_Card_Record.PAY_REMARK,
-                ELAPSEDTIME = tf_Consume_Card_Record.ELAPSEDTIME,
-                ACCOUNT_TYPE = tf_Consume_Card_Record.ACCOUNT_TYPE,
-                REFUND_MONEY = tf_Consume_Card_Record.REFUND_MONEY,
-                LAST_REFUND_TIME = type.DateTimeToTimestamp(Convert.ToDateTime(tf_Consume_Card_Record.LAST_REFUND_TIME)),
-                REFUND_STATUS = tf_Consume_Card_Record.REFUND_STATUS,
-                PUSH_REMARK = tf_Consume_Card_Record.PUSH_REMARK,
-                OPEN_ID = tf_Consume_Card_Record.OPEN_ID,
-                TEMPORARY1 = tf_Consume_Card_Record.TEMPORARY1,
-                TEMPORARY2 = tf_Consume_Card_Record.TEMPORARY2,
-                TEMPORARY3 = tf_Consume_Card_Record.TEMPORARY3,
-                TEMPORARY4 = tf_Consume_Card_Record.TEMPORARY4,
+                CCR_ID = record.CCR_ID,
+                IC_ID = record.IC_ID,
+                CCR_ORIGINALAMOUNT = record.CCR_ORIGINALAMOUNT,
+                CCR_MONEY = record.CCR_MONEY,
+                CREATETIME = conversion.DateTimeToTimestamp(Convert.ToDateTime(record.CREATETIME)),
+                U_ID = record.U_ID,
+                COR_ID = record.COR_ID,
+                MACHINE_NO = record.MACHINE_NO,
+                CCR_STATUS = record.CCR_STATUS,
+                CCR_UPLOAD_STATUS = record.CCR_UPLOAD_STATUS,
+                CCR_UPLOAD_TIME = record.CCR_UPLOAD_TIME,
+                CCR_DATABASE_STATUS = record.CCR_DATABASE_STATUS,
+                IC_SERIAL_NUMBER = record.IC_SERIAL_NUMBER,
+                MT_ID = record.MT_ID,
+                CCR_PAY_TYPE = record.CCR_PAY_TYPE,
+                MI_ID = record.MI_ID,
+                ISM_STATUS = record.ISM_STATUS,
+                CCR_DATABASE_TIME = conversion.DateTimeToTimestamp(Convert.ToDateTime(record.CCR_DATABASE_TIME)),
+                STORE_CODE = record.STORE_CODE,
+                CLIENT_CODE = record.CLIENT_CODE,
+                DISCOUNT_MONEY = record.DISCOUNT_MONEY,
+                DISCOUNT_REMARK = record.DISCOUNT_REMARK,
+                PAY_REMARK = record.PAY_REMARK,
+                ELAPSEDTIME = record.ELAPSEDTIME,
+                ACCOUNT_TYPE = record.ACCOUNT_TYPE,
+                REFUND_MONEY = record.REFUND_MONEY,
+                LAST_REFUND_TIME = conversion.DateTimeToTimestamp(Convert.ToDateTime(record.LAST_REFUND_TIME)),
+                REFUND_STATUS = record.REFUND_STATUS,
+                PUSH_REMARK = record.PUSH_REMARK,
+                OPEN_ID = record.OPEN_ID,
+                TEMPORARY1 = record.TEMPORARY1,
+                TEMPORARY2 = record.TEMPORARY2,
+                TEMPORARY3 = record.TEMPORARY3,
+                TEMPORARY4 = record.TEMPORARY4,
             };
             return cardData;
         }
