@@ -25,18 +25,18 @@ namespace SynchroData.QuartzTask
                 return;
             sql = $"select * from tf_machine_task where MACHINE_NO={meter.MACHINE_NO} and TASK_STATUS=0";
             List<tf_machine_task> taskList = SqlDbHelper.GetList<tf_machine_task>(sql);
-            string url = $"{INI.Read("k-occ")}";
+            string url = INI.Read("k-occ");
             foreach (tf_machine_task task in taskList)
             {
                 sql= task.SQL_STR;
                 if (!string.IsNullOrEmpty(sql))
                 {
 
-                    List<Dictionary<string, string>> dc = SqlDbHelper.GetDictionary(sql);
+                    List<Dictionary<string, string>> rows = SqlDbHelper.GetDictionary(sql);
                     MachineReq req = new MachineReq();
                     req.TASK_ID = task.TASK_ID;
-                    req.DATA = dc;
-                    req.EXCE_RESULT = dc == null ? 0 : 1;
+                    req.DATA = rows;
+                    req.EXCE_RESULT = rows == null ? 0 : 1;
                     req.MSG = SqlDbHelper.Message;
                     string body = Json.ObjectToJson(req);
                     string json = http.PostUrlJson($"{url}{task.URL}", body);
