@@ -29,20 +29,20 @@ namespace SynchroData.QuartzTask
         {
             try
             {
-                string time = DateTime.Now.ToString("yyyy-MM-dd") + " 00:00:00";
-                string time1 = DateTime.Now.ToString("yyyy-MM-dd") + " 23:59:59";
+                string dayStart = DateTime.Now.ToString("yyyy-MM-dd") + " 00:00:00";
+                string dayEnd = DateTime.Now.ToString("yyyy-MM-dd") + " 23:59:59";
                 string sql = "";
-                sql = $"select CCR_ID,COR_ID,STORE_CODE,CLIENT_CODE from tf_consume_card_record where CREATETIME between '{time}' and '{time1}' and CCR_PAY_TYPE='2' and CCR_STATUS!='1';";
-                List<tf_consume_card_record> cardList = SqlDbHelper.GetList<tf_consume_card_record>(sql);
+                sql = $"select CCR_ID,COR_ID,STORE_CODE,CLIENT_CODE from tf_consume_card_record where CREATETIME between '{dayStart}' and '{dayEnd}' and CCR_PAY_TYPE='2' and CCR_STATUS!='1';";
+                List<tf_consume_card_record> payType2Cards = SqlDbHelper.GetList<tf_consume_card_record>(sql);
                 HttpHelper httphelp = new HttpHelper();
                 string url = INI.Read("k-occ") + "/k-occ/pay/result/select";
-                foreach (tf_consume_card_record tf_Consume_Card_Record in cardList)
+                foreach (tf_consume_card_record card in payType2Cards)
                 {
                     selectReq select = new selectReq();
-                    select.clientCode = tf_Consume_Card_Record.CLIENT_CODE;
-                    select.storeCode = tf_Consume_Card_Record.STORE_CODE;
+                    select.clientCode = card.CLIENT_CODE;
+                    select.storeCode = card.STORE_CODE;
                     select.payType = "2";
-                    select.corId = tf_Consume_Card_Record.COR_ID;
+                    select.corId = card.COR_ID;
                     string body = "data=" + Json.ObjectToJson(select);
                     string json = httphelp.PostUrl(url, body);
                     if (json != null)
@@ -51,27 +51,27 @@ namespace SynchroData.QuartzTask
                         //成功
                         if (resp.code == "0000")
                         {
-                            sql = $"update tf_consume_card_record set CCR_STATUS='1' where CCR_ID='{tf_Consume_Card_Record.CCR_ID}';";
+                            sql = $"update tf_consume_card_record set CCR_STATUS='1' where CCR_ID='{card.CCR_ID}';";
                         }
                         //未知
                         else if (resp.code == "0002" || resp.code == "0004")
                         {
-                            sql = $"update tf_consume_card_record set CCR_STATUS='2' where CCR_ID='{tf_Consume_Card_Record.CCR_ID}';";
+                            sql = $"update tf_consume_card_record set CCR_STATUS='2' where CCR_ID='{card.CCR_ID}';";
                         }
                         else
                             continue;
                         SqlDbHelper.ExecuteNonQuery(sql);
                     }
                 }
-                sql = $"select CCR_ID,COR_ID,STORE_CODE,CLIENT_CODE from tf_consume_card_record where CREATETIME between '{time}' and '{time1}' and CCR_PAY_TYPE='3' and CCR_STATUS!='1';";
-                List<tf_consume_card_record> cardList1 = SqlDbHelper.GetList<tf_consume_card_record>(sql);
-                foreach (tf_consume_card_record tf_Consume_Card_Record in cardList1)
+                sql = $"select CCR_ID,COR_ID,STORE_CODE,CLIENT_CODE from tf_consume_card_record where CREATETIME between '{dayStart}' and '{dayEnd}' and CCR_PAY_TYPE='3' and CCR_STATUS!='1';";
+                List<tf_consume_card_record> payType3Cards = SqlDbHelper.GetList<tf_consume_card_record>(sql);
+                foreach (tf_consume_card_record card in payType3Cards)
                 {
                     selectReq select = new selectReq();
-                    select.clientCode = tf_Consume_Card_Record.CLIENT_CODE;
-                    select.storeCode = tf_Consume_Card_Record.STORE_CODE;
+                    select.clientCode = card.CLIENT_CODE;
+                    select.storeCode = card.STORE_CODE;
                     select.payType = "3";
-                    select.corId = tf_Consume_Card_Record.COR_ID;
+                    select.corId = card.COR_ID;
                     string body = "data=" + Json.ObjectToJson(select);
                     string json = httphelp.PostUrl(url, body);
                     if (json != null)
@@ -80,12 +80,12 @@ namespace SynchroData.QuartzTask
                         //成功
                         if (resp.code == "0000")
                         {
-                            sql = $"update tf_consume_card_record set CCR_STATUS='1' where CCR_ID='{tf_Consume_Card_Record.CCR_ID}';";
+                            sql = $"update tf_consume_card_record set CCR_STATUS='1' where CCR_ID='{card.CCR_ID}';";
                         }
                         //未知
                         else if (resp.code == "0002" || resp.code == "0004")
                         {
-                            sql = $"update tf_consume_card_record set CCR_STATUS='2' where CCR_ID='{tf_Consume_Card_Record.CCR_ID}';";
+                            sql = $"update tf_consume_card_record set CCR_STATUS='2' where CCR_ID='{card.CCR_ID}';";
                         }
                         else
                             continue;
@@ -95,22 +95,22 @@ namespace SynchroData.QuartzTask
 
 
                 //获取年月日
-                List<string> list = new List<string>();
+                List<string> keptDays = new List<string>();
                 for (int i = 0; i < 10; i++)
                 {
-                    list.Add(DateTime.Now.AddDays(-i).ToString("yyyy-MM-dd"));
+                    keptDays.Add(DateTime.Now.AddDays(-i).ToString("yyyy-MM-dd"));
                 }
-                foreach (string deleDir in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Log\LogInfo", "*.log"))
+                foreach (string logFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Log\LogInfo", "*.log"))
                 {
-                    string file = Path.GetFileNameWithoutExtension(deleDir);
-                    if (!list.Contains(file))
-                        DeleteFile(deleDir);
+                    string day = Path.GetFileNameWithoutExtension(logFile);
+                    if (!keptDays.Contains(day))
+                        DeleteFile(logFile);
                 }
-                foreach (string deleDir in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Log\LogError", "*.log"))
+                foreach (string logFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Log\LogError", "*.log"))
                 {
-                    string file = Path.GetFileNameWithoutExtension(deleDir);
-                    if (!list.Contains(file))
-                        DeleteFile(deleDir);
+                    string day = Path.GetFileNameWithoutExtension(logFile);
+                    if (!keptDays.Contains(day))
+                        DeleteFile(logFile);
                 }
             }
             catch (Exception ex)
@@ -123,13 +123,13 @@ namespace SynchroData.QuartzTask
         /// </summary>
         public void DeleteFile(string path)
         {
-            if (System.IO.File.GetAttributes(path) == System.IO.FileAttributes.Directory)
+            if (File.GetAttributes(path) == FileAttributes.Directory)
             {
-                System.IO.Directory.Delete(path, true);
+                Directory.Delete(path, true);
             }
             else
             {
-                System.IO.File.Delete(path);
+                File.Delete(path);
             }
 
         }
