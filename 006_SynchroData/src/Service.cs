@@ -57,32 +57,32 @@ namespace SynchroData
         public static void quartzStart()
         {
             scheduler = StdSchedulerFactory.GetDefaultScheduler().Result;
-            IJobDetail jobDetail = JobBuilder.Create<tableTask>().WithIdentity("tableTask定时作业", "tableTask作业").Build();
-            ITrigger trigger = TriggerBuilder.Create().WithIdentity("tableTask定时触发器", "tableTask触发器")
-            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds((30)).RepeatForever()).Build();
-            scheduler.ScheduleJob(jobDetail, trigger);
+            IJobDetail tableJob = JobBuilder.Create<tableTask>().WithIdentity("tableTask定时作业", "tableTask作业").Build();
+            ITrigger tableTrigger = TriggerBuilder.Create().WithIdentity("tableTask定时触发器", "tableTask触发器")
+            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds(30).RepeatForever()).Build();
+            scheduler.ScheduleJob(tableJob, tableTrigger);
 
-            IJobDetail jobDetail1 = JobBuilder.Create<inlineTask>().WithIdentity("inlineTask定时作业", "inlineTask作业").Build();
-            ITrigger trigger1 = TriggerBuilder.Create().WithIdentity("inlineTask定时触发器", "inlineTask触发器")
-            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds((30)).RepeatForever()).Build();
-            scheduler.ScheduleJob(jobDetail1, trigger1);
+            IJobDetail inlineJob = JobBuilder.Create<inlineTask>().WithIdentity("inlineTask定时作业", "inlineTask作业").Build();
+            ITrigger inlineTrigger = TriggerBuilder.Create().WithIdentity("inlineTask定时触发器", "inlineTask触发器")
+            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds(30).RepeatForever()).Build();
+            scheduler.ScheduleJob(inlineJob, inlineTrigger);
 
 
 
-            IJobDetail jobDetail2 = JobBuilder.Create<selectTask>().WithIdentity("selectTask定时作业", "selectTask作业").Build();
-            ITrigger trigger2 = TriggerBuilder.Create().WithIdentity("selectTask定时触发器", "selectTask触发器")
-            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds((120)).RepeatForever()).Build();
-            scheduler.ScheduleJob(jobDetail2, trigger2);
+            IJobDetail selectJob = JobBuilder.Create<selectTask>().WithIdentity("selectTask定时作业", "selectTask作业").Build();
+            ITrigger selectTrigger = TriggerBuilder.Create().WithIdentity("selectTask定时触发器", "selectTask触发器")
+            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds(120).RepeatForever()).Build();
+            scheduler.ScheduleJob(selectJob, selectTrigger);
 
-            IJobDetail jobDetail3 = JobBuilder.Create<configTask>().WithIdentity("configTask定时作业", "configTask作业").Build();
-            ITrigger trigger3 = TriggerBuilder.Create().WithIdentity("configTask定时触发器", "configTask触发器")
-            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds((30)).RepeatForever()).Build();
-            scheduler.ScheduleJob(jobDetail3, trigger3);
+            IJobDetail configJob = JobBuilder.Create<configTask>().WithIdentity("configTask定时作业", "configTask作业").Build();
+            ITrigger configTrigger = TriggerBuilder.Create().WithIdentity("configTask定时触发器", "configTask触发器")
+            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds(30).RepeatForever()).Build();
+            scheduler.ScheduleJob(configJob, configTrigger);
 
-            IJobDetail jobDetail4 = JobBuilder.Create<MachineTask>().WithIdentity("MachineTask定时作业", "MachineTask作业").Build();
-            ITrigger trigger4 = TriggerBuilder.Create().WithIdentity("MachineTask定时触发器", "MachineTask触发器")
-            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds((60)).RepeatForever()).Build();
-            scheduler.ScheduleJob(jobDetail4, trigger4);
+            IJobDetail machineJob = JobBuilder.Create<MachineTask>().WithIdentity("MachineTask定时作业", "MachineTask作业").Build();
+            ITrigger machineTrigger = TriggerBuilder.Create().WithIdentity("MachineTask定时触发器", "MachineTask触发器")
+            .StartNow().WithSimpleSchedule(x => x.WithIntervalInSeconds(60).RepeatForever()).Build();
+            scheduler.ScheduleJob(machineJob, machineTrigger);
 
 
             //启动
@@ -102,12 +102,12 @@ namespace SynchroData
         {
             try
             {
-                SynchroData.Mapping.Log.SetConfig();
+                Log.SetConfig();
                 QuartzStart.quartzStart();
             }
             catch (Exception ex)
             {
-                SynchroData.Mapping.Log.WriteErrorLog(ex.Message, ex);
+                Log.WriteErrorLog(ex.Message, ex);
                 throw;
             }
         }
