@@ -9,7 +9,7 @@ namespace SynchroData.Mapping
 
     public class INI
     {
-        private static string set = "Data";
+        private static string section = "Data";
         /// <summary>
         /// 通过windows API 写入操作
         /// </summary>
@@ -59,9 +59,9 @@ namespace SynchroData.Mapping
         /// <returns></returns>
         public static string ReadIniData(string Section, string Key, string iniFilePath)
         {
-            StringBuilder Return = new StringBuilder(255);
-            GetPrivateProfileString(Section, Key, "", Return, 255, iniFilePath);
-            return Return.ToString().Trim();
+            StringBuilder value = new StringBuilder(255);
+            GetPrivateProfileString(Section, Key, "", value, 255, iniFilePath);
+            return value.ToString().Trim();
         }
 
 
@@ -95,7 +95,7 @@ namespace SynchroData.Mapping
                     FileStream fs = new FileStream(FilePath, FileMode.Create);
                     fs.Close();
                 }
-                return ReadIniData(set, Key, FilePath);
+                return ReadIniData(section, Key, FilePath);
             }
         }
         /// <summary>  
@@ -107,20 +107,20 @@ namespace SynchroData.Mapping
         {
             lock (locker) {
                 string FilePath = AppDomain.CurrentDomain.BaseDirectory + "zennedexSynchroData.ini";
-                bool bl = false;
+                bool written = false;
                 for (int i = 0; i < 5; i++)
                 {
-                    if (WriteIniData(set, Key, Value, FilePath))
+                    if (WriteIniData(section, Key, Value, FilePath))
                     {
-                        bl = true;
+                        written = true;
                         break;
                     }
                 }
-                if (!bl)
+                if (!written)
                 {
                     Log.WriteErrorLog($"保存配置失败：{Key}={Value}");
                 }
-                return bl;
+                return written;
             }
         }
 
