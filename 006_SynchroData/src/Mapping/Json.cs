@@ -27,7 +27,7 @@ namespace SynchroData.Mapping
         {
             try
             {
-                if (json == null || (json != null && json == ""))
+                if (json == null || json == "")
                 { 
                     Log.WriteErrorLog("JSON不能为空");
                     return default(T);
