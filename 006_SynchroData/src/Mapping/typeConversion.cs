@@ -21,8 +21,8 @@ namespace SynchroData.Mapping
             DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
             // Appending four zeros multiplies milliseconds by 10000 to get 100-nanosecond ticks:
             // 1000 becomes 10000000, one second. Very large inputs overflow and throw.
-            long lTime = long.Parse(date + "0000"); //精确到7位
-            TimeSpan toNow = new TimeSpan(lTime);
+            long ticks = long.Parse(date + "0000"); //精确到7位
+            TimeSpan toNow = new TimeSpan(ticks);
             return dateTimeStart.Add(toNow).ToString("yyyy-MM-dd HH:mm:ss");
         }
 
@@ -62,10 +62,9 @@ namespace SynchroData.Mapping
         public List<Dictionary<string, string>> GetTime(List<Dictionary<string, string>> map)
         {
             List<Dictionary<string, string>> data = new List<Dictionary<string, string>>();
-            typeConversion s = new typeConversion();
             for (int i = 0; i < map.Count; i++)
             {
-                Dictionary<string, string> itemnew = new Dictionary<string, string>();
+                Dictionary<string, string> row = new Dictionary<string, string>();
                 foreach (KeyValuePair<string, string> item in map[i])
                 {
                     switch (item.Key)
@@ -80,14 +79,14 @@ namespace SynchroData.Mapping
                             // Only these exact, case-sensitive keys are taken as millisecond
                             // timestamps. A non-numeric value throws; a null value becomes 0, the
                             // epoch.
-                            itemnew.Add(item.Key, s.timestampToDateTime(Convert.ToInt64(item.Value)));
+                            row.Add(item.Key, timestampToDateTime(Convert.ToInt64(item.Value)));
                             break;
                         default:
-                            itemnew.Add(item.Key, item.Value);
+                            row.Add(item.Key, item.Value);
                             break;
                     }
                 }
-                data.Add(itemnew);
+                data.Add(row);
             }
 
             return data;
