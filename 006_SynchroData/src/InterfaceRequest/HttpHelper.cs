@@ -23,7 +23,6 @@ namespace SynchroData.InterfaceRequest
             string strResult;
             try
             {
-                strResult = null;
                 // Sends a POST with no body; the JSON content type is set but nothing is written.
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
                 request.Method = "POST";
@@ -61,7 +60,6 @@ namespace SynchroData.InterfaceRequest
             string strResult;
             try
             {
-                strResult = null;
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "POST";
                 request.ContentType = "application/x-www-form-urlencoded";
@@ -103,7 +101,6 @@ namespace SynchroData.InterfaceRequest
             string strResult;
             try
             {
-                strResult = null;
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "POST";
                 request.ContentType = "application/json";
@@ -147,7 +144,6 @@ namespace SynchroData.InterfaceRequest
             string strResult;
             try
             {
-                strResult = null;
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 if (Headers != null)
                 {
@@ -211,7 +207,7 @@ namespace SynchroData.InterfaceRequest
                 }
                 // No body and no content type are sent; only the URL and the headers carry data.
                 request.Method = "Post";
-                StreamReader sr = new StreamReader(((HttpWebResponse)(request.GetResponse() as HttpWebResponse)).GetResponseStream(), Encoding.GetEncoding("utf-8"));
+                StreamReader sr = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.GetEncoding("utf-8"));
                 //返回内容  
                 strResult = sr.ReadToEnd();
                 sr.Close();
@@ -242,7 +238,7 @@ namespace SynchroData.InterfaceRequest
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
                 // Query parameters must already be encoded into url.
                 request.Method = "Get";
-                StreamReader sr = new StreamReader(((HttpWebResponse)(request.GetResponse() as HttpWebResponse)).GetResponseStream(), Encoding.GetEncoding("utf-8"));
+                StreamReader sr = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.GetEncoding("utf-8"));
                 //返回内容  
                 strResult = sr.ReadToEnd();
                 sr.Close();
