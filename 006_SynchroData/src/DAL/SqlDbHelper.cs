@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Data.SqlClient;//添加程序集指向
 using System.Reflection;
+using MySql.Data.MySqlClient;
 
 namespace SynchroData.DAL
 {
@@ -18,13 +19,13 @@ namespace SynchroData.DAL
 
         public static int ExecuteNonQuery(string safeSql)
         {
-            using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+            using (MySqlConnection conn = new MySqlConnection(connectionString))
             {
                 conn.Open();//打开连接，更新记录
-                MySql.Data.MySqlClient.MySqlTransaction myTrans = conn.BeginTransaction();//开事务，
+                MySqlTransaction myTrans = conn.BeginTransaction();//开事务，
                 try
                 {
-                    MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(safeSql, conn);
+                    MySqlCommand cmd = new MySqlCommand(safeSql, conn);
                     cmd.Transaction = myTrans;
 
                     // The connection was opened just above, so this check does not reopen it in
@@ -34,8 +35,7 @@ namespace SynchroData.DAL
                         conn.Open();
                     }
                     //调用SqlCommand的ExecuteNonQuery方法时，才真正地执行了SQL语句
-                    int ar;
-                    ar = cmd.ExecuteNonQuery();
+                    int rows = cmd.ExecuteNonQuery();
                     //只有调用了 Commit 方法后事务中的更新才会生效。
 
                     string strLogInfo = Mapping.INI.Read("LogInfoState");
@@ -44,13 +44,11 @@ namespace SynchroData.DAL
                     // without a restart.
                     if (strLogInfo != null && strLogInfo == "1")
                     {
-                        Mapping.Log.WriteLog(safeSql + "\r\n result：" + ar);
+                        Mapping.Log.WriteLog(safeSql + "\r\n result：" + rows);
                     }
                     myTrans.Commit();//提交
-                    // ar is an int, so its string is never empty and the affected-row count is
-                    // always returned as is; 0 also comes back on failure, so callers cannot tell
-                    // "no rows" from "error".
-                    return ar.ToString().Trim() != "" ? ar : 0;
+                    // 0 also comes back on failure, so callers cannot tell "no rows" from "error".
+                    return rows;
                 }
                 catch (Exception ex)
                 {
@@ -65,15 +63,15 @@ namespace SynchroData.DAL
             }//会自动关闭
         }
 
-        public static int ExecuteNonQuery(string sql, MySql.Data.MySqlClient.MySqlParameter[] values)
+        public static int ExecuteNonQuery(string sql, MySqlParameter[] values)
         {
-            using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+            using (MySqlConnection conn = new MySqlConnection(connectionString))
             {
                 conn.Open();//打开连接，更新记录
-                MySql.Data.MySqlClient.MySqlTransaction myTrans = conn.BeginTransaction();//开事务，
+                MySqlTransaction myTrans = conn.BeginTransaction();//开事务，
                 try
                 {
-                    MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, conn);
+                    MySqlCommand cmd = new MySqlCommand(sql, conn);
                     cmd.Transaction = myTrans;
                     cmd.Parameters.AddRange(values);//添加参数
 
@@ -82,13 +80,12 @@ namespace SynchroData.DAL
                         conn.Open();
                     }
                     //调用SqlCommand的ExecuteNonQuery方法时，才真正地执行了SQL语句
-                    int ar;
-                    ar = cmd.ExecuteNonQuery();
+                    int rows = cmd.ExecuteNonQuery();
                     //只有调用了 Commit 方法后事务中的更新才会生效。
 
                    
                     myTrans.Commit();//提交
-                    return ar.ToString().Trim() != "" ? ar : 0;
+                    return rows;
                 }
                 catch (Exception ex)
                 {
@@ -103,14 +100,14 @@ namespace SynchroData.DAL
             try
             {
                 //首先新建一个数据连接对象，这里需要注意ConnectionString
-                using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+                using (MySqlConnection conn = new MySqlConnection(connectionString))
                 {
                     if (conn.State != ConnectionState.Open)
                     {
                         conn.Open();
                     }
                     //调用ExecuteScalar方法时，才正真的执行了Command
-                    int count = Convert.ToInt32(new MySql.Data.MySqlClient.MySqlCommand(safeSql, conn).ExecuteScalar());
+                    int count = Convert.ToInt32(new MySqlCommand(safeSql, conn).ExecuteScalar());
 
 
                     string strLogInfo = Mapping.INI.Read("LogInfoState");
@@ -138,15 +135,15 @@ namespace SynchroData.DAL
         /// Unlike the overload without parameters, this one does not catch, so connection and SQL
         /// errors reach the caller.
         /// </summary>
-        public static int ExecuteScalar(string sql, MySql.Data.MySqlClient.MySqlParameter[] values)
+        public static int ExecuteScalar(string sql, MySqlParameter[] values)
         {
-            using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+            using (MySqlConnection conn = new MySqlConnection(connectionString))
             {
                 if (conn.State != ConnectionState.Open)
                 {
                     conn.Open();
                 }
-                MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, conn);
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
                 cmd.Parameters.AddRange(values);//添加参数
 
                 //调用ExecuteScalar方法时，才正真的执行了Command
@@ -158,22 +155,22 @@ namespace SynchroData.DAL
         /// </summary>
         /// <param name="safeSql"></param>
         /// <returns></returns>
-        public static MySql.Data.MySqlClient.MySqlDataReader ExecuteReader(string safeSql, MySql.Data.MySqlClient.MySqlConnection Connection)
+        public static MySqlDataReader ExecuteReader(string safeSql, MySqlConnection Connection)
         {
             if (Connection.State != ConnectionState.Open)
             { Connection.Open(); }
-            MySql.Data.MySqlClient.MySqlCommand command = new MySql.Data.MySqlClient.MySqlCommand(safeSql, Connection);
+            MySqlCommand command = new MySqlCommand(safeSql, Connection);
             return command.ExecuteReader();
         }
 
         /// <summary>
         /// values must not be null, since AddRange would throw on it.
         /// </summary>
-        public static MySql.Data.MySqlClient.MySqlDataReader ExecuteReader(string sql, MySql.Data.MySqlClient.MySqlParameter[] values, MySql.Data.MySqlClient.MySqlConnection Connection)
+        public static MySqlDataReader ExecuteReader(string sql, MySqlParameter[] values, MySqlConnection Connection)
         {
             if (Connection.State != ConnectionState.Open)
             { Connection.Open(); }
-            MySql.Data.MySqlClient.MySqlCommand command = new MySql.Data.MySqlClient.MySqlCommand(sql, Connection);
+            MySqlCommand command = new MySqlCommand(sql, Connection);
            
             command.Parameters.AddRange(values);//添加参数
             return command.ExecuteReader();
@@ -186,22 +183,22 @@ namespace SynchroData.DAL
         /// <param name="safeSql"></param>
         /// <param name="values"></param>
         /// <returns></returns>
-        public static System.Data.DataTable ExecuteDataTable(CommandType type, string safeSql, params MySql.Data.MySqlClient.MySqlParameter[] values)
+        public static DataTable ExecuteDataTable(CommandType type, string safeSql, params MySqlParameter[] values)
         {
-            using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+            using (MySqlConnection conn = new MySqlConnection(connectionString))
             {
                 if (conn.State != ConnectionState.Open)
                 {
                     conn.Open();
                 }
-                MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(safeSql, conn);
+                MySqlCommand cmd = new MySqlCommand(safeSql, conn);
                 // type decides whether safeSql is plain text or a stored procedure name.
                 cmd.CommandType = type;
                 cmd.Parameters.AddRange(values);//添加参数
 
                 DataSet ds = new DataSet();
 
-                MySql.Data.MySqlClient.MySqlDataAdapter sqlda = new MySql.Data.MySqlClient.MySqlDataAdapter(cmd);
+                MySqlDataAdapter sqlda = new MySqlDataAdapter(cmd);
                 sqlda.Fill(ds);
 
                 // Tables[0] throws when the statement returns no result set, as an UPDATE does.
@@ -213,11 +210,11 @@ namespace SynchroData.DAL
         /// </summary>
         /// <param name="safeSql"></param>
         /// <returns></returns>
-        public static System.Data.DataTable ExecuteDataTable(string safeSql)
+        public static DataTable ExecuteDataTable(string safeSql)
         {
             try
             {
-                using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+                using (MySqlConnection conn = new MySqlConnection(connectionString))
                 {
                     if (conn.State != ConnectionState.Open)
                     {
@@ -225,7 +222,7 @@ namespace SynchroData.DAL
                     }
 
                     DataSet ds = new DataSet();
-                    MySql.Data.MySqlClient.MySqlDataAdapter sqlda = new MySql.Data.MySqlClient.MySqlDataAdapter(new MySql.Data.MySqlClient.MySqlCommand(safeSql, conn));
+                    MySqlDataAdapter sqlda = new MySqlDataAdapter(new MySqlCommand(safeSql, conn));
                     try
                     {
                         sqlda.Fill(ds);
@@ -259,9 +256,9 @@ namespace SynchroData.DAL
         /// <param name="sql"></param>
         /// <param name="values"></param>
         /// <returns></returns>
-        public static System.Data.DataTable ExecuteDataTable(string sql, params MySql.Data.MySqlClient.MySqlParameter[] values)
+        public static DataTable ExecuteDataTable(string sql, params MySqlParameter[] values)
         {
-            using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+            using (MySqlConnection conn = new MySqlConnection(connectionString))
             {
                 if (conn.State != ConnectionState.Open)
                 {
@@ -269,21 +266,21 @@ namespace SynchroData.DAL
                 }
 
                 DataSet ds = new DataSet();
-                MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, conn);
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
                 // A timeout of 0 lets the query run with no limit, so a long query holds the
                 // connection for as long as it takes.
                 cmd.CommandTimeout = 0;
                 cmd.Parameters.AddRange(values);//添加参数
-                MySql.Data.MySqlClient.MySqlDataAdapter sqlda = new MySql.Data.MySqlClient.MySqlDataAdapter(cmd);
+                MySqlDataAdapter sqlda = new MySqlDataAdapter(cmd);
                 sqlda.Fill(ds);
 
                 return ds.Tables[0];
             }
         }
 
-        public static DataSet GetDataSet(string safeSql, string tabName, params MySql.Data.MySqlClient.MySqlParameter[] values)
+        public static DataSet GetDataSet(string safeSql, string tabName, params MySqlParameter[] values)
         {
-            using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+            using (MySqlConnection conn = new MySqlConnection(connectionString))
             {
                 if (conn.State != ConnectionState.Open)
                 {
@@ -292,23 +289,16 @@ namespace SynchroData.DAL
 
 
                 DataSet ds = new DataSet();
-                MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(safeSql, conn);
+                MySqlCommand cmd = new MySqlCommand(safeSql, conn);
                 if (values != null)
                 {
                     cmd.Parameters.AddRange(values);//添加参数
                 }
 
-                MySql.Data.MySqlClient.MySqlDataAdapter sqlda = new MySql.Data.MySqlClient.MySqlDataAdapter(cmd);
+                MySqlDataAdapter sqlda = new MySqlDataAdapter(cmd);
 
                 // Fill errors reach the caller, as in the other overloads that take parameters.
-                try
-                {
-                    sqlda.Fill(ds, tabName);
-                }
-                catch (Exception)
-                {
-                    throw;
-                }
+                sqlda.Fill(ds, tabName);
 
 
 
@@ -327,7 +317,7 @@ namespace SynchroData.DAL
         {
             try
             {
-                using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+                using (MySqlConnection conn = new MySqlConnection(connectionString))
                 {
                     if (conn.State != ConnectionState.Open)
                     {
@@ -336,12 +326,12 @@ namespace SynchroData.DAL
                     // The adapter needs a SELECT over the whole table so that the command builder
                     // can derive INSERT, UPDATE and DELETE from its schema; the table needs a
                     // primary key for updates and deletes.
-                    MySql.Data.MySqlClient.MySqlCommand Command = new MySql.Data.MySqlClient.MySqlCommand("SELECT * FROM " + strTblName, conn);
-                    MySql.Data.MySqlClient.MySqlDataAdapter sqlda = new MySql.Data.MySqlClient.MySqlDataAdapter();
+                    MySqlCommand command = new MySqlCommand("SELECT * FROM " + strTblName, conn);
+                    MySqlDataAdapter sqlda = new MySqlDataAdapter();
 
-                    sqlda.SelectCommand = Command;
+                    sqlda.SelectCommand = command;
                     // The builder attaches itself to the adapter, so the instance is not kept.
-                    new MySql.Data.MySqlClient.MySqlCommandBuilder(sqlda);
+                    new MySqlCommandBuilder(sqlda);
                     // Returns the number of rows written from the DataSet table named strTblName,
                     // as changed rows in ds are applied.
                     return sqlda.Update(ds, strTblName);
@@ -364,16 +354,15 @@ namespace SynchroData.DAL
         {
             try
             {
-                using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+                using (MySqlConnection conn = new MySqlConnection(connectionString))
                 {
                     // The adapter opens and closes the connection itself during Fill.
-                    using (MySql.Data.MySqlClient.MySqlDataAdapter sqlda = new MySql.Data.MySqlClient.MySqlDataAdapter(select, conn))
+                    using (MySqlDataAdapter sqlda = new MySqlDataAdapter(select, conn))
                     {
                         DataSet ds = new DataSet();
                         sqlda.Fill(ds);
 
-                        List<T> listT = new List<T>();
-                        listT = DataSetToList<T>(ds, 0);
+                        List<T> listT = DataSetToList<T>(ds, 0);
 
                         string strLogInfo = Mapping.INI.Read("LogInfoState");
                         if (strLogInfo != null && strLogInfo == "1")
@@ -419,13 +408,13 @@ namespace SynchroData.DAL
             {
                 // A new T is created per row, so T needs a public parameterless constructor;
                 // Activator.CreateInstance throws otherwise.
-                T _t = (T)Activator.CreateInstance(typeof(T));
-                PropertyInfo[] p = _t.GetType().GetProperties();
+                T model = (T)Activator.CreateInstance(typeof(T));
+                PropertyInfo[] properties = model.GetType().GetProperties();
 
                 for (int i = 0; i < table.Columns.Count; i++)
                 {
 
-                    foreach (PropertyInfo pi in p)
+                    foreach (PropertyInfo pi in properties)
                     {
                         // Column and property names are matched case-insensitively by upper-casing
                         // both; the first matching property wins and the inner loop stops.
@@ -439,14 +428,14 @@ namespace SynchroData.DAL
                                 switch (table.Rows[j][i].GetType().Name)
                                 {
                                     case "DateTime":
-                                        pi.SetValue(_t, Convert.ToDateTime(table.Rows[j][i]).ToString("yyyy-MM-dd HH:mm:ss"), null);
+                                        pi.SetValue(model, Convert.ToDateTime(table.Rows[j][i]).ToString("yyyy-MM-dd HH:mm:ss"), null);
                                         break;
                                     default:
                                         // The raw column value is assigned without conversion, so
                                         // the property type must accept the provider's type
                                         // exactly (an INT column gives an Int32, BIGINT gives an
                                         // Int64).
-                                        pi.SetValue(_t, table.Rows[j][i], null);
+                                        pi.SetValue(model, table.Rows[j][i], null);
                                         break;
                                 }
                             }
@@ -455,14 +444,14 @@ namespace SynchroData.DAL
                                 // Setting null on a non-nullable value-type property is skipped by
                                 // reflection and leaves the default value in place, so DB NULL
                                 // shows up there as 0 or false.
-                                pi.SetValue(_t, null, null);
+                                pi.SetValue(model, null, null);
                             }
                             break;
                         }
                     }
 
                 }
-                result.Add(_t);
+                result.Add(model);
             }
             return result;
         }
@@ -479,15 +468,14 @@ namespace SynchroData.DAL
         {
             try
             {
-                using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+                using (MySqlConnection conn = new MySqlConnection(connectionString))
                 {
-                    using (MySql.Data.MySqlClient.MySqlDataAdapter sqlda = new MySql.Data.MySqlClient.MySqlDataAdapter(select, conn))
+                    using (MySqlDataAdapter sqlda = new MySqlDataAdapter(select, conn))
                     {
                         DataSet ds = new DataSet();
                         sqlda.Fill(ds);
 
-                        T t = default(T);
-                        t = DataSetToObject<T>(ds, 0);
+                        T t = DataSetToObject<T>(ds, 0);
 
                         string strLogInfo = Mapping.INI.Read("LogInfoState");
                         if (strLogInfo != null && strLogInfo == "1")
@@ -522,18 +510,17 @@ namespace SynchroData.DAL
                 return default(T);
             }
             DataTable table = dataSet.Tables[tableIndex];
-            List<T> result = new List<T>();
             #endregion
 
             // An instance is created even when the table has no columns, so a result without
             // matching columns yields an object with all properties at their defaults.
-            T _t = (T)Activator.CreateInstance(typeof(T));
-            PropertyInfo[] p = _t.GetType().GetProperties();
+            T model = (T)Activator.CreateInstance(typeof(T));
+            PropertyInfo[] properties = model.GetType().GetProperties();
 
             for (int i = 0; i < table.Columns.Count; i++)
             {
 
-                foreach (PropertyInfo pi in p)
+                foreach (PropertyInfo pi in properties)
                 {
                     if (table.Columns[i].ColumnName.ToUpper().Equals(pi.Name.ToUpper()))
                     {
@@ -544,16 +531,16 @@ namespace SynchroData.DAL
                             switch (table.Rows[0][i].GetType().Name)
                             {
                                 case "DateTime":
-                                    pi.SetValue(_t, Convert.ToDateTime(table.Rows[0][i]).ToString("yyyy-MM-dd HH:mm:ss"), null);
+                                    pi.SetValue(model, Convert.ToDateTime(table.Rows[0][i]).ToString("yyyy-MM-dd HH:mm:ss"), null);
                                     break;
                                 default:
-                                    pi.SetValue(_t, table.Rows[0][i], null);
+                                    pi.SetValue(model, table.Rows[0][i], null);
                                     break;
                             }
                         }
                         else
                         {
-                            pi.SetValue(_t, null, null);
+                            pi.SetValue(model, null, null);
                         }
 
 
@@ -563,7 +550,7 @@ namespace SynchroData.DAL
 
             }
 
-            return _t;
+            return model;
         }
 
         /// <summary>
@@ -578,29 +565,29 @@ namespace SynchroData.DAL
             //返回字典对象表
             try
             {
-                using (MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection(connectionString))
+                using (MySqlConnection conn = new MySqlConnection(connectionString))
                 {
                     conn.Open();
-                    MySql.Data.MySqlClient.MySqlCommand command = conn.CreateCommand();
+                    MySqlCommand command = conn.CreateCommand();
                     command.CommandText = select;
                     command.CommandType = CommandType.Text;
                     // The reader is closed together with the connection when the using block ends.
-                    MySql.Data.MySqlClient.MySqlDataReader MySqlDataReader = command.ExecuteReader();
-                    while (MySqlDataReader.Read())
+                    MySqlDataReader reader = command.ExecuteReader();
+                    while (reader.Read())
                     {
                         Dictionary<string, string> dict = new Dictionary<string, string>();
 
-                        for (int i = 0; i < MySqlDataReader.FieldCount; i++)
+                        for (int i = 0; i < reader.FieldCount; i++)
                         {
                             // Columns with the same name, such as those from a join, make Add
                             // throw; the whole call then fails and returns null.
-                            string key = MySqlDataReader.GetName(i);
+                            string key = reader.GetName(i);
                             string value = string.Empty;
                             try
                             {
                                 // DBNull turns into an empty string, so NULL and '' look the same
                                 // to the caller.
-                                value = MySqlDataReader.GetValue(i).ToString();
+                                value = reader.GetValue(i).ToString();
                 
 
                             }
