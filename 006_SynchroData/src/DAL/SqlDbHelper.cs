@@ -560,7 +560,7 @@ namespace SynchroData.DAL
         public static List<Dictionary<string, string>> GetDictionary(string select)
         {
 
-            List<Dictionary<string, string>> st = new List<Dictionary<string, string>>();
+            List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
 
             //返回字典对象表
             try
@@ -597,13 +597,13 @@ namespace SynchroData.DAL
                             }
                             dict.Add(key, value);
                         }
-                        st.Add(dict);
+                        rows.Add(dict);
                     }
 
                     // Message is static and shared, so with concurrent calls it may hold another
                     // call's error; it is cleared only on success.
                     Message = "";
-                    return st;
+                    return rows;
                 }//会自动关闭
             }
             catch (Exception ex)
