@@ -66,7 +66,7 @@ namespace POS.ViewModel
             // on.
             if (jsonResult["code"].ToString() == "0000")
             {
-                survey.dtdczjcnum = (int)jsonResult["data"];          
+                survey.deviceCount = (int)jsonResult["data"];          
             }
             t_deviceCount.Enabled = true;
         }
@@ -92,7 +92,7 @@ namespace POS.ViewModel
             }
             if (jsonResult["code"].ToString() == "0000")
             {
-                survey.dtdczjcnum = (int)jsonResult["data"];
+                survey.deviceCount = (int)jsonResult["data"];
             }
           
         }

@@ -68,12 +68,12 @@ namespace POS.Model.Models
             set { _ellipsis = value; RaisePropertyChanged(() => ellipsis); }
         }
 
-        private int _dtdczjcnum;
+        private int _deviceCount;
 
-        public int dtdczjcnum
+        public int deviceCount
         {
-            get { return _dtdczjcnum; }
-            set { _dtdczjcnum = value; RaisePropertyChanged(() => dtdczjcnum); }
+            get { return _deviceCount; }
+            set { _deviceCount = value; RaisePropertyChanged(() => deviceCount); }
         }
 
         private ThreadSafeCollection<PageList> _pageList;
