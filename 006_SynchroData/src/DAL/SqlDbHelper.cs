@@ -313,7 +313,7 @@ namespace SynchroData.DAL
         /// <param name="ds">DataSet 容器</param>
         /// <param name="strTblName">表名</param>
         /// <returns></returns>
-        public static int ExecureData(DataSet ds, string strTblName)
+        public static int ExecuteData(DataSet ds, string strTblName)
         {
             try
             {

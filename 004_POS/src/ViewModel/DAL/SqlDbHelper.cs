@@ -348,7 +348,7 @@ namespace POS.ViewModel.DAL
             return dataSet;
         }
 
-        public static int ExecureData(DataSet ds, string strTblName)
+        public static int ExecuteData(DataSet ds, string strTblName)
         {
             int affectedRows;
             try
